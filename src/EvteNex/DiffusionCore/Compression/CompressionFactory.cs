@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using EvteNex.DiffusionCore.Buffering;
+using EvteNex.DiffusionCore.Exceptions;
+
+namespace EvteNex.DiffusionCore.Compression
+{
+    /// <summary>
+    /// Keeps pooled deflaters and inflaters behind static entry points.
+    /// </summary>
+    internal class CompressionFactory
+    {
+        private static readonly object syncRoot = new object();
+        /// <summary>
+        /// Volatile lets the double-checked lazy creation publish a fully constructed instance.
+        /// </summary>
+        private static volatile CompressionFactory theInstance;
+        /// <summary>
+        /// These stacks have no locking, so concurrent callers can race on push and pop.
+        /// </summary>
+        private static Stack<DiffusionDeflater> theDeflaters;
+        private static Stack<DiffusionInflater> theInflaters;
+
+        static CompressionFactory Instance
+        {
+            get
+            {
+                if (theInstance == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (theInstance == null)
+                        {
+                            theInstance = new CompressionFactory();
+                        }
+                    }
+                }
+                return theInstance;
+            }
+        }
+
+        private CompressionFactory()
+        {
+            theDeflaters = new Stack<DiffusionDeflater>();
+            theDeflaters.Push(new DiffusionDeflater());
+            theInflaters = new Stack<DiffusionInflater>();
+            theInflaters.Push(new DiffusionInflater());
+        }
+
+        public static void Deflate(
+            ByteBuffer inputBuffer, ByteBuffer outputBuffer)
+        {
+            Instance.DeflateImpl(inputBuffer, outputBuffer);
+        }
+
+        public static void Inflate(
+            ByteBuffer inputBuffer, ByteBuffer outputBuffer)
+        {
+            Instance.InflateImpl(inputBuffer, outputBuffer);
+        }
+
+        void DeflateImpl(
+            ByteBuffer inputBuffer, ByteBuffer outputBuffer)
+        {
+            DiffusionDeflater client;
+            try
+            {
+                // An empty pool makes Pop throw, and a fresh deflater is created instead.
+                client = theDeflaters.Pop();
+            }
+            catch (InvalidOperationException)
+            {
+                client = new DiffusionDeflater();
+            }
+                
+            try
+            {
+                client.Deflate(inputBuffer, outputBuffer);
+            }
+            catch (NotCompressedException)
+            {
+                // A payload that does not shrink is reported to the caller, while the deflater
+                // still goes back to the pool.
+                throw;
+            }
+            finally
+            {
+                // Every deflater used, new or pooled, is pushed back, so the pool grows to the
+                // peak concurrent use.
+                theDeflaters.Push(client);
+            }
+        }
+
+        void InflateImpl(
+            ByteBuffer inputBuffer, ByteBuffer outputBuffer)
+        {
+            DiffusionInflater client;
+            try
+            {
+                client = theInflaters.Pop();
+            }
+            catch (InvalidOperationException)
+            {
+                client = new DiffusionInflater();
+            }
+
+            try
+            {
+                client.Inflate(inputBuffer, outputBuffer);
+            }
+            catch (NotCompressedException)
+            {
+                throw;
+            }
+            finally
+            {
+                theInflaters.Push(client);
+            }
+        }
+    }
+}
