@@ -13,5 +13,10 @@ namespace EvteNex.ClientInterface.Connection
         /// </summary>
         /// <param name="message">The message.</param>
         void AddMessage(IMessage message);
+
+        /// <summary>
+        ///     Drops the queued messages and sends this one last.
+        /// </summary>
+        void DropQueueAndSendLast(IMessage message);
     }
 }

@@ -20,5 +20,6 @@ namespace EvteNex.ClientInterface.Connection
         UNKNOWN_SESSION = 117,
         RECONNECTION_FAILED_MESSAGE_LOSS = 118,
         REJECTED_SERVER_INITIALISING = 119,
+        REDIRECTED = 120,
     }
 }

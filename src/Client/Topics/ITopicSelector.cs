@@ -2,33 +2,6 @@ using System;
 namespace EvteNex.ClientInterface.Client.Topics
 {
     /// <summary>
-    ///     Represents the type of a topic selector.
-    /// </summary>
-    [Obsolete("Topic selectors are now deprecated and will be removed in a future release. Use string expressions instead.", false)]
-    public enum TopicSelectorType
-    {
-        /// <summary>
-        ///     The selector matches a specific topic path.
-        /// </summary>
-        TOPIC_PATH,
-
-        /// <summary>
-        ///     The selector matches a set of topic paths divided by a separator.
-        /// </summary>
-        SPLIT_PATH_PATTERN,
-
-        /// <summary>
-        ///     The selector matches an entire set of topic paths.
-        /// </summary>
-        FULL_PATH_PATTERN,
-
-        /// <summary>
-        ///     The selector matches a set of fixed topic identifier.
-        /// </summary>
-        SELECTOR_SET
-    }
-
-    /// <summary>
     ///     A topic selector is a rule that selects which topics are to be subscribed (or which
     ///     topics a message filter is to apply).
     /// </summary>

@@ -34,6 +34,6 @@ namespace EvteNex.ClientInterface.Connection.Protocol
         /// <summary>
         ///     Reads a message and passes it to the connection handler.
         /// </summary>
-        void ReadMessage(INetworkConnection networkConnection, IClientConnection connectionHandler);
+        void ReadMessage(INetworkConnection networkConnection, IClientConnection connectionHandler, System.Threading.CancellationToken cancellationToken);
     }
 }

@@ -324,7 +324,7 @@ namespace EvteNex.DiffusionCore.Connection.Connectors
 				writeRequest(protocol, NetworkChannel, attributes);
 				protocol.ReadConnectionResponse(NetworkChannel, out var response);
 
-				if (response.ResponseCode != ResponseCode.REDIRECT)
+				if (response.ResponseCode != ResponseCode.REDIRECTED)
 				{
 					return response;
 				}
