@@ -72,6 +72,8 @@ namespace EvteNex.ClientInterface.Client.Content
             // INTERNAL_ENUM ties each instance to its TopicDataTypeEnum member.
             INTERNAL_ENUM = type;
             TypeCode = typeCode;
+            // FromCode looks values up by Code, so the type code is also the code.
+            Code = typeCode;
             Description = description;
         }
 

@@ -200,6 +200,8 @@ namespace EvteNex.DiffusionCore.BufferUnpacker
 					messageBuffer.Position = i;
 					messageBuffer.Put(messageByte);
 				}
+				// Rewinds so the unmasked message is read from its first byte.
+				messageBuffer.Position = 0;
 			}
 			return messageBuffer;
 		}

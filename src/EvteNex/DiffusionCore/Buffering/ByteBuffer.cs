@@ -1,5 +1,4 @@
 using System;
-using EvteNex.ClientInterface.Serialise;
 using EvteNex.DiffusionCore.Connection.Sockets;
 
 namespace EvteNex.DiffusionCore.Buffering
