@@ -156,7 +156,7 @@ namespace EvteNex.ClientInterface.Topics.Update
                 case 5:
                     return NoTopicConstraint.Instance;
                 case 6:
-                    var with = ReadDicitonary(input, EncodedDataCodec.ReadString, (i) =>
+                    var with = ReadDictionary(input, EncodedDataCodec.ReadString, (i) =>
                     {
                         var conditionOperatorByte = EncodedDataCodec.ReadByte(input);
                         var conditionValueTypeByte = EncodedDataCodec.ReadByte(input);

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using EvteNex.ClientInterface.Client.Features.SessionTrees;
+using EvteNex.ClientInterface.Conversation;
+using EvteNex.ClientInterface.Conversation.Conversation;
+using EvteNex.DiffusionCore.Serialization;
+using EvteNex.DiffusionCore.Serialization.Encoding;
+using Xunit;
+
+namespace EvteNex.Client.Tests
+{
+    public class SerializationTests
+    {
+        [Fact]
+        public void ConversationIdRoundTripsThroughTheUntypedSerializer()
+        {
+            // The service adapter sees request and response serializers only as ISerializer.
+            ISerializer serializer = new ConversationIdSerializer();
+            var stream = new MemoryStream();
+
+            serializer.Write(stream, new ConversationId(long.MaxValue));
+
+            Assert.Equal(ConversationIdSerializer.GetSize(), stream.Length);
+            stream.Position = 0;
+            Assert.Equal(new ConversationId(long.MaxValue), serializer.Read(stream));
+        }
+
+        [Fact]
+        public void CodecRoundTripsBoundaryValuesMostSignificantByteFirst()
+        {
+            var stream = new MemoryStream();
+            EncodedDataCodec.WriteInt32(stream, int.MinValue);
+            EncodedDataCodec.WriteInt32(stream, int.MaxValue);
+            EncodedDataCodec.WriteInt64(stream, long.MinValue);
+            EncodedDataCodec.WriteInt64(stream, long.MaxValue);
+            EncodedDataCodec.WriteString(stream, string.Empty);
+            EncodedDataCodec.WriteString(stream, "é€😀");
+            EncodedDataCodec.WriteBytes(stream, new byte[0]);
+
+            var bytes = stream.ToArray();
+            Assert.Equal(new byte[] { 0x80, 0, 0, 0, 0x7F, 0xFF, 0xFF, 0xFF }, bytes[..8]);
+            // The string length counts UTF-8 bytes, not characters.
+            Assert.Equal(new byte[] { 0, 0, 0, 9 }, bytes[28..32]);
+
+            stream.Position = 0;
+            Assert.Equal(int.MinValue, EncodedDataCodec.ReadInt32(stream));
+            Assert.Equal(int.MaxValue, EncodedDataCodec.ReadInt32(stream));
+            Assert.Equal(long.MinValue, EncodedDataCodec.ReadInt64(stream));
+            Assert.Equal(long.MaxValue, EncodedDataCodec.ReadInt64(stream));
+            Assert.Equal(string.Empty, EncodedDataCodec.ReadString(stream));
+            Assert.Equal("é€😀", EncodedDataCodec.ReadString(stream));
+            Assert.Empty(EncodedDataCodec.ReadBytes(stream));
+            Assert.Equal(stream.Length, stream.Position);
+        }
+
+        [Fact]
+        public void WireHasNoNullString()
+        {
+            Assert.Throws<ArgumentNullException>(() => EncodedDataCodec.WriteString(new MemoryStream(), null));
+        }
+
+        [Fact]
+        public void TruncatedInputRaisesTheIOExceptionResponseReadersCatch()
+        {
+            var serializer = new ConversationIdSerializer();
+
+            var error = Assert.Throws<EndOfStreamException>(() => serializer.Read(new MemoryStream(new byte[7])));
+
+            Assert.IsAssignableFrom<IOException>(error);
+            // A length running past the end fails the same way.
+            Assert.Throws<EndOfStreamException>(() => EncodedDataCodec.ReadBytes(new MemoryStream(new byte[] { 0, 0, 0, 2, 1 })));
+        }
+
+        [Fact]
+        public void NegativeLengthIsCorruptData()
+        {
+            Assert.Throws<InvalidDataException>(() => EncodedDataCodec.ReadString(new MemoryStream(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF })));
+        }
+
+        [Fact]
+        public void StringCollectionIsItsCountThenEachString()
+        {
+            var serializer = new SessionTreeBranchListSerializer();
+            var stream = new MemoryStream();
+
+            serializer.Write(stream, new SessionTreeBranchList(new List<string> { "a", "b" }));
+
+            Assert.Equal(new byte[] { 0, 0, 0, 2, 0, 0, 0, 1, (byte) 'a', 0, 0, 0, 1, (byte) 'b' }, stream.ToArray());
+            stream.Position = 0;
+            Assert.Equal(new List<string> { "a", "b" }, serializer.Read(stream).Paths);
+        }
+
+#if LATER
+        [Fact]
+        public void CommandSerializersGiveEmptyBodiesAndOneByteBooleans()
+        {
+            var serializers = new EvteNex.ClientInterface.CommandServices.Serializers.CommandSerializers(
+                EvteNex.ClientInterface.Client.Factories.Diffusion.DataTypes);
+            var stream = new MemoryStream();
+
+            serializers.SerializerFor(typeof(object)).Write(stream, null);
+            serializers.SerializerFor<bool>().Write(stream, true);
+
+            Assert.Equal(new byte[] { 1 }, stream.ToArray());
+            stream.Position = 0;
+            Assert.Null(serializers.SerializerFor(typeof(object)).Read(stream));
+            Assert.True(serializers.SerializerFor<bool>().Read(stream));
+        }
+#endif
+    }
+}
