@@ -10,7 +10,6 @@ using EvteNex.ClientInterface.Client.Internal.Routing;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Topics.Details;
-using EvteNex.ClientInterface.Client.Utils;
 using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.Data.Stream;
 using EvteNex.ClientInterface.Message.Notification.Update;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using EvteNex.ClientInterface.Extensions;
 
 namespace EvteNex.ClientInterface.IO.CBOR
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
-using EvteNex.ClientInterface.Client.Utils;
 using EvteNex.ClientInterface.Client.Validation;
 using EvteNex.ClientInterface.Codecs;
 using EvteNex.ClientInterface.Services.Definition;

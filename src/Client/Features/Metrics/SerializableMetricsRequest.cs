@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EvteNex.ClientInterface.Client.Utils;
 
 namespace EvteNex.ClientInterface.Client.Features.Metrics
 {

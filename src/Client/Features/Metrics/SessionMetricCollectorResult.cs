@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvteNex.ClientInterface.Client.Types;
-using EvteNex.ClientInterface.Client.Utils;
 
 namespace EvteNex.ClientInterface.Client.Features.Metrics
 {

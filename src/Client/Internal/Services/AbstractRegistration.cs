@@ -320,7 +320,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
                 {
                     LOG.Error(e, "Handler {0} callback method threw an exception : {1}", this.adapter, e.Message);
                     //throwing an exception inside the response handler is the same as discarding the handler
-                    this.session.Conversations.Discard(id, new Conversation.RegisteredHandlerException(e));
+                    this.session.Conversations.Discard(id, new Conversation.Conversation.RegisteredHandlerException(e));
 
                     Deregister(id).ContinueWith(antecedent =>
                     {

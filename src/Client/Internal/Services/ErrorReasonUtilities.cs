@@ -12,7 +12,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
     {
 
 
-        public static ErrorReason ExceptionToErrorReason(Exception reason)
+        public static ErrorReason ExceptionToErrorReason(this Exception reason)
         {
             // Arm order matters when an exception matches more than one type; anything
             // unrecognized becomes COMMUNICATION_FAILURE.
@@ -20,7 +20,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
                 SessionClosedException sce => ErrorReason.SESSION_CLOSED,
                 OperationCanceledException oce => ErrorReason.REQUEST_TIME_OUT,
                 ErrorReasonException rx => rx.ErrorReason,
-                Conversation.RegisteredHandlerException ce => ErrorReason.CALLBACK_EXCEPTION,
+                Conversation.Conversation.RegisteredHandlerException ce => ErrorReason.CALLBACK_EXCEPTION,
                 _ => ErrorReason.COMMUNICATION_FAILURE
             };
         }

@@ -16,6 +16,16 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
     private readonly List<IErrorReport> reports;
 
     /// <summary>
+    /// Constructor.
+    /// </summary>
+    /// <param name="message">The <see cref="string">exception message</see>.</param>
+    /// <param name="reports">The <see cref="List{T}">List</see> of <see cref="IErrorReport">IErrorReports</see>.</param>
+    public RemoteServerOptionsException(string message, List<IErrorReport> reports) : base(message)
+    {
+      this.reports = reports;
+    }
+
+    /// <summary>
     /// Get the list of reports describing the underlying processing errors
     /// encountered when creating the remote server.
     /// </summary>
