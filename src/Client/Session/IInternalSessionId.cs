@@ -1,6 +1,7 @@
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.DiffusionCore.Serialization;
 
-namespace EvteNex.ClientInterface.Client.Session
+namespace EvteNex.ClientInterface.Session
 {
     /// <summary>
     /// A strictly internal interface which facilitates the discovery of the internal

@@ -8,6 +8,7 @@ using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Session.Proxy;
 using EvteNex.ClientInterface.Client.Session.Reconnection;
 using EvteNex.DiffusionCore.Client.Types;
+using ICredentials = EvteNex.DiffusionCore.Client.Types.ICredentials;
 
 namespace EvteNex.ClientInterface.Client.Session
 {

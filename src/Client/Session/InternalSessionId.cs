@@ -1,4 +1,5 @@
 using System;
+using EvteNex.ClientInterface.Session;
 
 namespace EvteNex.ClientInterface.Client.Session
 {

@@ -54,7 +54,7 @@ namespace EvteNex.ClientInterface.Topics.Update
 		}
 
 		/// <summary>hashCode method.</summary>
-		public override int GetHashCode() => DiffusionCore.Wrap.HashCode.Combine(Name.GetHashCode(), Sequence.GetHashCode());
+		public override int GetHashCode() => HashCode.Combine(Name.GetHashCode(), Sequence.GetHashCode());
 
 		/// <summary>Convert to a string - for debugging.</summary>
 		public override string ToString() => "LockConstraint[" + Name + ", " + Sequence.ToString() + "]";

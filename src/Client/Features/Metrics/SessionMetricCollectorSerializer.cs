@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using EvteNex.ClientInterface.CommandServices.Serializers.CommandSerializers;
+using static EvteNex.ClientInterface.CommandServices.Serializers.CommandSerializers;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
 
