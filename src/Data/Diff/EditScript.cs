@@ -17,7 +17,7 @@ internal static class EditScript
     /// the script.</param>
     /// <param name="delegateScript">The edit script to apply before the offsets.</param>
     /// <returns>An edit script which applies the edit script and then the offsets.</returns>
-    public static IEditScript CreateCoalescing(
+    public static CoalescingScript CreateCoalescing(
         int leftOffset,
         int rightOffset,
         IEditScript delegateScript)

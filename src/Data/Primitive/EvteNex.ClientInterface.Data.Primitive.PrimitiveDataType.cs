@@ -12,6 +12,18 @@ namespace EvteNex.ClientInterface.Data.Primitive
     {
         private static readonly Bytes CBOR_NULL = new Bytes(new byte[] { CBORConstants.BYTE_NULL }, 0, 1);
 
+        /// <summary>
+        /// Values are held as plain <see cref="Bytes"/>, which bytes read as directly.
+        /// </summary>
+        protected PrimitiveDataType(
+            string typeName,
+            Converter<TValue, Bytes> valueToImpl,
+            Converter<Bytes, TValue> implToValue,
+            BinaryDeltaType<TValue, Bytes> binaryDeltaType)
+            : base(typeName, valueToImpl, implToValue, (a, o, l) => new Bytes(a, o, l), binaryDeltaType, null)
+        {
+        }
+
         public override void Validate(TValue value)
         {
             // Do nothing - value already has type TValue.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Types;
-using EvteNex.ClientInterface.Codecs;
 using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Services.Definition;
 

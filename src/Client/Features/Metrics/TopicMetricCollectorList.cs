@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EvteNex.ClientInterface.Codecs;
 using EvteNex.ClientInterface.Services;
 
 namespace EvteNex.ClientInterface.Client.Features.Metrics

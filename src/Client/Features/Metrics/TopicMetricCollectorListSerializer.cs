@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using EvteNex.ClientInterface.Codecs;
 using EvteNex.ClientInterface.Services;
 using EvteNex.DiffusionCore.Serialization;
 

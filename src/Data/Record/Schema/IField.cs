@@ -1,0 +1,29 @@
+namespace EvteNex.ClientInterface.Data.Record.Schema
+{
+    /// <summary>
+    /// A field of a schema record.
+    /// </summary>
+    public interface IField
+    {
+        /// <summary>
+        /// Gets the name of the field.
+        /// </summary>
+        string Name { get; }
+
+        /// <summary>
+        /// Gets the minimum number of occurrences.
+        /// </summary>
+        int Min { get; }
+
+        /// <summary>
+        /// Gets the maximum number of occurrences, -1 for no limit.
+        /// </summary>
+        int Max { get; }
+
+        /// <summary>
+        /// Gets whether the number of occurrences may vary, that is whether <see cref="Min"/> and
+        /// <see cref="Max"/> differ.
+        /// </summary>
+        bool IsVariable { get; }
+    }
+}

@@ -1,0 +1,135 @@
+#if LATER
+using System.IO;
+using EvteNex.ClientInterface.Data;
+using EvteNex.ClientInterface.Data.Binary;
+using EvteNex.ClientInterface.Data.Record;
+using EvteNex.ClientInterface.Data.Record.Schema;
+using Xunit;
+
+namespace EvteNex.Client.Tests
+{
+    /// <summary>
+    /// The data types, through the registry that Diffusion.DataTypes creates.
+    /// </summary>
+    public class DataTypesTests
+    {
+        private readonly IDataTypes dataTypes = new DataTypes();
+
+        [Fact]
+        public void ValuesGoToBytesAndBack()
+        {
+            var json = dataTypes.JSON.FromJSONString("{\"a\":[1,2.5,true,null,\"x\"]}");
+            var binary = dataTypes.Binary.ReadValue(new byte[] { 0, 1, 2, 255 });
+
+            Assert.Equal(json.ToJSONString(),
+                dataTypes.JSON.ReadValue(dataTypes.JSON.ToBytes(json).ToByteArray()).ToJSONString());
+            Assert.Equal("héllo", dataTypes.String.ReadValue(dataTypes.String.ToBytes("héllo").ToByteArray()));
+            Assert.Equal(-1234567890123L, dataTypes.Int64.ReadValue(dataTypes.Int64.ToBytes(-1234567890123L).ToByteArray()));
+            Assert.Equal(3.25, dataTypes.DoubleFloat.ReadValue(dataTypes.DoubleFloat.ToBytes(3.25).ToByteArray()));
+            Assert.Null(dataTypes.Int64.ReadValue(dataTypes.Int64.ToBytes(null).ToByteArray()));
+            Assert.Equal(new byte[] { 0, 1, 2, 255 },
+                dataTypes.Binary.ReadValue(dataTypes.Binary.ToBytes(binary).ToByteArray()).ToByteArray());
+            Assert.Same(dataTypes.String, dataTypes.Get(typeof(string)));
+        }
+
+        [Fact]
+        public void JSONTextGoesInAndOut()
+        {
+            const string text = "{\"name\":\"x\",\"values\":[1,-2,{\"ok\":false}],\"none\":null}";
+
+            Assert.Equal(text, dataTypes.JSON.FromJSONString(text).ToJSONString());
+        }
+
+        [Fact]
+        public void BinaryDeltaIsComputedAndApplied()
+        {
+            var deltaType = dataTypes.Binary.BinaryDeltaType;
+            var oldValue = dataTypes.Binary.ReadValue(System.Text.Encoding.UTF8.GetBytes(
+                "The quick brown fox jumps over the lazy dog, again and again."));
+            var newValue = dataTypes.Binary.ReadValue(System.Text.Encoding.UTF8.GetBytes(
+                "The quick red fox jumps over the lazy cat, again and again!"));
+
+            var sent = deltaType.ToBytes(deltaType.Diff(oldValue, newValue)).ToByteArray();
+            var received = (IBinaryDelta)dataTypes.Binary.DeltaType(typeof(IBinaryDelta)).ReadDelta(sent);
+
+            Assert.True(sent.Length < newValue.Length);
+            Assert.Equal(newValue.ToByteArray(), oldValue.Apply(received).ToByteArray());
+        }
+
+        [Fact]
+        public void BinaryDeltaOfEqualValuesIsEmptyAndOfAnEmptyValueEmptiesIt()
+        {
+            var deltaType = dataTypes.Binary.BinaryDeltaType;
+            var value = dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 });
+            var empty = dataTypes.Binary.ReadValue(new byte[0]);
+
+            var noChange = deltaType.Diff(value, dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 }));
+
+            Assert.Equal(0, deltaType.ToBytes(noChange).Length);
+            Assert.Same(value, value.Apply(noChange));
+            Assert.Equal(0, value.Apply(deltaType.Diff(value, empty)).Length);
+        }
+
+        [Fact]
+        public void RecordV2ValueIsParsedIntoModelAndDiffed()
+        {
+            var recordType = dataTypes.RecordV2;
+            var schema = recordType.CreateSchemaBuilder()
+                .Record("quote").String("name").Decimal("price", 2)
+                .Record("trade", 0, -1).Integer("size")
+                .Build();
+            var oldValue = recordType.CreateValueBuilder()
+                .AddRecord("ACME", "1.50").AddRecord("10").Build();
+            var newValue = recordType.CreateValueBuilder()
+                .AddRecord("ACME", "1.75").AddRecord("10").AddRecord("20").Build();
+
+            var model = recordType.ReadValue(recordType.ToBytes(newValue).ToByteArray()).AsValidatedModel(schema);
+            var changes = newValue.Diff(oldValue).Changes(schema);
+
+            Assert.Equal("1.75", model.Get("quote.price"));
+            Assert.Equal("20", model.Get("trade(1).size"));
+            Assert.Equal(2, model.RecordCount("trade"));
+            Assert.Equal(new[] { "FIELD_CHANGED quote(0).price(0)", "RECORDS_ADDED trade(1)" },
+                System.Linq.Enumerable.Select(changes, c => c.ToString()));
+        }
+
+        [Fact]
+        public void InvalidValuesAreRefused()
+        {
+            Assert.Throws<InvalidDataException>(() => dataTypes.JSON.FromJSONString("{\"a\":nope}"));
+            Assert.Throws<System.ArgumentException>(() => dataTypes.JSON.FromJSONString(""));
+            // Two CBOR items (1, 2) are not one JSON value, nor one int64.
+            Assert.Throws<InvalidDataException>(() => dataTypes.JSON.ReadValue(new byte[] { 0x01, 0x02 }).Validate());
+            Assert.Throws<InvalidDataException>(() => dataTypes.Int64.ReadValue(new byte[] { 0x01, 0x02 }));
+            Assert.Throws<System.ArgumentException>(() => dataTypes.Get("float"));
+            // Only string and the byte types have binary deltas among the primitives.
+            Assert.Throws<System.InvalidOperationException>(() => dataTypes.DoubleFloat.DeltaType<IBinaryDelta>());
+        }
+
+        [Fact]
+        public void BinaryDeltaThatDoesNotFitTheValueIsRefused()
+        {
+            var deltaType = dataTypes.Binary.DeltaType(typeof(IBinaryDelta));
+            var value = dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 });
+
+            // Copy 4 bytes from offset 0 of a 3-byte value.
+            var delta = deltaType.ReadDelta(new byte[] { 0x00, 0x04 });
+
+            Assert.Throws<InvalidDataException>(() => deltaType.Apply(value, delta));
+        }
+
+        [Fact]
+        public void RecordV2SchemaViolationsAreRefused()
+        {
+            var recordType = dataTypes.RecordV2;
+            var schema = recordType.ParseSchema(
+                "{\"records\":[{\"name\":\"r\",\"fields\":[{\"name\":\"n\",\"type\":\"integer\"}]}]}");
+
+            Assert.Throws<InvalidDataException>(
+                () => recordType.CreateValueBuilder().AddRecord("x").Build().AsValidatedModel(schema));
+            Assert.Throws<SchemaParseException>(() => recordType.ParseSchema("{\"rows\":[]}"));
+            Assert.Throws<SchemaViolationException>(() => recordType.CreateSchemaBuilder().Build());
+        }
+    }
+}
+#endif
