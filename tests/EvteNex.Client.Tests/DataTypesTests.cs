@@ -1,4 +1,3 @@
-#if LATER
 using System.IO;
 using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.Data.Binary;
@@ -132,4 +131,3 @@ namespace EvteNex.Client.Tests
         }
     }
 }
-#endif
