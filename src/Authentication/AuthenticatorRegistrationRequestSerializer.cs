@@ -1,7 +1,7 @@
 using EvteNex.ClientInterface.ControlCommon.Registration;
 using EvteNex.ClientInterface.Conversation;
 using System.IO;
-using static EvteNex.ClientInterface.Conversation.Conversation;
+using EvteNex.ClientInterface.Conversation.Conversation;
 
 namespace EvteNex.ClientInterface.Authentication
 {

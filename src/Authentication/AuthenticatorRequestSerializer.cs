@@ -3,7 +3,7 @@ using EvteNex.ClientInterface.Conversation;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
 using System.IO;
-using static EvteNex.ClientInterface.Conversation.Conversation;
+using EvteNex.ClientInterface.Conversation.Conversation;
 
 namespace EvteNex.ClientInterface.Authentication
 {

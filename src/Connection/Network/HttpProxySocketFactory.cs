@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using EvteNex.ClientInterface.Common.Proxy;
 using EvteNex.ClientInterface.Connection.Protocol.WebSocket;
 using EvteNex.ClientInterface.Extensions;
 using EvteNex.DiffusionCore.ExtensionMethods;

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Net.Security;
+using EvteNex.ClientInterface.Client.Internal.Routing;
 using EvteNex.ClientInterface.CommandServices.Services.V4;
 using EvteNex.ClientInterface.Connection;
 using EvteNex.ClientInterface.Connection.Activity.Monitor;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.FlowControl;
+using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Session;
 using EvteNex.ClientInterface.TopicSelectors;
 using EvteNex.ClientInterface.V4StackClient.Session;

@@ -4,7 +4,7 @@ using EvteNex.ClientInterface.CommandServices.Serializers;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
-using static EvteNex.ClientInterface.Conversation.Conversation;
+using EvteNex.ClientInterface.Conversation.Conversation;
 
 namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Topics
 {

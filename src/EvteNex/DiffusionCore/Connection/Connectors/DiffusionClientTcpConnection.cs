@@ -20,7 +20,6 @@ using EvteNex.DiffusionCore.Exceptions;
 using EvteNex.DiffusionCore.Connection.Sockets;
 using EvteNex.ClientInterface.Extensions;
 using EvteNex.ClientInterface.Reactive;
-using EvteNex.ClientInterface.Serialise;
 using EvteNex.DiffusionCore.Connection.Common.IO.Serialization;
 using EvteNex.ClientInterface.Messaging;
 using EvteNex.ClientInterface.Messaging.Control;
