@@ -7,7 +7,6 @@ namespace EvteNex.ClientInterface.Content
     using System.Linq;
 
     using EvteNex.ClientInterface.Client.Content;
-    using EvteNex.ClientInterface.Client.Content.Encoding;
     using EvteNex.ClientInterface.Data;
     using EvteNex.ClientInterface.Utils;
 
@@ -107,7 +106,9 @@ namespace EvteNex.ClientInterface.Content
             }
 
             // Any IContent with the same bytes and encoding is equal, whatever its concrete type.
-            return this.ToBytes().SequenceEqual(content.ToBytes()) && this.Encoding == content.Encoding;
+            // IContent itself carries no encoding, so content of another type counts as NONE.
+            return this.ToBytes().SequenceEqual(content.ToBytes()) &&
+                this.Encoding == ((content as Content)?.Encoding ?? ContentEncoding.NONE);
         }
 
         public override string ToString()

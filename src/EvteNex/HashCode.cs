@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -14,6 +15,32 @@ internal static class HashCode {
     private const int FIRST_PRIME = 17;
 
     private const int SECOND_PRIME = 31;
+
+    /// <summary>
+    /// The seed that <see cref="Calculate{T}"/> starts from when there is no earlier hash to go on from.
+    /// </summary>
+    public const int INITIAL_HASH = FIRST_PRIME;
+
+    /// <summary>
+    /// Goes on from <paramref name="hash"/> with each value in turn: the running hash is multiplied by 31
+    /// and the value's hash added, so Calculate(INITIAL_HASH, a, b) equals Combine(hash of a, hash of b).
+    /// </summary>
+    /// <remarks>
+    /// A null value adds 0. A collection other than a string adds the hash of its elements in order (see
+    /// <see cref="GetValueHashCode{TValue}(IEnumerable{TValue})"/>), so two collections whose elements are
+    /// equal in the same order add the same, as sequence equality needs.
+    /// </remarks>
+    /// <param name="hash">The hash to go on from, <see cref="INITIAL_HASH"/> or an earlier result.</param>
+    /// <param name="values">The values to add to the hash.</param>
+    /// <returns>The combined hash.</returns>
+    public static int Calculate<T>(int hash, params T[] values) {
+
+        foreach (var value in values) {
+            hash = (hash * SECOND_PRIME) + GetHashCodeOf(value);
+        }
+
+        return hash;
+    }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static int Combine(params int[] hashCodes) {
@@ -91,5 +118,23 @@ internal static class HashCode {
         }
 
         return hashCode;
+    }
+
+    /// <summary>
+    /// The hash that <see cref="Calculate{T}"/> adds for one value.
+    /// </summary>
+    private static int GetHashCodeOf(object value) {
+
+        switch (value) {
+            case null:
+                return 0;
+            case string text:
+                // A string is a sequence of characters too, but its own hash is already by value.
+                return text.GetHashCode();
+            case IEnumerable items:
+                return items.Cast<object>().GetValueHashCode();
+            default:
+                return value.GetHashCode();
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace EvteNex.ClientInterface.Client.Content {
             }
 
             // Text is always encoded as UTF-8, whatever the Encoding property holds.
-            return Put(Encoding.UTF8.GetBytes(data.ToString()));
+            return Put(System.Text.Encoding.UTF8.GetBytes(data.ToString()));
         }
 
         ///<inheritdoc/>

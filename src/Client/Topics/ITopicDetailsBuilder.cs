@@ -4,8 +4,6 @@ namespace EvteNex.ClientInterface.Client.Topics
     using Features.Control.Topics;
     using EvteNex.ClientInterface.Client.Features.Topics;
     using EvteNex.ClientInterface.Client.Session;
-    using EvteNex.ClientInterface.Data.Diff;
-    using EvteNex.ClientInterface.Data.JSON;
 
     /// <summary>
     /// Base interface for topic details builders, which

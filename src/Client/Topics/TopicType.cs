@@ -6,6 +6,14 @@ namespace EvteNex.ClientInterface.Client.Topics
     public enum TopicType : byte
     {
         /// <summary>
+        ///     The type of a topic whose content is made of records of string fields, described by
+        ///     metadata.
+        /// </summary>
+        [System.Obsolete("Since 6.0. Use the Universal topic type \"JSON\" (recommended) or RECORD_V2 " +
+            "(which is format compatible) instead. This type will be removed in a future release.", false)]
+        RECORD = 2,
+
+        /// <summary>
         ///     The type of a topic containing unprotected binary data. Messages sent to this topic
         ///     are binary.
         /// </summary>

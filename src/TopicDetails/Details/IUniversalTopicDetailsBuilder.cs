@@ -7,7 +7,7 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
     /// Type used to create an instance of IUniversalTopicDetails.
     /// </summary>
     [Obsolete("The use of Topic details is being phased out in favor of Topic specification. This will be removed in a future release.")]
-    public interface IUniversalTopicDetailsBuilder : ITopicDetailsBuilder<IUniversalTopicDetailsBuilder, IUniversalTopicDetails>
+    public interface IUniversalTopicDetailsBuilder : ITopicDetailsBuilder<IUniversalTopicDetailsBuilder, IUniversalTopicDetails>, IUniversalTopicDetailsAttributes
     {
         /// <summary>
         /// Sets the topic type for the topic being described.

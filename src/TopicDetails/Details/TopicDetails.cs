@@ -141,7 +141,8 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
 					Level = TopicDetailsLevel.FULL;
 					// The properties are read from the given attributes, not from the copy just
 					// made.
-					TopicSpecification = new Client.Topics.Details.TopicSpecification(type, attributes.Properties);
+					TopicSpecification = new Client.Topics.Details.TopicSpecification(type,
+						new System.Collections.ObjectModel.ReadOnlyDictionary<string, string>(attributes.Properties));
 				}
 			}
 		}
@@ -316,8 +317,9 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
 			{
 				get
 				{
-					// Null stands for no level; callers comparing levels must allow for it.
-					return null;
+					// The default value stands for no level, as none of BASIC, SCHEMA and FULL is 0;
+					// callers comparing levels must allow for it.
+					return default(TopicDetailsLevel);
 				}
 			}
 

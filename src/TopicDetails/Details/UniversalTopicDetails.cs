@@ -10,7 +10,7 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
         /// factory and SetTopicType both check membership against it. It is a mutable public list.
         /// </summary>
         public static readonly List<TopicType> TopicTypes =
-            new List<TopicType>(){ TopicType.JSON, TopicType.BINARY, TopicType.FLOAT64, TopicType.INT64, TopicType.STRING, TopicType.RECORD_V2, TopicType.TIME_SERIES};
+            new List<TopicType>(){ TopicType.JSON, TopicType.BINARY, TopicType.DOUBLE, TopicType.INT64, TopicType.STRING, TopicType.RECORD_V2, TopicType.TIME_SERIES};
         
         public UniversalTopicDetails(TopicType type, ITopicDetailsSchema schema, ITopicDetailsAttributes attributes) : 
             base(type, schema, attributes)

@@ -15,7 +15,7 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
     ///
 
     [Obsolete("Since 6.0. Metadata is associated only with RECORD or SINGLE_VALUE Topics, both of which are deprecated in this release. All metadata handling will be removed in a future release.")]
-    internal class MStringAbstractStringBuilder<T, TB> : MFieldAbstractBuilder<T, TB>, IMStringAbstractBuilder<T, TB>, IMStringAbstractStringBuilder
+    internal abstract class MStringAbstractStringBuilder<T, TB> : MFieldAbstractBuilder<T, TB>, IMStringAbstractBuilder<T, TB>, IMStringAbstractStringBuilder
     {
         /// <summary>
         /// Gets the initial <c>DefaultValue</c> value for this

@@ -4,8 +4,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using NLog;
 using EvteNex.ClientInterface.Client.Content.Xml;
-using EvteNex.ClientInterface.Client.Event;
-using EvteNex.ClientInterface.Client.Protocol;
 using EvteNex.ClientInterface.Client.Session;
 
 namespace EvteNex.ClientInterface.Client.Content.Metadata.Record

@@ -1,0 +1,12 @@
+using System;
+
+namespace EvteNex.ClientInterface.Client.Topics
+{
+    /// <summary>
+    /// The schema of a universal topic, such as a JSON or STRING topic, which carries nothing beyond the topic type.
+    /// </summary>
+    [Obsolete("The use of Topic details is being phased out in favor of Topic specification. This will be removed in a future release.")]
+    public interface IUniversalTopicDetailsSchema : ITopicDetailsSchema
+    {
+    }
+}
