@@ -3,19 +3,16 @@ using EvteNex.ClientInterface.Client.Session;
 using EvteNex.DiffusionCore;
 using EvteNex.DiffusionCore.Buffering;
 using Xunit;
-#if LATER
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using EvteNex.DiffusionCore.BufferUnpacker;
 using EvteNex.DiffusionCore.Connection.Connectors;
-#endif
 
 namespace EvteNex.Client.Tests
 {
     public class BuffersTests
     {
-#if LATER
         /// <summary>
         /// Records the messages the unpacker hands to <see cref="IClientConnection.HandleBufferMessage"/>.
         /// </summary>
@@ -62,7 +59,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(new byte[] { 5, 6 }, recorder.Messages[2]);
             Assert.Equal(3, recorder.Messages.Count);
         }
-#endif
 
         [Fact]
         public void FlippedBytesReadBackAsBigEndianIntegers()

@@ -4,9 +4,7 @@ using EvteNex.ClientInterface.Client.Content.Metadata.Record;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.TopicDetails.Details;
 using Xunit;
-#if LATER
 using EvteNex.ClientInterface.Client.Content;
-#endif
 
 namespace EvteNex.Client.Tests
 {
@@ -106,7 +104,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(TopicType.JSON, builder.SetTopicType(TopicType.JSON).Build().Type);
         }
 
-#if LATER
         private readonly ContentFactory contents = new ContentFactory();
 
         [Fact]
@@ -148,6 +145,5 @@ namespace EvteNex.Client.Tests
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("Currency", "a", "b"));
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("None", "a"));
         }
-#endif
     }
 }

@@ -1,14 +1,12 @@
 using System;
 using EvteNex.ClientInterface.Messaging;
 using Xunit;
-#if LATER
 using System.Collections.Generic;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Core.Connection.Connectors;
 using EvteNex.ClientInterface.Messaging.Control;
 using EvteNex.DiffusionCore.Buffering;
-#endif
 
 namespace EvteNex.Client.Tests
 {
@@ -43,7 +41,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(MessageType.TOPIC_VALUE, MessageTypeConverter.FromByte(first));
         }
 
-#if LATER
         [Fact]
         public void ParserRefusesATypeItDoesNotReceive()
         {
@@ -73,6 +70,5 @@ namespace EvteNex.Client.Tests
             Assert.Throws<NoSuchConversationException>(() => conversations.Respond(cid, "third"));
             Assert.Equal(1L, cid.Id);
         }
-#endif
     }
 }
