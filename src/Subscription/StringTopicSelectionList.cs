@@ -2,7 +2,6 @@ namespace EvteNex.ClientInterface.Subscription
 {
   using System.Collections.Generic;
   using System.Linq;
-  using Diffusion.Common;
 
   /// <summary>
   /// <para>Represents a list of mappings from topic name to <see cref="StringTopicSelection"/>.</para>

@@ -2,7 +2,6 @@ namespace EvteNex.ClientInterface.Subscription
 {
 	using System;
   using Client.Topics;
-  using Diffusion.Common;
   using Client.Features.Control.Topics;
 
   /// <summary>

@@ -41,7 +41,7 @@ namespace EvteNex.ClientInterface.Subscription
     public override int GetHashCode()
     {
       // Both strings feed the hash so that requests equal under Equals produce the same hash.
-      return Diffusion.Common.HashCode.Combine(
+      return HashCode.Combine(
         SelectorExpression.GetHashCode(),
         SessionFilter.GetHashCode());
     }

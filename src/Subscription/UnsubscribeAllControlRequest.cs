@@ -1,7 +1,5 @@
-using EvteNex.ClientInterface.Control;
 using EvteNex.ClientInterface.Data.JSON;
 using EvteNex.ClientInterface.Session;
-using EvteNex.ClientInterface.Topic;
 
 namespace EvteNex.ClientInterface.Subscription
 {

@@ -12,8 +12,6 @@ using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Topics.Details;
 using EvteNex.ClientInterface.Client.Utils;
 using EvteNex.ClientInterface.Data;
-using EvteNex.ClientInterface.Data.Stream;
-using EvteNex.ClientInterface.Message.Notification.Update;
 using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.ClientInterface.Subscription;
@@ -260,7 +258,7 @@ namespace EvteNex.ClientInterface.Topics
         }
 
         /// <inheritdoc/>
-        public void RemoveStream(IStream stream)
+        public void RemoveStream(Client.Callbacks.IStream stream)
         {
             if (stream == null)
             {

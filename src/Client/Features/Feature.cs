@@ -1,4 +1,3 @@
-using EvteNex.ClientInterface.Client.Events;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.V4StackClient.Session;
 using System;

@@ -10,7 +10,7 @@ namespace EvteNex.ClientInterface.Client.Features
     /// they require, rather the implement the interface directly.
     /// </summary>
     /// <seealso cref="IFetchStream"/>
-    [Obsolete("Prefer the use of " + nameof(Client.Features.Control.Topics.ITopics) + ".FetchRequest instead.")]
+    [Obsolete("Prefer the use of " + nameof(Client.Features.ITopics) + ".FetchRequest instead.")]
     public class FetchStreamDefault : StreamDefault, IFetchStream
     {
         // ReSharper disable once InconsistentNaming

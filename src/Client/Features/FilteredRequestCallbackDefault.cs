@@ -1,4 +1,5 @@
 using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Session;
 using System;
 namespace EvteNex.ClientInterface.Client.Features

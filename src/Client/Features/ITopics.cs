@@ -67,8 +67,8 @@ namespace EvteNex.ClientInterface.Client.Features
         /// <summary>
         /// Remove an <see cref="IValueStream{TValue}"/>.
         /// </summary>
-        /// <param name="stream">the <see cref="IStream"/> to remove.</param>
-        void RemoveStream(IStream stream);
+        /// <param name="stream">the <see cref="Callbacks.IStream"/> to remove.</param>
+        void RemoveStream(Callbacks.IStream stream);
 
         /// <summary>
         /// Subscribe to the <seealso cref="ITopicSelector"/>.

@@ -11,8 +11,8 @@ namespace EvteNex.ClientInterface.Client.Features
     /// </summary>
     /// <seealso cref="ITopicDetailsCallback"/>
     [System.Obsolete("The use of " + nameof(ITopicDetails) + " to describe topics is being phased out. Use "+ 
-                     nameof(Types.ITopicSpecification)+" instead. The latter is supplied on subscription with " + 
-                     nameof(IValueStream) + " and may also be obtained using the " + 
+                     nameof(Client.Topics.Details.ITopicSpecification)+" instead. The latter is supplied on subscription with " + 
+                     nameof(Topics.IValueStream<object>) + " and may also be obtained using the " + 
                      nameof(Client.Features.Control.Topics.ITopicNotifications) + " feature. This method will be removed in a future release.")]
     public class TopicDetailsCallbackDefault : CallbackDefault, ITopicDetailsCallback
     {

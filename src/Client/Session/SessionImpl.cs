@@ -20,7 +20,6 @@ using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.ClientInterface.Session.Locks;
 using EvteNex.ClientInterface.TopicSelectors;
 using EvteNex.ClientInterface.V4StackClient.Session;
-using EvteNex.DiffusionCore.Client.Features.Control.Topics.Notifications;
 
 namespace EvteNex.ClientInterface.Client.Session
 {
@@ -67,7 +66,7 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <summary>
         /// The Messaging feature.
         /// </summary>
-        private readonly Messaging messaging;
+        private readonly EvteNex.ClientInterface.Client.Features.Impl.Messaging messaging;
 
         /// <summary>
         /// The Messaging feature.
@@ -211,7 +210,7 @@ namespace EvteNex.ClientInterface.Client.Session
 
             // Messaging is created eagerly, unlike the other features; the lazy wrapper below only
             // returns this existing instance.
-            messaging = new Messaging(
+            messaging = new EvteNex.ClientInterface.Client.Features.Impl.Messaging(
                     this,
                     InternalSession,
                     dataTypes,
@@ -266,8 +265,8 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <returns>A task to return a <see cref="ISessionLock"/> representing the acquisition attempt.</returns>
         public Task<ISessionLock> LockAsync(string lockName)
         {
-            // The overloads without a scope use the unordered session lock scope.
-            return LockAsync(lockName, SessionLockScope.UNORDERED_SESSION_LOCK_SCOPE, CancellationToken.None);
+            // The overloads without a scope use the session-loss lock scope.
+            return LockAsync(lockName, SessionLockScope.UNLOCK_ON_SESSION_LOSS, CancellationToken.None);
         }
 
         /// <summary>
@@ -278,7 +277,7 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <returns>A task to return a <see cref="ISessionLock"/> representing the acquisition attempt.</returns>
         public Task<ISessionLock> LockAsync(string lockName, CancellationToken cancellationToken)
         {
-            return LockAsync(lockName, SessionLockScope.UNORDERED_SESSION_LOCK_SCOPE, cancellationToken);
+            return LockAsync(lockName, SessionLockScope.UNLOCK_ON_SESSION_LOSS, cancellationToken);
         }
 
         /// <summary>

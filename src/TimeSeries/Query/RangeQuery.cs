@@ -1,5 +1,4 @@
 using EvteNex.ClientInterface.Client.Features.TimeSeries;
-using EvteNex.ClientInterface.Model;
 using EvteNex.ClientInterface.Services;
 using System;
 using System.Threading;

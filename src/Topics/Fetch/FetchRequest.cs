@@ -86,7 +86,7 @@ namespace EvteNex.ClientInterface.Topics.Fetch
 
         private static TimeSeriesEventDataType<IBytes> GetTimeSeriesDataType()
         {
-            var bytesDataType = BytesDataType.INSTANCE as IDataType<IBytes>;
+            var bytesDataType = IBytesDataType.Instance as IDataType<IBytes>;
             return new TimeSeriesEventDataType<IBytes>("event data type", bytesDataType);
         }
 

@@ -106,7 +106,7 @@ namespace EvteNex.ClientInterface.Topics.Notifications
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          expression: parser.Expression);
+          topicSelector: parser.Expression);
 
       return deselectionService.SendRequestAsync<object>(
           data, cancellationToken);
@@ -132,7 +132,7 @@ namespace EvteNex.ClientInterface.Topics.Notifications
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          expression: selector);
+          topicSelector: selector);
 
       return deselectionService.SendRequestAsync<object>(
           data, cancellationToken);
@@ -158,7 +158,7 @@ namespace EvteNex.ClientInterface.Topics.Notifications
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          expression: parser.Expression);
+          topicSelector: parser.Expression);
 
       return selectionService.SendRequestAsync<object>(
           data, cancellationToken);
@@ -184,7 +184,7 @@ namespace EvteNex.ClientInterface.Topics.Notifications
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          expression: selector);
+          topicSelector: selector);
 
       return selectionService.SendRequestAsync<object>(
           data, cancellationToken);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Topics;
-using EvteNex.ClientInterface.Session.Request;
 using EvteNex.ClientInterface.Topics.Update;
 using EvteNex.ClientInterface.Data;
 using EvteNex.DiffusionCore.Serialization;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using EvteNex.ClientInterface.Client.Exception;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Session;

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Features.Impl;
 using EvteNex.ClientInterface.Client.Internal.Services;
 using EvteNex.ClientInterface.Client.Internal.Streams;
@@ -277,7 +278,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
     }
 
     /// <inheritdoc/>
-    public IStream SetRequestStream<TRequest,TResponse>(string path, IRequestStream<TRequest,TResponse> requestStream)
+    public Callbacks.IStream SetRequestStream<TRequest,TResponse>(string path, IRequestStream<TRequest,TResponse> requestStream)
     {
       if (path == null)
       {
@@ -295,7 +296,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
     }
 
     /// <inheritdoc/>
-    public IStream RemoveRequestStream(string path)
+    public Callbacks.IStream RemoveRequestStream(string path)
     {
       if (path == null)
       {
@@ -319,7 +320,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
     private readonly IRequestStream<TRequest,TResponse> requestStream;
 
     /// <inheritdoc />
-    public IStream Stream
+    public Callbacks.IStream Stream
     {
       get { return requestStream; }
     }

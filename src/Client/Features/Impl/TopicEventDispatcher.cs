@@ -20,7 +20,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             OnEvent(topicPath, s => { s.OnTopicUpdate(topicPath, content, context); });
         }
 
-        public void OnSubscription(string topicPath, Topics.ITopicDetails details)
+        public void OnSubscription(string topicPath, Client.Topics.ITopicDetails details)
         {
             OnEvent(topicPath, s => { s.OnSubscription(topicPath, details); });
         }

@@ -6,7 +6,6 @@ using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.Client.Utils;
-using EvteNex.ClientInterface.Client.Validation;
 using EvteNex.ClientInterface.Codecs;
 using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.ClientInterface.V4StackClient.Session;

@@ -1,5 +1,4 @@
 using System;
-using EvteNex.ClientInterface.Client.Unsupported;
 using EvteNex.ClientInterface.Services;
 
 namespace EvteNex.ClientInterface.Client.Features.Metrics

@@ -17,7 +17,7 @@ namespace EvteNex.ClientInterface.Client.Features.Topics
     ///     waiting for contect from the server will result in a deadlock, so don't do that sort
     ///     of thing in Session Thread callbacks.
     /// </remarks>
-    public interface ISubscriberStream : IStream
+    public interface ISubscriberStream : Callbacks.IStream
     {
         /// <summary>
         ///     Callback to indicate to a subscriber that it has subscribed to a topic matching a provided

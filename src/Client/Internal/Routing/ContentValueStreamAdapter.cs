@@ -59,7 +59,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
                 new ContentImpl(newValue.ToByteArray()));
         }
 
-        public bool IsProxyFor(IStream stream)
+        public bool IsProxyFor(Callbacks.IStream stream)
         {
             // The comparison is with the wrapped content stream, not with this adapter. A lookup
             // by the caller's original stream therefore finds this proxy.

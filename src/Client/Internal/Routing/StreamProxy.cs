@@ -4,11 +4,9 @@ using NLog;
 
 using EvteNex.ClientInterface.Client;
 using EvteNex.ClientInterface.Client.Callbacks;
-using EvteNex.ClientInterface.Client.Data;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.TimeSeries;
 using EvteNex.ClientInterface.Client.Features.Topics;
-using EvteNex.ClientInterface.Client.Protocol;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Topics.Details;
@@ -32,7 +30,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
         /// <summary>
         /// The underlying stream.
         /// </summary>
-        public abstract IStream TargetStream { get; }
+        public abstract Callbacks.IStream TargetStream { get; }
 
         /// <summary>
         /// Indicates whether the stream is closed.
@@ -52,7 +50,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
 
             // Read once so that the stream that is called and the stream named in the log are the
             // same object.
-            IStream stream = TargetStream;
+            Callbacks.IStream stream = TargetStream;
             try
             {
                 // An exception from the user stream is logged and swallowed so that one failing

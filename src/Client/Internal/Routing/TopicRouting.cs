@@ -368,7 +368,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
 		/// selector. OnClose runs at most once per call and only if something was removed; its
 		/// non-fatal exceptions are logged, not propagated.
 		/// </summary>
-		public void RemoveStream(IStream stream)
+		public void RemoveStream(Callbacks.IStream stream)
 		{
 			if (isClosed)
 			{

@@ -24,7 +24,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing {
 			}
 		}
 
-		public override IStream TargetStream {
+		public override Callbacks.IStream TargetStream {
 			get {
 				return stream;
 			}

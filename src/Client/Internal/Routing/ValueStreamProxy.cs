@@ -60,7 +60,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
 		private readonly IValueStream<TValue> stream;
 
 		/// <inheritdoc/>
-		public override IStream TargetStream => this.stream;
+		public override Callbacks.IStream TargetStream => this.stream;
 
 		/// <summary>
 		/// Gets the value stream.

@@ -12,7 +12,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
     {
 
 
-        public static ErrorReason ExceptionToErrorReason(Exception reason)
+        public static ErrorReason ExceptionToErrorReason(this Exception reason)
         {
             // Arm order matters when an exception matches more than one type; anything
             // unrecognized becomes COMMUNICATION_FAILURE.

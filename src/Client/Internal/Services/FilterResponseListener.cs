@@ -7,6 +7,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
     using EvteNex.ClientInterface.Conversation;
     using EvteNex.ClientInterface.Extensions;
     using EvteNex.ClientInterface.Client.Features;
+    using EvteNex.ClientInterface.Client.Features.Control.Topics;
     using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
     using EvteNex.ClientInterface.Data;
     using EvteNex.ClientInterface.Services;

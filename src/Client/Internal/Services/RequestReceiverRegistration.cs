@@ -1,6 +1,7 @@
 using NLog;
 using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Features;
+using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
 using EvteNex.ClientInterface.ControlCommon.Registration;

@@ -3,12 +3,10 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Data;
-using EvteNex.ClientInterface.Session.Request;
 using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Utils;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
-using EvteNex.DiffusionCore.Session;
 
 namespace EvteNex.ClientInterface.Topics.Update.Streams
 {

@@ -3,7 +3,6 @@ using System.IO;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
-using EvteNex.ClientInterface.Session.Request;
 
 namespace EvteNex.ClientInterface.Topics.Update.Streams
 {

@@ -8,7 +8,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
     /// This interface defines the event stream that receives session events associated with
     /// session event listeners.
     /// </summary>
-    public interface ISessionEventStream : IStream
+    public interface ISessionEventStream : Callbacks.IStream
     {
         /// <summary>
         /// The server has generated a session event in response to a client session

@@ -7,7 +7,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
     /// </summary>
     /// <typeparam name="TRequest">The expected request type.</typeparam>
     /// <typeparam name="TResponse">The expected response type.</typeparam>
-    public interface IRequestHandler<TRequest, TResponse> : IStream
+    public interface IRequestHandler<TRequest, TResponse> : Callbacks.IStream
     {
         /// <summary>
         /// Receives a request.
