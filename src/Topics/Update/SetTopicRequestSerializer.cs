@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Topics.Update;
