@@ -29,9 +29,9 @@ namespace EvteNex.ClientInterface.Conversation
         /// <summary>
         ///     Passes a response to a conversation if it is present.
         /// </summary>
-        /// <param name="cid">The conversation id.</param>
+        /// <param name="conversationId">The conversation id.</param>
         /// <param name="response">The response.</param>
-        void RespondIfPresent(ConversationId cid, object response);
+        void RespondIfPresent(ConversationId conversationId, object response);
 
         /// <summary>
         ///     Discards a conversation.

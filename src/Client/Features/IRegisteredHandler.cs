@@ -1,16 +1,11 @@
-using System.Threading.Tasks;
-
 namespace EvteNex.ClientInterface.Client.Features
 {
     /// <summary>
     /// A handler that is registered with the server, passed to the handler once it becomes active.
+    /// It is closed through <see cref="Callbacks.IRegistration.CloseAsync"/>, which ends its
+    /// registration with the server.
     /// </summary>
-    public interface IRegisteredHandler
+    public interface IRegisteredHandler : Callbacks.IRegistration
     {
-        /// <summary>
-        /// Closes the handler, which ends its registration with the server.
-        /// </summary>
-        /// <returns>The task that completes when the handler has been closed.</returns>
-        Task<object> CloseAsync();
     }
 }

@@ -6,7 +6,6 @@ namespace EvteNex.ClientInterface.ControlCommon.Registration
     using global::System.Threading;
 
     using EvteNex.ClientInterface.Conversation;
-    using EvteNex.ClientInterface.Data.Security;
 
 
     /// <summary>

@@ -43,7 +43,7 @@ namespace EvteNex.ClientInterface.Topics.Update
 		}
 
 		/// <summary>Calculates the hash code for this object.</summary>
-		public override int GetHashCode() => DiffusionCore.Wrap.HashCode.Combine(Path.GetHashCode(), Patch.GetHashCode(), Constraint.GetHashCode());
+		public override int GetHashCode() => EvteNex.HashCode.Combine(Path.GetHashCode(), Patch.GetHashCode(), Constraint.GetHashCode());
 
 		/// <summary>A human-readable string representation of this object.</summary>
 		public override string ToString() => string.Format("Path=\"{0}\", Patch=\"{1}\", Constraint={2}", Path, Patch, Constraint);

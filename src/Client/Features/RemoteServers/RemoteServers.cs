@@ -149,7 +149,7 @@ namespace EvteNex.ClientInterface.Client.Features.RemoteServers
             }
 
             var result = await checkRemoteServerService
-                .SendRequestAsync<CheckRemoteServerResult>(new CheckRemoteServerRequest(name, retry), cancellationToken)
+                .SendRequestAsync<CheckRemoteServerResult>(name, cancellationToken)
                 .ConfigureAwait(false);
             
             return result;

@@ -35,7 +35,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
 			TopicType.STRING,
 			TopicType.TIME_SERIES,
 			TopicType.RECORD_V2,
-			TopicType.UNKNOWN_TOPIC_TYPE
+			TopicType.UNKNOWN
 		};
 
 		/// <summary>

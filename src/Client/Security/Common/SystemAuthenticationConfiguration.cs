@@ -14,7 +14,7 @@ namespace EvteNex.ClientInterface.Client.Security.Common
 		/// <summary>
 		/// Gets the principals.
 		/// </summary>
-		public ICollection<ISystemPrincipal> Principals { get; private set; }
+		public IReadOnlyCollection<ISystemPrincipal> Principals { get; private set; }
 
 		/// <summary>
 		/// Gets the action to take on anonymous connections.
@@ -25,17 +25,24 @@ namespace EvteNex.ClientInterface.Client.Security.Common
 		/// Gets the set of required security role names that anonymous sessions must occupy.
 		/// </summary>
 		/// <remarks>This set is empty if not configured.</remarks>
-		public HashSet<string> RolesForAnonymousSessions { get; private set; }
+		public IReadOnlyCollection<string> RolesForAnonymousSessions { get; private set; }
+
+		/// <summary>
+		/// Gets the client-proposed session properties that are trusted, each with its validation.
+		/// </summary>
+		public IReadOnlyDictionary<string, ISessionPropertyValidation> TrustedClientProposedProperties { get; private set; }
 
 		/// <summary>
 		/// The collections are stored as given, not copied, so later changes made by the caller
 		/// show through.
 		/// </summary>
-		public SystemAuthenticationConfiguration(ICollection<ISystemPrincipal> principals, AnonymousConnectionAction anonymousAction, HashSet<string> rolesForAnonymousSessions)
+		public SystemAuthenticationConfiguration(IReadOnlyCollection<ISystemPrincipal> principals, AnonymousConnectionAction anonymousAction, HashSet<string> rolesForAnonymousSessions,
+			IReadOnlyDictionary<string, ISessionPropertyValidation> trustedClientProposedProperties)
 		{
 			Principals = principals;
 			AnonymousAction = anonymousAction;
 			RolesForAnonymousSessions = rolesForAnonymousSessions;
+			TrustedClientProposedProperties = trustedClientProposedProperties;
 		}
 
 		protected bool Equals(SystemAuthenticationConfiguration other)

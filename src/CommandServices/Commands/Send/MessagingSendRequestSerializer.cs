@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using EvteNex.ClientInterface.Data;
-using EvteNex.ClientInterface.Topics.Details;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
 

@@ -8,8 +8,6 @@ using EvteNex.ClientInterface.Client.Security.Common;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Conversation.Conversation;
-using EvteNex.ClientInterface.Serialization;
-using EvteNex.ClientInterface.Serialization.Strings;
 using EvteNex.ClientInterface.Session;
 using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Utils;
@@ -1146,7 +1144,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                 // CreateResult with an empty dictionary has the same content but returns its
                 // properties without throwing.
                 if (this == NO_SUCH_SESSION) {
-                    throw new Client.Features.NoSuchSessionException(
+                    throw new EvteNex.ClientInterface.Client.Features.NoSuchSessionException(
                         "The client session does not exist.");
                 }
 

@@ -1,18 +1,18 @@
 using System.Collections.Generic;
 using System.IO;
 using EvteNex.ClientInterface.Client.Features.Control.Clients;
-using EvteNex.DiffusionCore.Serialisation;
-using EvteNex.DiffusionCore.Serialisation.Encoding;
+using EvteNex.DiffusionCore.Serialization;
+using EvteNex.DiffusionCore.Serialization.Encoding;
 
 namespace EvteNex.ClientInterface.Client.Security.Common
 {
 	/// <summary>
-	/// A <see cref="ISerialiser{ISystemPrincipal}"/> implementation for <see cref="ISystemPrincipal"/>s.
+	/// A <see cref="ISerializer{ISystemPrincipal}"/> implementation for <see cref="ISystemPrincipal"/>s.
 	/// </summary>
-	internal class SystemPrincipalSerialiser : AbstractSerialiser<ISystemPrincipal>
+	internal class SystemPrincipalSerializer : AbstractSerializer<ISystemPrincipal>
 	{
 		/// <summary>
-		/// See <see cref="ISerialiser{T}.Write(Stream, T)"/>.
+		/// See <see cref="ISerializer{T}.Write(Stream, T)"/>.
 		/// </summary>
 		/// <exception cref="System.ArgumentNullException">If any argument is <c>null</c>.</exception>
 		/// <exception cref="System.ArgumentException">If <paramref name="value"/> has invalid elements.</exception>
@@ -33,7 +33,7 @@ namespace EvteNex.ClientInterface.Client.Security.Common
 		}
 
 		/// <summary>
-		/// See <see cref="AbstractSerialiser{T}.ReadUnchecked(Stream)"/>.
+		/// See <see cref="AbstractSerializer{T}.ReadUnchecked(Stream)"/>.
 		/// </summary>
 		protected override ISystemPrincipal ReadUnchecked(Stream input)
 		{
