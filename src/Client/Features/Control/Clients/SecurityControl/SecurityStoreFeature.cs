@@ -4,7 +4,7 @@ using System.Text;
 using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
-using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
+using EvteNex.ClientInterface.Security;
 using EvteNex.ClientInterface.V4StackClient.Session;
 
 namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityControl
@@ -80,7 +80,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityContro
                         // The server can accept the request yet reject commands in it. Any
                         // returned error report means the script was rejected, and none means
                         // success.
-                        var errors = response.GetErrors();
+                        var errors = response.Errors;
                         if (errors.Count == 0)
                         {
                             callback.OnSuccess(context);
@@ -204,7 +204,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityContro
                 callback.OnSuccess();
             }
 
-            public void OnRejected(IUpdateStoreCallback callback, ICollection<IErrorReport> errors)
+            public void OnRejected(IUpdateStoreCallback callback, IReadOnlyCollection<IErrorReport> errors)
             {
                 callback.OnRejected(errors);
             }

@@ -4,26 +4,26 @@ using EvteNex.ClientInterface.Client.Features.Control.Clients;
 using EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityControl;
 using EvteNex.ClientInterface.Client.Internal.Services;
 using EvteNex.ClientInterface.Client.Session;
-using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
+using EvteNex.ClientInterface.Security;
 using EvteNex.ClientInterface.Services;
 using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.ClientInterface.V4StackClient.Session;
 
-namespace EvteNex.ClientInterface.Client.Features.Impl
+namespace EvteNex.ClientInterface.Authentication
 {
-    internal class SystemAuthenticationControl : SecurityStoreFeature, ISystemAuthenticationControl
+    internal class SystemAuthenticationControlFeature : SecurityStoreFeature, ISystemAuthenticationControl
     {
         /// <summary>
         /// The plain-callback adapters hold no state, so a single static instance serves every
         /// request.
         /// </summary>
-        private static readonly IConfigurationContextCallback<IConfigurationCallback>
+        private static readonly Client.Features.Control.Clients.IConfigurationContextCallback<Client.Features.Control.Clients.IConfigurationCallback>
             configurationContextCallbackAdapter = new InternalConfigurationContextCallback();
 
         private static readonly IUpdateStoreContextCallback<IUpdateStoreCallback> updateStoreContextCallbackAdapter =
             new InternalUpdateStoreContextCallback();
 
-        public SystemAuthenticationControl(ISession session, IInternalSession internalSession)
+        public SystemAuthenticationControlFeature(ISession session, IInternalSession internalSession)
             : base(session, internalSession)
         {
         }
@@ -34,7 +34,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             get { return InternalSession.ServiceLocator.ObtainService(StandardServices.UPDATE_SYSTEM_AUTHENTICATION); }
         }
 
-        public void GetSystemAuthentication(IConfigurationCallback callback)
+        public void GetSystemAuthentication(Client.Features.Control.Clients.IConfigurationCallback callback)
         {
             if (callback == null)
             {
@@ -44,7 +44,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             GetSystemAuthentication(callback, configurationContextCallbackAdapter);
         }
 
-        public void GetSystemAuthentication<TC>(TC context, IConfigurationContextCallback<TC> callback)
+        public void GetSystemAuthentication<TC>(TC context, Client.Features.Control.Clients.IConfigurationContextCallback<TC> callback)
         {
             if (callback == null)
             {
@@ -104,13 +104,13 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
                     request: new
                         SecurityCommandScript(commandScript),
                     callback: new ReferenceCallback<SecurityCommandScriptResult>(
-                        onSuccess: (rc,
+                        onResponse: (rc,
                             response) =>
                         {
                             // A reply is not enough on its own. Any validation error turns it into
                             // a rejection carrying every error, and an empty list means the script
                             // was applied.
-                            var validationErrors = response.GetErrors();
+                            var validationErrors = response.Errors;
                             if (validationErrors.Count == 0)
                             {
                                 callback.OnSuccess(context);
@@ -146,7 +146,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             }
 
             public ISystemAuthenticationControlScriptBuilder AddPrincipal(string name, string password,
-                System.Collections.Generic.List<string> roles)
+                System.Collections.Generic.IEnumerable<string> roles)
             {
                 if (name == null)
                 {
@@ -164,12 +164,13 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
                 // With roles ["a","b"], the command is: add principal, the quoted name, the quoted
                 // password, a space, then the role list. With no roles, the trailing space is left
                 // out.
+                var roleList = new System.Collections.Generic.List<string>(roles);
                 return With("add principal " +
                             QuoteAndEscape(name) + Space +
                             QuoteAndEscape(password) +
-                            (roles.Count == 0
+                            (roleList.Count == 0
                                 ? string.Empty
-                                : Space + RolesToString(new System.Collections.Generic.List<string>(roles))));
+                                : Space + RolesToString(roleList)));
             }
 
             public ISystemAuthenticationControlScriptBuilder SetPassword(string principal, string password)
@@ -205,7 +206,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             }
 
             public ISystemAuthenticationControlScriptBuilder AssignRoles(string principal,
-                System.Collections.Generic.List<string> roles)
+                System.Collections.Generic.IEnumerable<string> roles)
             {
                 if (principal == null)
                 {
@@ -235,7 +236,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             }
 
             public ISystemAuthenticationControlScriptBuilder AllowAnonymousConnections(
-                System.Collections.Generic.List<string> roles)
+                System.Collections.Generic.IEnumerable<string> roles)
             {
                 if (roles == null)
                 {
@@ -257,6 +258,11 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             }
 
             public string Script()
+            {
+                return theCommands;
+            }
+
+            public string ToScript()
             {
                 return theCommands;
             }
@@ -291,16 +297,16 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
         /// Adapts the plain callback, which is used as the context, to the context form.
         /// </summary>
         private class InternalConfigurationContextCallback :
-            IConfigurationContextCallback<IConfigurationCallback>
+            Client.Features.Control.Clients.IConfigurationContextCallback<Client.Features.Control.Clients.IConfigurationCallback>
         {
             public void OnReply(
-                IConfigurationCallback context,
+                Client.Features.Control.Clients.IConfigurationCallback context,
                 ISystemAuthenticationConfiguration systemAuthenticationConfiguration)
             {
                 context.OnReply(systemAuthenticationConfiguration);
             }
 
-            public void OnError(IConfigurationCallback context, ErrorReason errorReason)
+            public void OnError(Client.Features.Control.Clients.IConfigurationCallback context, ErrorReason errorReason)
             {
                 context.OnError(errorReason);
             }
@@ -318,7 +324,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             }
 
             public void OnRejected(IUpdateStoreCallback context,
-                System.Collections.Generic.ICollection<EvteNex.ClientInterface.Client.Types.IErrorReport>
+                System.Collections.Generic.IReadOnlyCollection<EvteNex.ClientInterface.Client.Types.IErrorReport>
                     errors)
             {
                 context.OnRejected(errors);

@@ -1,18 +1,19 @@
 using System;
 using System.Collections.Generic;
 using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityControl;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
 using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.ClientInterface.V4StackClient.Session;
 
-namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityControl
+namespace EvteNex.ClientInterface.Security
 {
     /// <summary>
     /// Implementation based on request-response services.
     /// </summary>
-    internal class SecurityControl : SecurityStoreFeature, ISecurityControl
+    internal class SecurityControlFeature : SecurityStoreFeature, ISecurityControl
     {
         /// <summary>
         /// The adapter holds no state, so one shared instance serves every plain-callback call; the
@@ -27,7 +28,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityContro
         /// </summary>
         /// <param name="session">the session</param>
         /// <param name="internalSession">the internal session</param>
-        public SecurityControl(ISession session, IInternalSession internalSession) : base(session, internalSession)
+        public SecurityControlFeature(ISession session, IInternalSession internalSession) : base(session, internalSession)
         {
         }
 
@@ -69,7 +70,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients.SecurityContro
                     new Services.ReferenceCallback<ISecurityConfiguration>(
                         (rc, response) => callback.OnReply(context, response),
                         (rc, error) => callback.OnError(
-                            context, Internal.Services.ErrorReasonUtilities.ExceptionToErrorReason(error))));
+                            context, Client.Internal.Services.ErrorReasonUtilities.ExceptionToErrorReason(error))));
         }
 
         /// <inheritdoc />
