@@ -7,7 +7,6 @@ using EvteNex.ClientInterface.Client.Features.SessionTrees;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Topics.Details;
 using Xunit;
-#if LATER
 using System.Text;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.RemoteServers;
@@ -18,7 +17,6 @@ using EvteNex.ClientInterface.TopicSelectors;
 using EvteNex.ClientInterface.Topics.Update;
 using EvteNex.ClientInterface.Utils.Cache;
 using EvteNex.DiffusionCore.Client.Types;
-#endif
 
 namespace EvteNex.Client.Tests
 {
@@ -72,7 +70,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(after, parameters.After);
         }
 
-#if LATER
         private static ITopicSelectors NewTopicSelectors()
         {
             return new TopicSelectors(new TopicSelectorParser(new SimpleCache<string, IInternalTopicSelector>()));
@@ -262,6 +259,5 @@ namespace EvteNex.Client.Tests
             Assert.Throws<ArgumentNullException>(() => builder.Create(null, "ws://host:8080"));
             Assert.Throws<TopicSelectorFormatException>(() => builder.MissingTopicNotificationFilter("*a/["));
         }
-#endif
     }
 }

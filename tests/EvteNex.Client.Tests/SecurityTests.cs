@@ -1,5 +1,4 @@
 // The security features are built once Services/Definition/StandardServices.cs is.
-#if LATER
 using System;
 using System.Reflection;
 using EvteNex.ClientInterface.Authentication;
@@ -62,4 +61,3 @@ namespace EvteNex.Client.Tests
         }
     }
 }
-#endif

@@ -91,7 +91,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(new List<string> { "a", "b" }, serializer.Read(stream).Paths);
         }
 
-#if LATER
         [Fact]
         public void CommandSerializersGiveEmptyBodiesAndOneByteBooleans()
         {
@@ -107,6 +106,5 @@ namespace EvteNex.Client.Tests
             Assert.Null(serializers.SerializerFor(typeof(object)).Read(stream));
             Assert.True(serializers.SerializerFor<bool>().Read(stream));
         }
-#endif
     }
 }
