@@ -1,4 +1,5 @@
 using System.IO;
+using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.Data.Binary;
 using EvteNex.ClientInterface.Data.Record;
@@ -8,11 +9,11 @@ using Xunit;
 namespace EvteNex.Client.Tests
 {
     /// <summary>
-    /// The data types, through the registry that Diffusion.DataTypes creates.
+    /// The data types, through Diffusion.DataTypes.
     /// </summary>
     public class DataTypesTests
     {
-        private readonly IDataTypes dataTypes = new DataTypes();
+        private readonly IDataTypes dataTypes = Diffusion.DataTypes;
 
         [Fact]
         public void ValuesGoToBytesAndBack()

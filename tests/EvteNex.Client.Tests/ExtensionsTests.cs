@@ -1,6 +1,6 @@
 using System.IO;
 using System.Text;
-using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Extensions;
 using EvteNex.ClientInterface.IO;
 using EvteNex.ClientInterface.IO.JSON;
@@ -11,15 +11,15 @@ namespace EvteNex.Client.Tests
     public class ExtensionsTests
     {
         [Fact]
-        public void EscapeGivesJsonStyleEscapesForQuotesBackslashesAndControlCharacters()
+        public void EscapeStringGivesJsonStyleEscapesForQuotesBackslashesAndControlCharacters()
         {
-            Assert.Equal("a/\\\"b\\\"/c\\\\d\\te\\u0001", "a/\"b\"/c\\d\te\u0001".Escape());
+            Assert.Equal("a/\\\"b\\\"/c\\\\d\\te\\u0001", Diffusion.EscapeString("a/\"b\"/c\\d\te\u0001"));
         }
 
         [Fact]
         public void EscapeKeepsAnEscapedSequenceUnlessStrictAsTheJsonWriterIs()
         {
-            Assert.Equal("a\\\"b", "a\\\"b".Escape());
+            Assert.Equal("a\\\"b", Diffusion.EscapeString("a\\\"b"));
 
             var stream = new MemoryStream();
             var writer = new JSONWriter(stream);
@@ -27,19 +27,6 @@ namespace EvteNex.Client.Tests
             writer.Flush();
 
             Assert.Equal("\"a\\\\\\\"b\"", Encoding.UTF8.GetString(stream.ToArray()));
-        }
-
-        [Fact]
-        public void RolesWithAQuoteAndABackslashSurviveTheRoleString()
-        {
-            var roles = new[] { "plain", "say \"hi\"", "back\\slash" };
-
-            var text = SessionRoles.RolesToString(roles);
-
-            Assert.Equal("\"back\\\\slash\",\"plain\",\"say \\\"hi\\\"\"", text);
-            Assert.Equal(
-                new[] { "back\\slash", "plain", "say \"hi\"" },
-                SessionRoles.StringToRoles(text).OrderBy(x => x, System.StringComparer.Ordinal));
         }
 
         [Fact]

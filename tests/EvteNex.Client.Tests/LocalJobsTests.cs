@@ -1,34 +1,29 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EvteNex.ClientInterface.Client.Features.Control.Clients;
-using EvteNex.ClientInterface.Client.Features.Metrics;
-using EvteNex.ClientInterface.Client.Features.SessionTrees;
-using EvteNex.ClientInterface.Client.Topics;
-using EvteNex.ClientInterface.Client.Topics.Details;
-using Xunit;
 using System.Text;
+using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Client.Features;
+using EvteNex.ClientInterface.Client.Features.Control.Clients;
 using EvteNex.ClientInterface.Client.Features.RemoteServers;
-using EvteNex.ClientInterface.Client.Session;
-using EvteNex.ClientInterface.Data;
+using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Session;
-using EvteNex.ClientInterface.TopicSelectors;
+using EvteNex.ClientInterface.Client.Topics.Details;
 using EvteNex.ClientInterface.Topics.Update;
-using EvteNex.ClientInterface.Utils.Cache;
 using EvteNex.DiffusionCore.Client.Types;
+using Xunit;
 
 namespace EvteNex.Client.Tests
 {
     /// <summary>
-    /// The local jobs of Diffusion, through the classes it creates for them.
+    /// The local jobs of Diffusion, through Diffusion.
     /// </summary>
     public class LocalJobsTests
     {
         [Fact]
         public void SpecificationKeepsItsPropertiesAndRefusesAnUnknownKey()
         {
-            var plain = new TopicSpecification(TopicType.JSON);
+            var plain = Diffusion.NewSpecification(TopicType.JSON);
 
             var spec = plain.WithProperty(TopicSpecificationProperty.PublishValuesOnly, "true");
 
@@ -41,7 +36,7 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void BranchMappingTableBuilderBuildsTheMappingsInOrder()
         {
-            var builder = new BranchMappingTableBuilder()
+            var builder = Diffusion.NewBranchMappingTableBuilder()
                 .AddBranchMapping("$Principal is 'a'", "data/a")
                 .AddBranchMapping("all", "data/other");
 
@@ -59,7 +54,7 @@ namespace EvteNex.Client.Tests
         {
             var after = new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc);
 
-            var parameters = new SessionEventParametersBuilder()
+            var parameters = Diffusion.NewSessionEventParametersBuilder()
                 .Filter("$Principal is 'a'")
                 .Properties("$Country", "$Country", "$Language")
                 .After(after)
@@ -70,15 +65,10 @@ namespace EvteNex.Client.Tests
             Assert.Equal(after, parameters.After);
         }
 
-        private static ITopicSelectors NewTopicSelectors()
-        {
-            return new TopicSelectors(new TopicSelectorParser(new SimpleCache<string, IInternalTopicSelector>()));
-        }
-
         [Fact]
         public void SelectorOfEachFormSelectsItsPaths()
         {
-            var selectors = NewTopicSelectors();
+            var selectors = Diffusion.TopicSelectors;
 
             var path = selectors.Parse(">a/b");
             Assert.True(path.Selects("a/b"));
@@ -106,16 +96,14 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void InvalidSelectorIsRefused()
         {
-            var selectors = NewTopicSelectors();
-
-            Assert.Throws<TopicSelectorFormatException>(() => selectors.Parse("*a/["));
-            Assert.Throws<TopicSelectorFormatException>(() => selectors.Parse("$a"));
+            Assert.Throws<TopicSelectorFormatException>(() => Diffusion.TopicSelectors.Parse("*a/["));
+            Assert.Throws<TopicSelectorFormatException>(() => Diffusion.TopicSelectors.Parse("$a"));
         }
 
         [Fact]
         public void CredentialsOfEachKind()
         {
-            var factory = new CredentialsFactory();
+            var factory = Diffusion.Credentials;
             var bytes = new byte[] { 1, 2 };
 
             var none = factory.NoCredentials();
@@ -136,19 +124,31 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void SessionIdRoundTripsAndAnEmptyIdIsRefused()
         {
-            var id = SessionId.FromString("0000000000000001-ffffffffffffffff");
+            var id = (IInternalSessionId)Diffusion.SessionIdFromString("0000000000000001-ffffffffffffffff");
 
             Assert.Equal("0000000000000001-ffffffffffffffff", id.ToString());
             Assert.Equal(1, id.ServerInstance);
             Assert.Equal(-1, id.Value);
-            Assert.Equal(id, SessionId.FromString(id.ToString()));
-            Assert.Throws<ArgumentException>(() => SessionId.FromString(""));
+            Assert.Equal(id, Diffusion.SessionIdFromString(id.ToString()));
+            Assert.Throws<ArgumentNullException>(() => Diffusion.SessionIdFromString(""));
+        }
+
+        [Fact]
+        public void RolesWithAQuoteAndABackslashSurviveTheRoleString()
+        {
+            var text = Diffusion.RolesToString(new[] { "plain", "say \"hi\"", "back\\slash" });
+
+            Assert.Equal("\"back\\\\slash\",\"plain\",\"say \\\"hi\\\"\"", text);
+            Assert.Equal(
+                new[] { "back\\slash", "plain", "say \"hi\"" },
+                Diffusion.StringToRoles(text).OrderBy(x => x, StringComparer.Ordinal));
+            Assert.Throws<ArgumentException>(() => Diffusion.StringToRoles("\"a"));
         }
 
         [Fact]
         public void ConstraintsCombineUnlessBlocked()
         {
-            var constraints = new ConstraintFactory(new DataTypes());
+            var constraints = Diffusion.UpdateConstraints;
 
             var both = constraints.Value("a").And(constraints.Value(UpdateConstraintOperator.GT, 5));
             var conjunction = Assert.IsType<ConjunctionConstraint>(both);
@@ -163,7 +163,7 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void SessionMetricCollectorBuilderBuildsWhatItWasGiven()
         {
-            var builder = new SessionMetricCollectorBuilder();
+            var builder = Diffusion.NewSessionMetricCollectorBuilder();
             builder.GroupByProperty("$Country").RemoveMetricsWithNoMatches(true).ExportsToPrometheus(true);
 
             var collector = builder.Create("countries", "all");
@@ -182,7 +182,7 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void TopicMetricCollectorBuilderBuildsWhatItWasGiven()
         {
-            var builder = new TopicMetricCollectorBuilder(NewTopicSelectors());
+            var builder = Diffusion.NewTopicMetricCollectorBuilder();
             builder.GroupByTopicType(true).GroupByPathPrefixParts(2).MaximumGroups(10);
 
             var collector = builder.Create("sizes", "?a//");
@@ -192,6 +192,7 @@ namespace EvteNex.Client.Tests
             Assert.False(collector.GroupsByTopicView);
             Assert.Equal(2, collector.GroupByPathPrefixParts);
             Assert.Equal(10, collector.MaximumGroups);
+            Assert.Throws<ArgumentNullException>(() => builder.Create("sizes", null));
             Assert.Throws<TopicSelectorFormatException>(() => builder.Create("sizes", "*a/["));
             builder.GroupByPathPrefixParts(-1);
             Assert.Throws<ArgumentException>(() => builder.Create("sizes", "?a//"));
@@ -200,7 +201,8 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void PrimaryInitiatorBuilderBuildsWhatItWasGiven()
         {
-            var builder = new PrimaryInitiatorBuilder().RetryDelay(2000);
+            var builder = ((IPrimaryInitiatorBuilder)Diffusion<IPrimaryInitiatorBuilder>
+                .NewRemoteServerBuilder(RemoteServerType.PRIMARY_INITIATOR)).RetryDelay(2000);
 
             var server = builder.Build(" primary ", new List<string> { "ws://host:8080" }, "connector");
 
@@ -211,14 +213,19 @@ namespace EvteNex.Client.Tests
             Assert.Equal(2000, server.RetryDelay);
             Assert.Throws<ArgumentNullException>(() => builder.Build("primary", null, "connector"));
             Assert.Throws<ArgumentException>(() => builder.Build("primary", new List<string> { "http://host" }, "connector"));
+            // The builder of another type is not the one asked for.
+            Assert.Throws<InvalidCastException>(
+                () => Diffusion<ISecondaryAcceptorBuilder>.NewRemoteServerBuilder(RemoteServerType.PRIMARY_INITIATOR));
         }
 
         [Fact]
         public void SecondaryInitiatorBuilderBuildsWhatItWasGiven()
         {
-            var credentials = new CredentialsFactory().Password("secret");
+            var credentials = Diffusion.Credentials.Password("secret");
+            var builder = (ISecondaryInitiatorBuilder)Diffusion<ISecondaryInitiatorBuilder>
+                .NewRemoteServerBuilder(RemoteServerType.SECONDARY_INITIATOR);
 
-            var server = new SecondaryInitiatorBuilder(NewTopicSelectors())
+            var server = builder
                 .Principal("control")
                 .Credentials(credentials)
                 .ConnectionOption(RemoteServerConnectionOption.CONNECTION_TIMEOUT, "9999999999")
@@ -231,12 +238,14 @@ namespace EvteNex.Client.Tests
             Assert.Equal("3600000", server.ConnectionOptions[RemoteServerConnectionOption.CONNECTION_TIMEOUT]);
             Assert.Equal("?a//", server.MissingTopicNotificationFilter);
             Assert.Equal(credentials, ((IRemoteServerDefinition)server).GetCredentials());
+            Assert.Throws<ArgumentNullException>(() => builder.Build(null, "ws://host:8080"));
         }
 
         [Fact]
         public void SecondaryAcceptorBuilderRefusesInitiatorOptions()
         {
-            var builder = new SecondaryAcceptorBuilder(NewTopicSelectors());
+            var builder = (ISecondaryAcceptorBuilder)Diffusion<ISecondaryAcceptorBuilder>
+                .NewRemoteServerBuilder(RemoteServerType.SECONDARY_ACCEPTOR);
 
             var server = builder.Build("acceptor", " primary.host ");
 
@@ -249,7 +258,7 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void DeprecatedRemoteServerBuilderBuildsASecondaryInitiator()
         {
-            var builder = new DeprecatedRemoteServerBuilder(NewTopicSelectors());
+            var builder = Diffusion.NewRemoteServerBuilder();
 
             var server = builder.Principal("control").Create(" old ", "ws://host:8080");
 

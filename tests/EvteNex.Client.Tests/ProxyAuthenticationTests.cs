@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using EvteNex.ClientInterface.Client.Session.Impl;
+using EvteNex.ClientInterface.Client.Factories;
 using Xunit;
 
 namespace EvteNex.Client.Tests
@@ -9,13 +9,13 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void BasicAnswersTheChallengeWithTheEncodedCredentials()
         {
-            var authentication = new ProxyAuthenticationFactory().Basic("a", "b");
+            var authentication = Diffusion.ProxyAuthentication.Basic("a", "b");
 
             var response = authentication.CreateHandler(null).GetResponse(new Dictionary<string, string>());
 
             Assert.Equal("Basic YTpi", response["Proxy-Authorization"]);
-            Assert.Equal(authentication, new ProxyAuthenticationFactory().Basic("a", "b"));
-            Assert.NotEqual(authentication, new ProxyAuthenticationFactory().Basic("a", "c"));
+            Assert.Equal(authentication, Diffusion.ProxyAuthentication.Basic("a", "b"));
+            Assert.NotEqual(authentication, Diffusion.ProxyAuthentication.Basic("a", "c"));
         }
     }
 }

@@ -1,9 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Features.SessionTrees;
+using EvteNex.ClientInterface.Client.Topics;
+using EvteNex.ClientInterface.Client.Topics.Details;
+using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
+using EvteNex.ClientInterface.CommandServices.Commands.Send;
+using EvteNex.ClientInterface.CommandServices.Serializers;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Conversation.Conversation;
+using EvteNex.ClientInterface.Data;
+using EvteNex.ClientInterface.Services.Definition;
+using EvteNex.ClientInterface.Subscription;
+using EvteNex.ClientInterface.Topics.Control;
 using EvteNex.DiffusionCore.Serialization;
 using EvteNex.DiffusionCore.Serialization.Encoding;
 using Xunit;
@@ -92,18 +103,53 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public void RequestsAndResponsesOfServicesReadBackThroughTheSessionsRegistry()
+        {
+            var serializers = new CommandSerializers(new DataTypes());
+            var json = Diffusion.DataTypes.JSON;
+            var body = (IInternalBytes)json.ToBytes(json.FromJSONString("{\"a\":1}"));
+            var add = new TopicAddRequest("a/b",
+                Diffusion.NewSpecification(TopicType.JSON).WithProperty(TopicSpecificationProperty.Persistent, "false"));
+            var subscribe = new TopicSelectionRequest("?a//", "");
+
+            Assert.Equal(add, RoundTrip(serializers, StandardServices.TOPIC_ADD.RequestType, add));
+            Assert.Equal(AddTopicResult.Exists,
+                RoundTrip(serializers, StandardServices.TOPIC_ADD.ResponseType, AddTopicResult.Exists));
+            Assert.Equal(subscribe, RoundTrip(serializers, StandardServices.SUBSCRIBE.RequestType, subscribe));
+            var send = (MessagingSendRequest)RoundTrip(
+                serializers, StandardServices.MESSAGING_SEND.RequestType, new MessagingSendRequest("a/b", json, body));
+            Assert.Equal("a/b", send.Path);
+            Assert.Equal("json", send.DataType.TypeName);
+            Assert.Equal(body, send.Request);
+            var response = (MessagingResponse)RoundTrip(
+                serializers, StandardServices.MESSAGING_SEND.ResponseType, new MessagingResponse(json, body));
+            Assert.Equal("json", response.DataType.TypeName);
+            Assert.Equal(body, response.Response);
+        }
+
+        private static object RoundTrip(CommandSerializers serializers, Type type, object value)
+        {
+            var serializer = serializers.SerializerFor(type);
+            var stream = new MemoryStream();
+            serializer.Write(stream, value);
+            stream.Position = 0;
+            var result = serializer.Read(stream);
+            Assert.Equal(stream.Length, stream.Position);
+            return result;
+        }
+
+        [Fact]
         public void CommandSerializersGiveEmptyBodiesAndOneByteBooleans()
         {
-            var serializers = new EvteNex.ClientInterface.CommandServices.Serializers.CommandSerializers(
-                EvteNex.ClientInterface.Client.Factories.Diffusion.DataTypes);
+            var serializers = new CommandSerializers(new DataTypes());
             var stream = new MemoryStream();
 
-            serializers.SerializerFor(typeof(object)).Write(stream, null);
+            serializers.SerializerFor(StandardServices.SUBSCRIBE.ResponseType).Write(stream, null);
             serializers.SerializerFor<bool>().Write(stream, true);
 
             Assert.Equal(new byte[] { 1 }, stream.ToArray());
             stream.Position = 0;
-            Assert.Null(serializers.SerializerFor(typeof(object)).Read(stream));
+            Assert.Null(serializers.SerializerFor(StandardServices.SUBSCRIBE.ResponseType).Read(stream));
             Assert.True(serializers.SerializerFor<bool>().Read(stream));
         }
     }
