@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Session;
+using EvteNex.StandIn.Server;
+using Xunit;
+
+namespace EvteNex.Client.Tests
+{
+    /// <summary>
+    /// Sessions opened through Diffusion.Sessions on the stand-in server.
+    /// </summary>
+    public class SessionTests : IDisposable
+    {
+        private readonly StandInServer server =
+            new StandInServer(0, 0, new Dictionary<string, string> { ["admin"] = "secret" });
+
+        public SessionTests()
+        {
+            server.Start();
+        }
+
+        public void Dispose() => server.Dispose();
+
+        private string Url => $"ws://127.0.0.1:{server.Port}";
+
+        [Fact]
+        public async Task OpenReadPropertiesAndCloseSeesEachState()
+        {
+            var states = new ConcurrentQueue<SessionState>();
+            var factory = Diffusion.Sessions.Principal("admin").Password("secret")
+                .SessionStateChangedHandler((sender, e) => states.Enqueue(e.NewState));
+
+            var session = factory.Open(Url);
+            var properties = await session.GetSessionPropertiesAsync();
+            session.Close();
+            var other = await factory.OpenAsync(Url);
+
+            Assert.Equal("admin", session.Principal);
+            Assert.Equal(session.SessionId.ToString(), properties["$SessionId"]);
+            Assert.Equal("admin", properties["$Principal"]);
+            Assert.Equal(new[] { SessionState.CONNECTED_ACTIVE, SessionState.CLOSED_BY_CLIENT, SessionState.CONNECTED_ACTIVE },
+                states.ToArray());
+            Assert.NotEqual(session.SessionId, other.SessionId);
+            other.Close();
+        }
+
+        [Fact]
+        public async Task ReconnectsAfterTheConnectionIsDroppedKeepingItsId()
+        {
+            var recovering = new SemaphoreSlim(0);
+            var reconnected = new SemaphoreSlim(0);
+            var session = Diffusion.Sessions
+                .SessionStateChangedHandler((sender, e) =>
+                {
+                    if (e.NewState.Recovering) recovering.Release();
+                    else if (e.OldState.Recovering && e.NewState.Connected) reconnected.Release();
+                })
+                .Open(Url);
+            var id = session.SessionId;
+
+            server.DropConnections();
+
+            Assert.True(await recovering.WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.True(await reconnected.WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.Equal(id, session.SessionId);
+            var properties = await session.GetSessionPropertiesAsync();
+            Assert.Equal(id.ToString(), properties["$SessionId"]);
+            session.Close();
+        }
+
+        [Fact]
+        public void OpensOverWssWithTheCertificateValidationCallback()
+        {
+            var checkedCertificates = 0;
+            var session = Diffusion.Sessions
+                .CertificateValidation((certificate, chain, errors) =>
+                {
+                    Interlocked.Increment(ref checkedCertificates);
+                    return CertificateValidationResult.ACCEPT;
+                })
+                .Open($"wss://127.0.0.1:{server.SecurePort}");
+
+            Assert.True(session.State.Connected);
+            Assert.Equal(1, checkedCertificates);
+            session.Close();
+        }
+
+        [Fact]
+        public void RefusesAWrongPasswordAndAnUnknownScheme()
+        {
+            var refused = Assert.ThrowsAny<SessionException>(() =>
+                Diffusion.Sessions.Principal("admin").Password("wrong").Open(Url));
+            var unknown = Assert.ThrowsAny<SessionException>(() => Diffusion.Sessions.Open($"http://127.0.0.1:{server.Port}"));
+
+            Assert.IsType<EvteNex.ClientInterface.Connection.AuthenticationException>(refused.InnerException);
+            Assert.IsType<ArgumentException>(unknown.InnerException);
+        }
+    }
+}
