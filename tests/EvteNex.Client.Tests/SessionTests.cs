@@ -50,6 +50,24 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public void EveryFeatureOfAnOpenSessionIsLive()
+        {
+            var session = Diffusion.Sessions.Open(Url);
+
+            var features = new object[]
+            {
+                session.Topics, session.TopicUpdate, session.TopicViews, session.Ping, session.TopicControl,
+                session.SubscriptionControl, session.AuthenticationControl, session.SystemAuthenticationControl,
+                session.Security, session.Messaging, session.Metrics, session.ClientControl, session.SecurityControl,
+                session.TimeSeries, session.TopicNotifications, session.RemoteServers, session.SessionTrees,
+            };
+
+            Assert.All(features, Assert.NotNull);
+            Assert.Same(session.Topics, session.TopicUpdate);
+            session.Close();
+        }
+
+        [Fact]
         public async Task ReconnectsAfterTheConnectionIsDroppedKeepingItsId()
         {
             var recovering = new SemaphoreSlim(0);
