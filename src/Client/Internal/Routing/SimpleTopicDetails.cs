@@ -60,7 +60,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing {
 
 			public IDictionary<String, String> Properties {
 				get {
-					return specification.Properties;
+					return System.Linq.Enumerable.ToDictionary(specification.Properties, pair => pair.Key, pair => pair.Value);
 				}
 			}
 
