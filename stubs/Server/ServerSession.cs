@@ -20,7 +20,7 @@ namespace EvteNex.StandIn.Server
     /// <summary>
     /// One session of the stand-in server.
     /// </summary>
-    internal sealed class ServerSession
+    internal sealed partial class ServerSession
     {
         private readonly StandInServer server;
         private readonly ConcurrentDictionary<long, (TaskCompletionSource<object> completion, IServiceDefinition service)> pending =

@@ -91,7 +91,23 @@ namespace EvteNex.StandIn.Server
                 .GroupBy(definition => definition.Id)
                 .ToDictionary(group => group.Key, group => group.First());
             RegisterSessionServices();
+            RegisterTopicServices();
+            RegisterMessagingServices();
+            RegisterTimeSeriesServices();
+            RegisterLockServices();
+            RegisterClientControlServices();
+            RegisterSecurityServices();
+            RegisterStoreServices();
         }
+
+        // Each feature file of the stand-in registers its handlers in one of these.
+        partial void RegisterTopicServices();
+        partial void RegisterMessagingServices();
+        partial void RegisterTimeSeriesServices();
+        partial void RegisterLockServices();
+        partial void RegisterClientControlServices();
+        partial void RegisterSecurityServices();
+        partial void RegisterStoreServices();
 
         /// <summary>
         /// Registers the handler of a service that clients send.
