@@ -66,6 +66,14 @@ namespace EvteNex.StandIn.Server
         /// <summary>The serializers of the library, by type.</summary>
         internal CommandSerializers Serializers { get; } = new CommandSerializers(Diffusion.DataTypes);
 
+        /// <summary>
+        /// When set, decides a new session's connection once its principal's password is checked,
+        /// before the session is kept: true opens it (the function may set the session's principal
+        /// and properties), false refuses it. Given the session, the credentials type code and
+        /// bytes, and the proposed properties.
+        /// </summary>
+        internal Func<ServerSession, byte, byte[], IReadOnlyDictionary<string, string>, bool> ConnectionAuthenticator { get; set; }
+
         /// <summary>The port of ws connections, once started.</summary>
         public int Port { get; private set; }
 
@@ -293,6 +301,11 @@ namespace EvteNex.StandIn.Server
                     principal,
                     reconnectionTimeout,
                     proposed);
+                if (ConnectionAuthenticator != null && !ConnectionAuthenticator(session, credentialsType, credentials, proposed))
+                {
+                    Refuse(link, ResponseCode.AUTHENTICATION_FAILED);
+                    return null;
+                }
                 sessionsByToken[session.Token] = session;
                 session.Attach(link);
                 Respond(link, ResponseCode.OK, session);

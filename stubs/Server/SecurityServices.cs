@@ -1,0 +1,162 @@
+// Stand-in server (stubs/Server): stands in for the publish/subscribe data server, which can't be had
+// here. This file stands in for its security services: the security and system authentication
+// stores (got, and updated by command scripts that are applied whole or not at all), the roles a
+// session is given when it is authenticated, the permissions those roles hold, and a session's
+// re-authentication as another principal.
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
+using EvteNex.ClientInterface.Security;
+using EvteNex.ClientInterface.Services.Definition;
+using EvteNex.DiffusionCore.Client.Types;
+
+namespace EvteNex.StandIn.Server
+{
+    public sealed partial class StandInServer
+    {
+        private readonly object securityGate = new object();
+        private SecurityStore securityStore = new SecurityStore();
+        private SystemAuthenticationStore systemAuthenticationStore = new SystemAuthenticationStore();
+
+        partial void RegisterSecurityServices()
+        {
+            ConnectionAuthenticator = (session, credentialsType, credentials, proposed) =>
+            {
+                var granted = AuthenticateAsync(
+                    session.Principal,
+                    new Credentials(CredentialsType.FromCode(credentialsType), credentials),
+                    new Dictionary<string, string>(session.Properties),
+                    proposed).GetAwaiter().GetResult();
+                if (granted == null)
+                {
+                    return false;
+                }
+                Admit(session, session.Principal, granted);
+                return true;
+            };
+            Handle(StandardServices.RE_AUTHENTICATE, (session, request, responder) =>
+            {
+                var reauthenticate = (ReauthenticateRequest)request;
+                _ = ReauthenticateAsync(session, reauthenticate.Principal, reauthenticate.Credentials,
+                    reauthenticate.ProposedSessionProperties, responder);
+            });
+            Handle(StandardServices.CHANGE_PRINCIPAL, (session, request, responder) =>
+            {
+                var change = (ChangePrincipalRequest)request;
+                _ = ReauthenticateAsync(session, change.Principal, change.Credentials,
+                    new Dictionary<string, string>(), responder);
+            });
+            Handle(StandardServices.LIST_GLOBAL_PERMISSIONS, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    return new ListGlobalPermissionsResult(securityStore.GlobalPermissions(RolesOf(session)));
+                }
+            });
+            Handle(StandardServices.LIST_PATH_PERMISSIONS, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    return new ListPathPermissionsResult(securityStore.PathPermissions(RolesOf(session), (string)request));
+                }
+            });
+            Handle(StandardServices.GET_SECURITY, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    return securityStore.ToConfiguration();
+                }
+            });
+            Handle(StandardServices.UPDATE_SECURITY, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    var changed = securityStore.Copy();
+                    var result = ScriptStatement.Run(((SecurityCommandScript)request).Script, changed.Apply);
+                    if (result.Errors.Count == 0)
+                    {
+                        securityStore = changed;
+                    }
+                    return result;
+                }
+            });
+            Handle(StandardServices.GET_SYSTEM_AUTHENTICATION, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    return systemAuthenticationStore.ToConfiguration();
+                }
+            });
+            Handle(StandardServices.UPDATE_SYSTEM_AUTHENTICATION, (session, request) =>
+            {
+                lock (securityGate)
+                {
+                    var changed = systemAuthenticationStore.Copy();
+                    var result = ScriptStatement.Run(((SecurityCommandScript)request).Script, changed.Apply);
+                    if (result.Errors.Count == 0)
+                    {
+                        systemAuthenticationStore = changed;
+                    }
+                    return result;
+                }
+            });
+            RegisterAuthenticationControlServices();
+        }
+
+        /// <summary>
+        /// Authenticates a session again as a principal, as a new connection is: on success the
+        /// session takes the principal, the proposed properties and the roles of the principal, and
+        /// the answer is true; else nothing changes and the answer is false.
+        /// </summary>
+        private async Task ReauthenticateAsync(ServerSession session, string principal, ICredentials credentials,
+            IReadOnlyDictionary<string, string> proposed, Responder responder)
+        {
+            var granted = Authenticate(principal, credentials.Type.Code, credentials.ToBytes())
+                ? await AuthenticateAsync(principal, credentials, new Dictionary<string, string>(session.Properties), proposed)
+                    .ConfigureAwait(false)
+                : null;
+            if (granted != null)
+            {
+                foreach (var property in proposed)
+                {
+                    session.Properties[property.Key] = property.Value;
+                }
+                Admit(session, principal, granted);
+            }
+            responder.Respond(granted != null);
+        }
+
+        /// <summary>
+        /// Gives an authenticated session its principal and its roles: those the security store
+        /// gives anonymous or named sessions with those the system authentication store gives the
+        /// principal. The properties an authenticator granted come last, so they can set the roles.
+        /// </summary>
+        private void Admit(ServerSession session, string principal, IReadOnlyDictionary<string, string> granted)
+        {
+            IReadOnlyCollection<string> roles;
+            lock (securityGate)
+            {
+                roles = securityStore.RolesForSessions(string.IsNullOrEmpty(principal))
+                    .Union(systemAuthenticationStore.RolesOf(principal))
+                    .ToList();
+            }
+            session.Principal = principal;
+            session.Properties[SessionProperty.PRINCIPAL] = principal;
+            session.Properties[SessionProperty.ROLES] = Diffusion.RolesToString(roles);
+            foreach (var property in granted)
+            {
+                session.Properties[property.Key] = property.Value;
+            }
+        }
+
+        private static IReadOnlyCollection<string> RolesOf(ServerSession session)
+        {
+            return session.Properties.TryGetValue(SessionProperty.ROLES, out var roles)
+                ? Diffusion.StringToRoles(roles)
+                : new string[0];
+        }
+    }
+}
