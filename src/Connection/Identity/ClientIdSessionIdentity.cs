@@ -1,4 +1,5 @@
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Session;
 using System;
 using System.Linq;
 using System.Text;

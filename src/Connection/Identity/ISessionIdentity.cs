@@ -1,4 +1,5 @@
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Session;
 
 namespace EvteNex.ClientInterface.Connection.Identity
 {

@@ -1,5 +1,6 @@
 using System;
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Session;
 
 namespace EvteNex.ClientInterface.Connection.Identity
 {
