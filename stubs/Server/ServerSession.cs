@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Messaging;
 using EvteNex.ClientInterface.Services;
@@ -175,9 +176,10 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Ends a request of the server's with the client's response body, or its error.
+        /// Ends a request of the server's with the client's response body, or its error (a
+        /// <see cref="ServiceFailure"/> when the reason is given).
         /// </summary>
-        public void Complete(ConversationId cid, Stream body, string error)
+        public void Complete(ConversationId cid, Stream body, string error, ErrorReason reason = null)
         {
             if (!pending.TryRemove(cid.Id, out var entry))
             {
@@ -185,7 +187,7 @@ namespace EvteNex.StandIn.Server
             }
             if (error != null)
             {
-                entry.completion.TrySetException(new InvalidOperationException(error));
+                entry.completion.TrySetException(reason == null ? new InvalidOperationException(error) : new ServiceFailure(reason, error));
                 return;
             }
             try

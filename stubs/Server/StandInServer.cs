@@ -389,7 +389,8 @@ namespace EvteNex.StandIn.Server
                             break;
                         case MessageType.SERVICE_ERROR:
                             var cid = new ConversationId(EncodedDataCodec.ReadInt64(body));
-                            session.Complete(cid, null, EncodedDataCodec.ReadString(body));
+                            var description = EncodedDataCodec.ReadString(body);
+                            session.Complete(cid, null, description, new ErrorReason(EncodedDataCodec.ReadInt32(body), description));
                             break;
                     }
                 }
@@ -493,7 +494,7 @@ namespace EvteNex.StandIn.Server
     /// <summary>
     /// Thrown by a handler to answer its request with an error.
     /// </summary>
-    internal sealed class ServiceFailure : Exception
+    internal sealed class ServiceFailure : InvalidOperationException
     {
         public ErrorReason Reason { get; }
 
