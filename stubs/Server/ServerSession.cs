@@ -46,6 +46,9 @@ namespace EvteNex.StandIn.Server
         /// <summary>Raised once, when the session closes.</summary>
         public event Action<ServerSession> Closing;
 
+        /// <summary>Raised when the session's connection is lost without a close (the session is kept).</summary>
+        public event Action<ServerSession> Disconnected;
+
         public ServerSession(StandInServer server, SessionId id, string token, string principal, int reconnectionTimeout,
             IReadOnlyDictionary<string, string> proposedProperties)
         {
@@ -81,17 +84,24 @@ namespace EvteNex.StandIn.Server
         /// </summary>
         public bool TryResume(WebSocketLink newLink)
         {
+            bool replaced;
             lock (gate)
             {
                 if (Closed)
                 {
                     return false;
                 }
+                replaced = link != null;
                 link?.Dispose();
                 link = newLink;
                 lossCount++;
-                return true;
             }
+            if (replaced)
+            {
+                // The old connection was lost before the server saw it end.
+                Disconnected?.Invoke(this);
+            }
+            return true;
         }
 
         /// <summary>
@@ -109,6 +119,7 @@ namespace EvteNex.StandIn.Server
                 link = null;
                 loss = lossCount;
             }
+            Disconnected?.Invoke(this);
             Task.Delay(Math.Max(0, ReconnectionTimeout)).ContinueWith(_ =>
             {
                 lock (gate)

@@ -451,7 +451,20 @@ namespace EvteNex.StandIn.Server
             sessionsByToken.TryRemove(session.Token, out _);
         }
 
-        private static IMessage AbortMessage() => EvteNex.ClientInterface.Messaging.Control.AbortNotificationMessage.INSTANCE;
+        private static IMessage AbortMessage() => new AbortFrame();
+
+        /// <summary>
+        /// The abort notification: its type byte alone. The library's AbortNotificationMessage is
+        /// not written by its own class.
+        /// </summary>
+        private sealed class AbortFrame : IMessage
+        {
+            public MessageType Type => MessageType.ABORT;
+
+            public int Size => 0;
+
+            public void Write(Stream outputStream) => outputStream.WriteByte(Type.ToByte());
+        }
     }
 
     /// <summary>

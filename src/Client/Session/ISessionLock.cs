@@ -15,7 +15,11 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <summary>
         /// Unlock on connection loss.
         /// </summary>
-        UNLOCK_ON_CONNECTION_LOSS
+        UNLOCK_ON_CONNECTION_LOSS,
+        /// <summary>
+        /// The scope the lock overloads without a scope use: unlock on session loss.
+        /// </summary>
+        UNORDERED_SESSION_LOCK_SCOPE = UNLOCK_ON_SESSION_LOSS
     }
 
     /// <summary>

@@ -265,8 +265,8 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <returns>A task to return a <see cref="ISessionLock"/> representing the acquisition attempt.</returns>
         public Task<ISessionLock> LockAsync(string lockName)
         {
-            // The overloads without a scope use the session-loss lock scope.
-            return LockAsync(lockName, SessionLockScope.UNLOCK_ON_SESSION_LOSS, CancellationToken.None);
+            // The overloads without a scope use the unordered session lock scope.
+            return LockAsync(lockName, SessionLockScope.UNORDERED_SESSION_LOCK_SCOPE, CancellationToken.None);
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace EvteNex.ClientInterface.Client.Session
         /// <returns>A task to return a <see cref="ISessionLock"/> representing the acquisition attempt.</returns>
         public Task<ISessionLock> LockAsync(string lockName, CancellationToken cancellationToken)
         {
-            return LockAsync(lockName, SessionLockScope.UNLOCK_ON_SESSION_LOSS, cancellationToken);
+            return LockAsync(lockName, SessionLockScope.UNORDERED_SESSION_LOCK_SCOPE, cancellationToken);
         }
 
         /// <summary>
