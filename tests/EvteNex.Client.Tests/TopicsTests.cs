@@ -187,7 +187,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal("{\"x\":1}", fetched.Results.Single().Value.ToJSONString());
         }
 
-#if LATER
         // Needs the session locks of the stand-in (RegisterLockServices), which fill its IsLockHeld hook.
         [Fact]
         public async Task ALockedConstraintNeedsTheLock()
@@ -201,7 +200,6 @@ namespace EvteNex.Client.Tests
             await Assert.ThrowsAsync<UnsatisfiedConstraintException>(() =>
                 publisher.TopicUpdate.SetAsync("l/string", "unlocked", Diffusion.UpdateConstraints.Locked(held)));
         }
-#endif
 
         [Fact]
         public async Task AnUpdateStreamSetsAndValidatesUntilANewerStreamEndsIt()
