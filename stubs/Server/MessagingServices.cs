@@ -93,7 +93,7 @@ namespace EvteNex.StandIn.Server
                 throw new ServiceFailure(ErrorReason.UNHANDLED_MESSAGE, $"No request handler is registered for path '{send.Path}'.");
             }
             var forward = new MessagingClientForwardSendRequest(
-                sender.Id, send.Path, send.DataType, send.Request, SenderProperties(sender, handler.PropertyKeys), handler.Cid);
+                sender.Id, send.Path, send.DataType, send.Request, SelectProperties(sender.Properties, handler.PropertyKeys), handler.Cid);
             RelayResponse(SendRequest(handler.Session, StandardServices.MESSAGING_RECEIVER_CLIENT, forward), responder);
         }
 
@@ -140,12 +140,12 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// The sender's properties that a handler asked for: by key, or all fixed ($) ones, or all
-        /// user ones.
+        /// The properties that were asked for (e.g. a sender's, for a handler): by key, or all fixed
+        /// ($) ones, or all user ones.
         /// </summary>
-        private static Dictionary<string, string> SenderProperties(ServerSession sender, List<string> keys)
+        private static Dictionary<string, string> SelectProperties(IEnumerable<KeyValuePair<string, string>> properties, List<string> keys)
         {
-            return sender.Properties
+            return properties
                 .Where(property => keys.Contains(property.Key)
                     || (property.Key.StartsWith("$") && keys.Contains(SessionProperty.ALL_FIXED_PROPERTIES))
                     || (!property.Key.StartsWith("$") && keys.Contains(SessionProperty.ALL_USER_PROPERTIES)))

@@ -9,6 +9,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Messaging;
 using EvteNex.ClientInterface.Services;
@@ -43,6 +44,9 @@ namespace EvteNex.StandIn.Server
         public int ReceivedMessages { get; set; }
 
         public bool Closed { get; private set; }
+
+        /// <summary>Why the session closed; null while it is open.</summary>
+        public CloseReason CloseReason { get; private set; }
 
         /// <summary>Raised once, when the session closes.</summary>
         public event Action<ServerSession> Closing;
@@ -130,7 +134,7 @@ namespace EvteNex.StandIn.Server
                         return;
                     }
                 }
-                Close();
+                Close(CloseReason.CONNECTION_LOST);
             });
         }
 
@@ -212,9 +216,10 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Closes the session: its connection is closed and its state released.
+        /// Closes the session: its connection is closed and its state released. Without a reason,
+        /// the server closed it.
         /// </summary>
-        public void Close()
+        public void Close(CloseReason reason = null)
         {
             WebSocketLink current;
             lock (gate)
@@ -224,6 +229,7 @@ namespace EvteNex.StandIn.Server
                     return;
                 }
                 Closed = true;
+                CloseReason = reason ?? CloseReason.SERVER_CLOSING;
                 current = link;
                 link = null;
             }

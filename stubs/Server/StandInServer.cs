@@ -20,6 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.CommandServices.Serializers;
 using EvteNex.ClientInterface.Connection;
 using EvteNex.ClientInterface.Connection.Protocol;
@@ -124,6 +125,9 @@ namespace EvteNex.StandIn.Server
         {
             Handle(service, (session, request, responder) => responder.Respond(handler(session, request)));
         }
+
+        /// <summary>Raised when a new session has opened (not when one resumes).</summary>
+        internal event Action<ServerSession> SessionOpened;
 
         /// <summary>The open sessions.</summary>
         internal IReadOnlyCollection<ServerSession> Sessions =>
@@ -297,6 +301,7 @@ namespace EvteNex.StandIn.Server
                 session.Attach(link);
                 Respond(link, ResponseCode.OK, session);
                 session.StartPings();
+                SessionOpened?.Invoke(session);
                 return session;
             }
             else
@@ -369,7 +374,7 @@ namespace EvteNex.StandIn.Server
                 if (MessageTypeConverter.FromByte(frame[0]) == MessageType.CLOSE)
                 {
                     session.Send(AbortMessage());
-                    session.Close();
+                    session.Close(CloseReason.CLOSED_BY_CLIENT);
                     return;
                 }
                 var buffer = new ByteBuffer(frame.Length, false);
