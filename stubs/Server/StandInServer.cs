@@ -98,6 +98,7 @@ namespace EvteNex.StandIn.Server
             RegisterClientControlServices();
             RegisterSecurityServices();
             RegisterStoreServices();
+            RegisterSubscriptionControlServices();
         }
 
         // Each feature file of the stand-in registers its handlers in one of these.
@@ -108,6 +109,7 @@ namespace EvteNex.StandIn.Server
         partial void RegisterClientControlServices();
         partial void RegisterSecurityServices();
         partial void RegisterStoreServices();
+        partial void RegisterSubscriptionControlServices();
 
         /// <summary>
         /// Registers the handler of a service that clients send.

@@ -313,6 +313,9 @@ namespace EvteNex.StandIn.Server
             entries.Add((selector, selected));
         }
 
+        /// <summary>The selectors, oldest first, each with whether it selects or deselects.</summary>
+        public IReadOnlyList<(ITopicSelector Selector, bool Selected)> Entries => entries;
+
         public bool Selects(string path)
         {
             for (int i = entries.Count - 1; i >= 0; i--)
