@@ -161,7 +161,8 @@ namespace EvteNex.StandIn.Server
         {
             foreach (var client in connections.Keys.ToList())
             {
-                client.Client.Close(0);
+                // A connection that is ending on its own may already have let its socket go.
+                client.Client?.Close(0);
             }
         }
 
