@@ -144,6 +144,21 @@ namespace EvteNex.Client.Tests
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("Bid", "x"));
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("Currency", "a", "b"));
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("None", "a"));
+            Assert.Equal(new[] { "", "" }, contents.NewDeltaRecordBuilder(metadata).Build().Fields);
+        }
+
+        [Fact]
+        public void SimpleContentBuilderJoinsWhatWasPutAsUtf8()
+        {
+            var builder = contents.NewBuilder<ISimpleContentBuilder>();
+
+            var content = builder.PutString("a\u00e9").Put(new byte[] { (byte)'c' }).PutString(1).Build();
+
+            Assert.Equal("a\u00e9c1", content.AsString());
+            Assert.Equal(5, content.ToBytes().Length);
+            Assert.Equal(contents.NewContent("a\u00e9c1"), content);
+            Assert.Empty(builder.Reset().Build().ToBytes());
+            Assert.Throws<ArgumentException>(() => builder.PutString(null));
         }
     }
 }

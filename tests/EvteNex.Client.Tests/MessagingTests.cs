@@ -5,10 +5,13 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Content;
+using EvteNex.ClientInterface.Client.Internal.Streams;
 using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Client.Types;
 using EvteNex.DiffusionCore.Exceptions;
 using EvteNex.StandIn.Server;
 using Xunit;
@@ -248,6 +251,50 @@ namespace EvteNex.Client.Tests
             public void OnError(ErrorReason errorReason)
             {
             }
+        }
+    }
+
+    /// <summary>
+    /// The one-way message stream registry, which needs no session.
+    /// </summary>
+    public class MessageStreamRegistryTests
+    {
+        [Fact]
+        public void StreamsAreFoundBySelectorElseTheFallbacksAreGiven()
+        {
+            var registry = new MessageStreamRegistry();
+            var byPattern = new Stream();
+            var byPath = new Stream();
+            var fallback = new Stream();
+            registry.Add(Diffusion.TopicSelectors.Parse("?a/.*"), byPattern);
+            registry.AddFallback(fallback);
+
+            Assert.Equal(new[] { byPattern }, registry.GetStreamsToNotify("a/x"));
+            Assert.Equal(new[] { fallback }, registry.GetStreamsToNotify("b"));
+            registry.Add(Diffusion.TopicSelectors.Parse(">a/x"), byPath);
+            Assert.Equal(2, registry.GetStreamsToNotify("a/x").Count);
+            registry.Remove(byPattern);
+            registry.Remove(byPattern);
+            Assert.Equal(new[] { byPath }, registry.GetStreamsToNotify("a/x"));
+            Assert.Equal(1, byPattern.Closed);
+            registry.DiscardAll();
+            Assert.Equal(new[] { ErrorReason.SESSION_CLOSED }, byPath.Errors);
+            Assert.Equal(new[] { ErrorReason.SESSION_CLOSED }, fallback.Errors);
+            Assert.Empty(byPattern.Errors);
+        }
+
+        private sealed class Stream : IMessageStream
+        {
+            public int Closed;
+            public readonly List<ErrorReason> Errors = new List<ErrorReason>();
+
+            public void OnMessageReceived(string topicPath, IContent content, IReceiveContext context)
+            {
+            }
+
+            public void OnClose() => Closed++;
+
+            public void OnError(ErrorReason errorReason) => Errors.Add(errorReason);
         }
     }
 }

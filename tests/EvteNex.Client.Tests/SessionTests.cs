@@ -2,10 +2,15 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Client.Session.Reconnection;
+using EvteNex.DiffusionCore.Connection.Connectors;
 using EvteNex.StandIn.Server;
 using Xunit;
 
@@ -117,6 +122,79 @@ namespace EvteNex.Client.Tests
 
             Assert.IsType<EvteNex.ClientInterface.Connection.AuthenticationException>(refused.InnerException);
             Assert.IsType<ArgumentException>(unknown.InnerException);
+        }
+    }
+
+    /// <summary>
+    /// The retry and reconnection strategies, which need no server.
+    /// </summary>
+    public class RetryAndReconnectionTests
+    {
+        [Fact]
+        public void InitialRetryStrategyRetriesARefusedConnectionThenGivesUp()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var started = DateTime.UtcNow;
+
+            var failure = Assert.ThrowsAny<SessionEstablishmentException>(() => Diffusion.Sessions
+                .InitialRetryStrategy(new RetryStrategy(100, 2))
+                .Open($"ws://127.0.0.1:{port}"));
+
+            Assert.Contains("retrying 2 times at an interval of 100 milliseconds", failure.Message);
+            Assert.True(DateTime.UtcNow - started >= TimeSpan.FromMilliseconds(200));
+        }
+
+        [Fact]
+        public void AbortStrategyEndsRecoveryAndAStartedAttemptReconnects()
+        {
+            var aborted = Recover(ReconnectionStrategy.CreateAbortStrategy());
+            var started = Recover(new StartingStrategy());
+
+            Assert.Equal(new[] { SessionState.RECOVERING_RECONNECT, SessionState.CLOSE_FAILED }, aborted.States);
+            Assert.Equal(new[] { "Dispose" }, aborted.Connection.Calls);
+            Assert.Equal(new[] { SessionState.RECOVERING_RECONNECT, SessionState.CONNECTED_ACTIVE }, started.States);
+            Assert.Equal(new[] { "Reconnect", "succeeded" }, started.Connection.Calls);
+        }
+
+        private static (List<SessionState> States, Connection Connection) Recover(IReconnectionStrategy strategy)
+        {
+            var states = new List<SessionState>();
+            var state = SessionState.CONNECTED_ACTIVE;
+            var proxy = DispatchProxy.Create<IClientConnection, Connection>();
+            var connection = (Connection)(object)proxy;
+            var adapter = new ReconnectionAdapter(strategy, 10000, proxy,
+                newState => { states.Add(state = newState); return true; }, () => state,
+                () => connection.Calls.Add("succeeded"));
+
+            Assert.True(adapter.Reconnect().Join(TimeSpan.FromSeconds(10)));
+            return (states, connection);
+        }
+
+        private sealed class StartingStrategy : IReconnectionStrategy
+        {
+            public Task PerformReconnection(IReconnectionAttempt reconnectionAttempt)
+            {
+                reconnectionAttempt.Start();
+                return Task.CompletedTask;
+            }
+        }
+
+        /// <summary>
+        /// Stands for a connection: records the calls, and a reconnection succeeds at once.
+        /// </summary>
+        public class Connection : DispatchProxy
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Calls.Add(method.Name);
+                (args.FirstOrDefault() as Action)?.Invoke();
+                return null;
+            }
         }
     }
 }
