@@ -4,6 +4,7 @@
 // held by the session that made it; a newer stream for the topic, or the topic's removal, ends it).
 // Each update is checked against its constraint first (UpdateConstraints.cs). A value set through a
 // stream as a binary delta is applied to the topic's value and passed on to subscribers as a delta.
+// A set of a time-series topic appends its value as a new event (TimeSeriesServices.cs).
 using System.Collections.Generic;
 using System.Text.Json;
 using EvteNex.ClientInterface.Client.Callbacks;
@@ -35,7 +36,7 @@ namespace EvteNex.StandIn.Server
                 lock (TopicTree.Gate)
                 {
                     var topic = UpdatableTopic(session, set.Path, set.TopicType, set.Constraint);
-                    TopicTree.Set(topic, set.Value.ToByteArray());
+                    SetOrAppend(session, topic, set.Value.ToByteArray());
                 }
                 return null;
             });
@@ -56,7 +57,7 @@ namespace EvteNex.StandIn.Server
                 lock (TopicTree.Gate)
                 {
                     var topic = UpdatableTopic(session, create.Path, create.TopicType, create.Constraint);
-                    TopicTree.Set(topic, create.Value.ToByteArray());
+                    SetOrAppend(session, topic, create.Value.ToByteArray());
                     return NewUpdateStream(session, topic, null);
                 }
             });
@@ -92,7 +93,7 @@ namespace EvteNex.StandIn.Server
                 var set = (UpdateStreamRequest)request;
                 lock (TopicTree.Gate)
                 {
-                    TopicTree.Set(StreamTopic(session, set.StreamId), set.Value.ToByteArray());
+                    SetOrAppend(session, StreamTopic(session, set.StreamId), set.Value.ToByteArray());
                 }
                 return null;
             });
@@ -126,11 +127,8 @@ namespace EvteNex.StandIn.Server
             {
                 CheckConstraint(session, request.Constraint, TopicTree.Find(request.Path));
                 var value = request.Value.ToByteArray();
-                var result = TopicTree.Add(request.Path, request.Specification, value);
-                if (result == AddTopicResult.Exists)
-                {
-                    TopicTree.Set(TopicTree.Find(request.Path), value);
-                }
+                var result = TopicTree.Add(request.Path, request.Specification);
+                SetOrAppend(session, TopicTree.Find(request.Path), value);
                 return result;
             }
         }
@@ -179,7 +177,7 @@ namespace EvteNex.StandIn.Server
         {
             var topic = TopicTree.Find(path)
                 ?? throw new ServiceFailure(ErrorReason.NO_SUCH_TOPIC, "No topic at " + path);
-            if (topic.Specification.Type != type)
+            if (topic.Specification.Type != type && !UpdatesTimeSeries(topic, type))
             {
                 throw new ServiceFailure(ErrorReason.INCOMPATIBLE_UPDATE,
                     "Topic " + path + " is of type " + topic.Specification.Type + ", not " + type);
@@ -195,11 +193,13 @@ namespace EvteNex.StandIn.Server
         {
             var id = new UpdateStreamId(topic.Id, ++lastUpdateStreamInstance, 0, 0, false);
             updateStreams[topic.Id] = (id.InstanceId, session, topic);
+            // A time-series topic's value is its latest event, which a stream's delta can't apply to.
+            var retains = topic.RetainsValue && topic.Specification.Type != TopicType.TIME_SERIES;
             var conflates = !(topic.Specification.Properties.TryGetValue(TopicSpecificationProperty.Conflation, out var conflation)
                 && conflation == "off");
             return created == null
-                ? new CreateUpdateStreamResponse(id, topic.RetainsValue, conflates)
-                : new UpdateStreamAddTopicResponse(created.Value, id, topic.RetainsValue, conflates);
+                ? new CreateUpdateStreamResponse(id, retains, conflates)
+                : new UpdateStreamAddTopicResponse(created.Value, id, retains, conflates);
         }
 
         /// <summary>
