@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Messaging;
 using EvteNex.ClientInterface.Services;
@@ -43,8 +45,14 @@ namespace EvteNex.StandIn.Server
 
         public bool Closed { get; private set; }
 
+        /// <summary>Why the session closed; null while it is open.</summary>
+        public CloseReason CloseReason { get; private set; }
+
         /// <summary>Raised once, when the session closes.</summary>
         public event Action<ServerSession> Closing;
+
+        /// <summary>Raised when the session's connection is lost without a close (the session is kept).</summary>
+        public event Action<ServerSession> Disconnected;
 
         public ServerSession(StandInServer server, SessionId id, string token, string principal, int reconnectionTimeout,
             IReadOnlyDictionary<string, string> proposedProperties)
@@ -81,17 +89,24 @@ namespace EvteNex.StandIn.Server
         /// </summary>
         public bool TryResume(WebSocketLink newLink)
         {
+            bool replaced;
             lock (gate)
             {
                 if (Closed)
                 {
                     return false;
                 }
+                replaced = link != null;
                 link?.Dispose();
                 link = newLink;
                 lossCount++;
-                return true;
             }
+            if (replaced)
+            {
+                // The old connection was lost before the server saw it end.
+                Disconnected?.Invoke(this);
+            }
+            return true;
         }
 
         /// <summary>
@@ -109,6 +124,7 @@ namespace EvteNex.StandIn.Server
                 link = null;
                 loss = lossCount;
             }
+            Disconnected?.Invoke(this);
             Task.Delay(Math.Max(0, ReconnectionTimeout)).ContinueWith(_ =>
             {
                 lock (gate)
@@ -118,7 +134,7 @@ namespace EvteNex.StandIn.Server
                         return;
                     }
                 }
-                Close();
+                Close(CloseReason.CONNECTION_LOST);
             });
         }
 
@@ -175,9 +191,10 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Ends a request of the server's with the client's response body, or its error.
+        /// Ends a request of the server's with the client's response body, or its error (a
+        /// <see cref="ServiceFailure"/> when the reason is given).
         /// </summary>
-        public void Complete(ConversationId cid, Stream body, string error)
+        public void Complete(ConversationId cid, Stream body, string error, ErrorReason reason = null)
         {
             if (!pending.TryRemove(cid.Id, out var entry))
             {
@@ -185,7 +202,7 @@ namespace EvteNex.StandIn.Server
             }
             if (error != null)
             {
-                entry.completion.TrySetException(new InvalidOperationException(error));
+                entry.completion.TrySetException(reason == null ? new InvalidOperationException(error) : new ServiceFailure(reason, error));
                 return;
             }
             try
@@ -199,9 +216,10 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Closes the session: its connection is closed and its state released.
+        /// Closes the session: its connection is closed and its state released. Without a reason,
+        /// the server closed it.
         /// </summary>
-        public void Close()
+        public void Close(CloseReason reason = null)
         {
             WebSocketLink current;
             lock (gate)
@@ -211,6 +229,7 @@ namespace EvteNex.StandIn.Server
                     return;
                 }
                 Closed = true;
+                CloseReason = reason ?? CloseReason.SERVER_CLOSING;
                 current = link;
                 link = null;
             }

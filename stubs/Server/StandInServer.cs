@@ -20,6 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.CommandServices.Serializers;
 using EvteNex.ClientInterface.Connection;
 using EvteNex.ClientInterface.Connection.Protocol;
@@ -106,6 +107,7 @@ namespace EvteNex.StandIn.Server
             RegisterClientControlServices();
             RegisterSecurityServices();
             RegisterStoreServices();
+            RegisterSubscriptionControlServices();
         }
 
         // Each feature file of the stand-in registers its handlers in one of these.
@@ -116,6 +118,7 @@ namespace EvteNex.StandIn.Server
         partial void RegisterClientControlServices();
         partial void RegisterSecurityServices();
         partial void RegisterStoreServices();
+        partial void RegisterSubscriptionControlServices();
 
         /// <summary>
         /// Registers the handler of a service that clients send.
@@ -132,6 +135,9 @@ namespace EvteNex.StandIn.Server
         {
             Handle(service, (session, request, responder) => responder.Respond(handler(session, request)));
         }
+
+        /// <summary>Raised when a new session has opened (not when one resumes).</summary>
+        internal event Action<ServerSession> SessionOpened;
 
         /// <summary>The open sessions.</summary>
         internal IReadOnlyCollection<ServerSession> Sessions =>
@@ -163,7 +169,8 @@ namespace EvteNex.StandIn.Server
         {
             foreach (var client in connections.Keys.ToList())
             {
-                client.Client.Close(0);
+                // A connection that is ending on its own may already have let its socket go.
+                client.Client?.Close(0);
             }
         }
 
@@ -310,6 +317,7 @@ namespace EvteNex.StandIn.Server
                 session.Attach(link);
                 Respond(link, ResponseCode.OK, session);
                 session.StartPings();
+                SessionOpened?.Invoke(session);
                 return session;
             }
             else
@@ -382,7 +390,7 @@ namespace EvteNex.StandIn.Server
                 if (MessageTypeConverter.FromByte(frame[0]) == MessageType.CLOSE)
                 {
                     session.Send(AbortMessage());
-                    session.Close();
+                    session.Close(CloseReason.CLOSED_BY_CLIENT);
                     return;
                 }
                 var buffer = new ByteBuffer(frame.Length, false);
@@ -402,7 +410,8 @@ namespace EvteNex.StandIn.Server
                             break;
                         case MessageType.SERVICE_ERROR:
                             var cid = new ConversationId(EncodedDataCodec.ReadInt64(body));
-                            session.Complete(cid, null, EncodedDataCodec.ReadString(body));
+                            var description = EncodedDataCodec.ReadString(body);
+                            session.Complete(cid, null, description, new ErrorReason(EncodedDataCodec.ReadInt32(body), description));
                             break;
                     }
                 }
@@ -464,7 +473,20 @@ namespace EvteNex.StandIn.Server
             sessionsByToken.TryRemove(session.Token, out _);
         }
 
-        private static IMessage AbortMessage() => EvteNex.ClientInterface.Messaging.Control.AbortNotificationMessage.INSTANCE;
+        private static IMessage AbortMessage() => new AbortFrame();
+
+        /// <summary>
+        /// The abort notification: its type byte alone. The library's AbortNotificationMessage is
+        /// not written by its own class.
+        /// </summary>
+        private sealed class AbortFrame : IMessage
+        {
+            public MessageType Type => MessageType.ABORT;
+
+            public int Size => 0;
+
+            public void Write(Stream outputStream) => outputStream.WriteByte(Type.ToByte());
+        }
     }
 
     /// <summary>
@@ -506,7 +528,7 @@ namespace EvteNex.StandIn.Server
     /// <summary>
     /// Thrown by a handler to answer its request with an error.
     /// </summary>
-    internal sealed class ServiceFailure : Exception
+    internal sealed class ServiceFailure : InvalidOperationException
     {
         public ErrorReason Reason { get; }
 
