@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Authentication;
-using EvteNex.ClientInterface.Client.Callbacks;
+using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Services.Definition;
 using EvteNex.DiffusionCore.Client.Types;
@@ -41,14 +41,13 @@ namespace EvteNex.StandIn.Server
                 }
                 return null;
             });
-            Handle(StandardServices.REVOKE_AUTHENTICATION, (session, request) =>
+            Handle(StandardServices.REVOKE_AUTHENTICATION, (session, request, responder) =>
             {
-                var id = ((RevokeAuthenticationRequest)request).SessionId;
-                var revoked = Sessions.FirstOrDefault(open => open.Id.Equals(id))
-                    ?? throw new ServiceFailure(ErrorReason.NO_SUCH_SESSION, "No session " + id);
+                var revoked = SessionById(((RevokeAuthenticationRequest)request).SessionId);
+                // Answered first: the session may be revoking itself.
+                responder.Respond(null);
                 revoked.Send(AbortMessage());
-                revoked.Close();
-                return null;
+                revoked.Close(CloseReason.REVOKED);
             });
         }
 

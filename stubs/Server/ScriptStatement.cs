@@ -58,6 +58,22 @@ namespace EvteNex.StandIn.Server
             return new SecurityCommandScriptResult(errors);
         }
 
+        /// <summary>
+        /// Applies a script to a copy of a store; the copy takes the store's place only when every
+        /// statement applied.
+        /// </summary>
+        public static SecurityCommandScriptResult Update<TStore>(ref TStore store, string script)
+            where TStore : IScriptedStore<TStore>
+        {
+            var changed = store.Copy();
+            var result = Run(script, changed.Apply);
+            if (result.Errors.Count == 0)
+            {
+                store = changed;
+            }
+            return result;
+        }
+
         /// <summary>The column (from 1) of the next token.</summary>
         public int Column
         {
@@ -230,6 +246,18 @@ namespace EvteNex.StandIn.Server
             }
             return end;
         }
+    }
+
+    /// <summary>
+    /// A store that command scripts update.
+    /// </summary>
+    internal interface IScriptedStore<TStore>
+    {
+        /// <summary>A copy to apply a script to.</summary>
+        TStore Copy();
+
+        /// <summary>Applies one statement.</summary>
+        void Apply(ScriptStatement statement);
     }
 
     /// <summary>

@@ -34,7 +34,11 @@ namespace EvteNex.StandIn.Server
                 {
                     return false;
                 }
-                Admit(session, session.Principal, granted);
+                // Not yet announced to session event listeners: its properties are set as they are.
+                foreach (var property in AuthenticatedProperties(session.Principal, granted))
+                {
+                    session.Properties[property.Key] = property.Value;
+                }
                 return true;
             };
             Handle(StandardServices.RE_AUTHENTICATE, (session, request, responder) =>
@@ -74,13 +78,7 @@ namespace EvteNex.StandIn.Server
             {
                 lock (securityGate)
                 {
-                    var changed = securityStore.Copy();
-                    var result = ScriptStatement.Run(((SecurityCommandScript)request).Script, changed.Apply);
-                    if (result.Errors.Count == 0)
-                    {
-                        securityStore = changed;
-                    }
-                    return result;
+                    return ScriptStatement.Update(ref securityStore, ((SecurityCommandScript)request).Script);
                 }
             });
             Handle(StandardServices.GET_SYSTEM_AUTHENTICATION, (session, request) =>
@@ -94,13 +92,7 @@ namespace EvteNex.StandIn.Server
             {
                 lock (securityGate)
                 {
-                    var changed = systemAuthenticationStore.Copy();
-                    var result = ScriptStatement.Run(((SecurityCommandScript)request).Script, changed.Apply);
-                    if (result.Errors.Count == 0)
-                    {
-                        systemAuthenticationStore = changed;
-                    }
-                    return result;
+                    return ScriptStatement.Update(ref systemAuthenticationStore, ((SecurityCommandScript)request).Script);
                 }
             });
             RegisterAuthenticationControlServices();
@@ -108,8 +100,9 @@ namespace EvteNex.StandIn.Server
 
         /// <summary>
         /// Authenticates a session again as a principal, as a new connection is: on success the
-        /// session takes the principal, the proposed properties and the roles of the principal, and
-        /// the answer is true; else nothing changes and the answer is false.
+        /// session takes the principal, the proposed properties and the roles of the principal (the
+        /// session event listeners are told), and the answer is true; else nothing changes and the
+        /// answer is false.
         /// </summary>
         private async Task ReauthenticateAsync(ServerSession session, string principal, ICredentials credentials,
             IReadOnlyDictionary<string, string> proposed, Responder responder)
@@ -120,21 +113,24 @@ namespace EvteNex.StandIn.Server
                 : null;
             if (granted != null)
             {
-                foreach (var property in proposed)
+                var changes = new Dictionary<string, string>(proposed);
+                foreach (var property in AuthenticatedProperties(principal, granted))
                 {
-                    session.Properties[property.Key] = property.Value;
+                    changes[property.Key] = property.Value;
                 }
-                Admit(session, principal, granted);
+                session.Principal = principal;
+                ChangeSessionProperties(session, changes, new string[0]);
             }
             responder.Respond(granted != null);
         }
 
         /// <summary>
-        /// Gives an authenticated session its principal and its roles: those the security store
-        /// gives anonymous or named sessions with those the system authentication store gives the
-        /// principal. The properties an authenticator granted come last, so they can set the roles.
+        /// The properties an authenticated session takes: its principal and its roles (those the
+        /// security store gives anonymous or named sessions with those the system authentication
+        /// store gives the principal), then the properties an authenticator granted, which can set
+        /// the roles.
         /// </summary>
-        private void Admit(ServerSession session, string principal, IReadOnlyDictionary<string, string> granted)
+        private Dictionary<string, string> AuthenticatedProperties(string principal, IReadOnlyDictionary<string, string> granted)
         {
             IReadOnlyCollection<string> roles;
             lock (securityGate)
@@ -143,13 +139,16 @@ namespace EvteNex.StandIn.Server
                     .Union(systemAuthenticationStore.RolesOf(principal))
                     .ToList();
             }
-            session.Principal = principal;
-            session.Properties[SessionProperty.PRINCIPAL] = principal;
-            session.Properties[SessionProperty.ROLES] = Diffusion.RolesToString(roles);
+            var properties = new Dictionary<string, string>
+            {
+                [SessionProperty.PRINCIPAL] = principal,
+                [SessionProperty.ROLES] = Diffusion.RolesToString(roles),
+            };
             foreach (var property in granted)
             {
-                session.Properties[property.Key] = property.Value;
+                properties[property.Key] = property.Value;
             }
+            return properties;
         }
 
         private static IReadOnlyCollection<string> RolesOf(ServerSession session)

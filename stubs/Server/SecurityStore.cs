@@ -16,7 +16,7 @@ namespace EvteNex.StandIn.Server
     /// <summary>
     /// The security store of the stand-in server. It starts empty.
     /// </summary>
-    internal sealed class SecurityStore
+    internal sealed class SecurityStore : IScriptedStore<SecurityStore>
     {
         private readonly SortedDictionary<string, StoredRole> roles = new SortedDictionary<string, StoredRole>(StringComparer.Ordinal);
         private IReadOnlyList<string> anonymousRoles = new string[0];

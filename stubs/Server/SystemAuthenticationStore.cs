@@ -16,7 +16,7 @@ namespace EvteNex.StandIn.Server
     /// The system authentication store of the stand-in server. It starts with no principal and
     /// allows anonymous connections.
     /// </summary>
-    internal sealed class SystemAuthenticationStore
+    internal sealed class SystemAuthenticationStore : IScriptedStore<SystemAuthenticationStore>
     {
         private readonly SortedDictionary<string, (string password, IReadOnlyList<string> roles)> principals =
             new SortedDictionary<string, (string, IReadOnlyList<string>)>(StringComparer.Ordinal);

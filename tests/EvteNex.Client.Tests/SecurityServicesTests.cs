@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Callbacks;
@@ -140,7 +139,8 @@ namespace EvteNex.Client.Tests
 
             Assert.Equal("Principal 'nobody' does not exist", Assert.Single(refused).Message);
             var ops = Assert.Single(store.Principals);
-            Assert.Equal(("ops", new[] { "operator" }), (ops.Name, ops.AssignedRoles.ToArray()));
+            Assert.Equal("ops", ops.Name);
+            Assert.Equal(new[] { "operator" }, ops.AssignedRoles);
             Assert.Equal(AnonymousConnectionAction.DENY, store.AnonymousAction);
             Assert.IsType<AuthenticationException>(Assert.ThrowsAny<SessionException>(() => Open("ops", "wrong")).InnerException);
             Assert.IsType<AuthenticationException>(Assert.ThrowsAny<SessionException>(() => Open()).InnerException);
