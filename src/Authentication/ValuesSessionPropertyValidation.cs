@@ -17,13 +17,12 @@ namespace EvteNex.ClientInterface.Authentication
         }
 
         /// <summary>
-        /// The type is fixed to VALUES, and the serializer uses it to choose the values branch. A
-        /// null collection throws ArgumentNullException.
+        /// The type is fixed to VALUES, and the serializer uses it to choose the values branch.
         /// </summary>
         public ValuesSessionPropertyValidation(IReadOnlyCollection<string> values)
             : base(Type.VALUES)
         {
-            Values = values ?? throw new ArgumentNullException(nameof(values));
+            Values = values;
         }
 
         /// <summary>

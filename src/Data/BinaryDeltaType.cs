@@ -60,7 +60,9 @@ namespace EvteNex.ClientInterface.Data
             this.bytesToImpl = bytesToImpl;
         }
 
-        /// <inheritdoc/>
+        /// <summary>
+        /// Gets the name of the delta type.
+        /// </summary>
         public string Name
         {
             get { return "binary"; }

@@ -6,11 +6,6 @@ namespace EvteNex.ClientInterface.Data
     public interface IDeltaType
     {
         /// <summary>
-        /// Gets the name of the delta type.
-        /// </summary>
-        string Name { get; }
-
-        /// <summary>
         /// Reads a delta from its binary form.
         /// </summary>
         /// <param name="input">The bytes of the delta.</param>

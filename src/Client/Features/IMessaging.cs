@@ -94,7 +94,7 @@ namespace EvteNex.ClientInterface.Client.Features
         /// <exception cref="ArgumentNullException">
         ///     <c>filter</c>, <c>path</c>, <c>request</c> or <c>callback</c> is <c>null</c>.
         /// </exception>
-        /// <exception cref="InvalidFilterException">The server found errors in the filter.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The server found errors in the filter.</exception>
         Task<int> SendRequestToFilterAsync<TRequest, TResponse>(
             string filter, string path, TRequest request, IFilteredRequestCallback<TResponse> callback,
             CancellationToken cancellationToken);
@@ -113,7 +113,7 @@ namespace EvteNex.ClientInterface.Client.Features
         /// <exception cref="ArgumentNullException">
         ///     <c>filter</c>, <c>path</c>, <c>request</c> or <c>callback</c> is <c>null</c>.
         /// </exception>
-        /// <exception cref="InvalidFilterException">The server found errors in the filter.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The server found errors in the filter.</exception>
         Task<int> SendRequestToFilterAsync<TRequest, TResponse>(
             string filter, string path, TRequest request, IFilteredRequestCallback<TResponse> callback);
 

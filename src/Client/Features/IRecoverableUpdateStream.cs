@@ -9,7 +9,7 @@ namespace EvteNex.ClientInterface.Client.Features
     /// recoverable failure the stream can be re-established and the updates applied again.
     /// </summary>
     /// <remarks>
-    /// It is built by <see cref="IUpdateStreamBuilder.Build{TValue}(string, RetryStrategy)"/>.
+    /// It is built by <see cref="IUpdateStreamBuilder.Build{TValue}(string, Session.RetryStrategy)"/>.
     /// </remarks>
     /// <typeparam name="TValue">The type of the topic values.</typeparam>
     public interface IRecoverableUpdateStream<TValue> : IUpdateStream<TValue>

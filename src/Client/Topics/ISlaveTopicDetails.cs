@@ -8,10 +8,5 @@ namespace EvteNex.ClientInterface.Client.Topics
     [Obsolete("The use of Topic details is being phased out in favor of Topic specification. This will be removed in a future release.")]
     public interface ISlaveTopicDetails : ITopicDetails
     {
-        /// <summary>
-        /// Create a builder that starts from these details, to make details that differ from them.
-        /// </summary>
-        /// <returns>A new builder holding these details.</returns>
-        ISlaveTopicDetailsBuilder CreateBuilder();
     }
 }

@@ -30,7 +30,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         /// <param name="collector">The session metric collector.</param>
         /// <returns>A task that completes when the server has stored the collector.</returns>
         /// <exception cref="ArgumentNullException"><c>collector</c> is <c>null</c>.</exception>
-        /// <exception cref="InvalidFilterException">The session filter of the collector is invalid.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The session filter of the collector is invalid.</exception>
         Task<object> PutSessionMetricCollectorAsync(ISessionMetricCollector collector);
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         /// <param name="cancellationToken">The cancellation token used to cancel the current operation.</param>
         /// <returns>A task that completes when the server has stored the collector.</returns>
         /// <exception cref="ArgumentNullException"><c>collector</c> is <c>null</c>.</exception>
-        /// <exception cref="InvalidFilterException">The session filter of the collector is invalid.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The session filter of the collector is invalid.</exception>
         Task<object> PutSessionMetricCollectorAsync(ISessionMetricCollector collector, CancellationToken cancellationToken);
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         /// <returns>A task that completes when the server has stored the alert.</returns>
         /// <exception cref="ArgumentNullException"><c>name</c> or <c>specification</c> is <c>null</c>.</exception>
         /// <exception cref="ArgumentException"><c>name</c> is empty.</exception>
-        /// <exception cref="InvalidFilterException">The specification is invalid.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The specification is invalid.</exception>
         Task<object> SetMetricAlertAsync(string name, string specification);
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         /// <returns>A task that completes when the server has stored the alert.</returns>
         /// <exception cref="ArgumentNullException"><c>name</c> or <c>specification</c> is <c>null</c>.</exception>
         /// <exception cref="ArgumentException"><c>name</c> is empty.</exception>
-        /// <exception cref="InvalidFilterException">The specification is invalid.</exception>
+        /// <exception cref="DiffusionCore.Exceptions.InvalidFilterException">The specification is invalid.</exception>
         Task<object> SetMetricAlertAsync(string name, string specification, CancellationToken cancellationToken);
 
         /// <summary>

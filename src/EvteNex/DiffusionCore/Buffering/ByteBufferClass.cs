@@ -121,26 +121,11 @@ namespace EvteNex.DiffusionCore.Buffering
 		}
 
 		/// <summary>
-		/// The index of the first byte that may not be read or written. A position beyond a new limit is moved back
-		/// to it.
+		/// The index of the first byte that may not be read or written.
 		/// </summary>
-		/// <exception cref="ArgumentOutOfRangeException">If set below 0 or above <see cref="Capacity"/>.</exception>
 		public int Limit
 		{
 			get { return theLimit; }
-			set
-			{
-				if (value < 0 || value > theBytes.Length)
-				{
-					throw new ArgumentOutOfRangeException(nameof(value), value, "Limit must be between 0 and the capacity " + theBytes.Length + ".");
-				}
-
-				theLimit = value;
-				if (thePosition > value)
-				{
-					thePosition = value;
-				}
-			}
 		}
 
 		/// <summary>

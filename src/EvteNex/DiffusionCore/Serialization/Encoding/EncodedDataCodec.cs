@@ -1,4 +1,5 @@
 using System.IO;
+using EvteNex.ClientInterface.Extensions;
 
 namespace EvteNex.DiffusionCore.Serialization.Encoding
 {
@@ -51,7 +52,9 @@ namespace EvteNex.DiffusionCore.Serialization.Encoding
         /// <param name="value">The integer.</param>
         public static void WriteInt32(Stream output, int value)
         {
-            WriteBigEndian(output, value, sizeof(int));
+            var bytes = new byte[sizeof(int)];
+            FlexibleBitConverter.GetBytes(value, bytes, 0, ByteOrder.MostSignificantByte);
+            output.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
@@ -62,7 +65,7 @@ namespace EvteNex.DiffusionCore.Serialization.Encoding
         /// <exception cref="EndOfStreamException">If the stream ends before the four bytes.</exception>
         public static int ReadInt32(Stream input)
         {
-            return (int) ReadBigEndian(input, sizeof(int));
+            return FlexibleBitConverter.ToInt32(ReadExact(input, sizeof(int)), 0, ByteOrder.MostSignificantByte);
         }
 
         /// <summary>
@@ -72,7 +75,9 @@ namespace EvteNex.DiffusionCore.Serialization.Encoding
         /// <param name="value">The integer.</param>
         public static void WriteInt64(Stream output, long value)
         {
-            WriteBigEndian(output, value, sizeof(long));
+            var bytes = new byte[sizeof(long)];
+            FlexibleBitConverter.GetBytes(value, bytes, 0, ByteOrder.MostSignificantByte);
+            output.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
@@ -83,7 +88,7 @@ namespace EvteNex.DiffusionCore.Serialization.Encoding
         /// <exception cref="EndOfStreamException">If the stream ends before the eight bytes.</exception>
         public static long ReadInt64(Stream input)
         {
-            return ReadBigEndian(input, sizeof(long));
+            return FlexibleBitConverter.ToInt64(ReadExact(input, sizeof(long)), 0, ByteOrder.MostSignificantByte);
         }
 
         /// <summary>
@@ -156,54 +161,17 @@ namespace EvteNex.DiffusionCore.Serialization.Encoding
                 throw new EndOfStreamException();
             }
 
-            var bytes = new byte[length];
-            ReadExact(input, bytes, length);
-            return bytes;
-        }
-
-        private static void WriteBigEndian(Stream output, long value, int size)
-        {
-            var bytes = new byte[size];
-            for (var i = size - 1; i >= 0; i--)
-            {
-                bytes[i] = (byte) value;
-                value >>= 8;
-            }
-
-            output.Write(bytes, 0, size);
-        }
-
-        private static long ReadBigEndian(Stream input, int size)
-        {
-            var bytes = new byte[size];
-            ReadExact(input, bytes, size);
-            long value = 0;
-            foreach (var b in bytes)
-            {
-                value = (value << 8) | b;
-            }
-
-            // Four bytes fill only the low 32 bits; ReadInt32's cast to int takes their sign back.
-            return value;
+            return ReadExact(input, length);
         }
 
         /// <summary>
-        /// Fills the first <paramref name="count"/> bytes of the buffer, as Stream.Read may return
-        /// fewer bytes than asked for.
+        /// Reads the next <paramref name="count"/> bytes into a new array.
         /// </summary>
-        private static void ReadExact(Stream input, byte[] buffer, int count)
+        private static byte[] ReadExact(Stream input, int count)
         {
-            var offset = 0;
-            while (offset < count)
-            {
-                var read = input.Read(buffer, offset, count - offset);
-                if (read <= 0)
-                {
-                    throw new EndOfStreamException();
-                }
-
-                offset += read;
-            }
+            var bytes = new byte[count];
+            input.ReadExact(bytes, 0, count);
+            return bytes;
         }
     }
 }
