@@ -8,7 +8,7 @@ using EvteNex.ClientInterface.TopicDetails.Details;
 /// Builder interface for routing topics.
 /// </summary>
 [Obsolete("The use of Topic details is being phased out in favor of Topic specification. This will be removed in a future release.")]
-public interface IRoutingTopicDetailsBuilder : ITopicDetailsBuilder<IRoutingTopicDetailsBuilder, IRoutingTopicDetails>, IRoutingTopicDetailsAttributes
+public interface IRoutingTopicDetailsBuilder : ITopicDetailsBuilder<IRoutingTopicDetailsBuilder, IRoutingTopicDetails>
 {
     /// <summary>
     /// Sets the handler in the topic details builder.

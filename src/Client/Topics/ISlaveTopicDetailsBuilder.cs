@@ -7,7 +7,7 @@ namespace EvteNex.ClientInterface.Client.Topics
     /// Builder interface for slave topics.
     /// </summary>
     [Obsolete("The use of Topic details is being phased out in favor of Topic specification. This will be removed in a future release.")]
-    public interface ISlaveTopicDetailsBuilder : ITopicDetailsBuilder<ISlaveTopicDetailsBuilder, ISlaveTopicDetails>, ISlaveTopicDetailsAttributes
+    public interface ISlaveTopicDetailsBuilder : ITopicDetailsBuilder<ISlaveTopicDetailsBuilder, ISlaveTopicDetails>
     {
         /// <summary>
         /// Sets the topic path of the master topics for the topic to be built.

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using EvteNex.ClientInterface.Connection;
+using EvteNex.ClientInterface.Client.Exception;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.Control.Topics;
 using EvteNex.ClientInterface.Client.Session;

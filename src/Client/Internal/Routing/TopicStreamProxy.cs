@@ -24,7 +24,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing {
 			}
 		}
 
-		public override Callbacks.IStream TargetStream {
+		public override IStream TargetStream {
 			get {
 				return stream;
 			}
