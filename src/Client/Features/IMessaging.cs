@@ -149,7 +149,7 @@ namespace EvteNex.ClientInterface.Client.Features
         /// <param name="requestStream">The request stream.</param>
         /// <typeparam name="TRequest">The expected request type.</typeparam>
         /// <typeparam name="TResponse">The expected response type.</typeparam>
-        /// <returns>The stream that was set for the path before, or <c>null</c>.</returns>
+        /// <returns>The session's wrapper of the stream that was set for the path before, or <c>null</c>.</returns>
         /// <exception cref="ArgumentNullException"><c>path</c> or <c>requestStream</c> is <c>null</c>.</exception>
         Callbacks.IStream SetRequestStream<TRequest, TResponse>(
             string path, IRequestStream<TRequest, TResponse> requestStream);
@@ -158,7 +158,7 @@ namespace EvteNex.ClientInterface.Client.Features
         /// Removes the request stream set for a path.
         /// </summary>
         /// <param name="path">The path of the requests.</param>
-        /// <returns>The request stream that was removed, or <c>null</c> if none was set for the path.</returns>
+        /// <returns>The session's wrapper of the request stream that was removed, or <c>null</c> if none was set for the path.</returns>
         /// <exception cref="ArgumentNullException"><c>path</c> is <c>null</c>.</exception>
         Callbacks.IStream RemoveRequestStream(string path);
     }
