@@ -1,8 +1,9 @@
 // Stand-in server (stubs/Server): stands in for the publish/subscribe data server, which can't be had
 // here. This file stands in for its authentication of sessions and its authentication control
-// services: the authenticators that sessions register (asked in the order they were registered,
-// through AUTHENTICATOR requests, when a session connects or re-authenticates), the check of the
-// system authentication store that follows them, and the revocation of a session's authentication.
+// services: the check of the passwords given on its command line, the authenticators that sessions
+// register (asked in the order they were registered, through AUTHENTICATOR requests, when a session
+// connects or re-authenticates), the check of the system authentication store that follows them, and
+// the revocation of a session's authentication.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,20 +47,24 @@ namespace EvteNex.StandIn.Server
                 var revoked = SessionById(((RevokeAuthenticationRequest)request).SessionId);
                 // Answered first: the session may be revoking itself.
                 responder.Respond(null);
-                revoked.Send(AbortMessage());
-                revoked.Close(CloseReason.REVOKED);
+                revoked.Abort(CloseReason.REVOKED);
             });
         }
 
         /// <summary>
-        /// Authenticates a principal: each registered authenticator in turn until one allows or
-        /// denies, then the system authentication store, which decides for the principals it holds
-        /// and for anonymous connections (any other principal is allowed, as the stand-in keeps no
-        /// closed list of principals). Gives null when refused, else the properties granted.
+        /// Authenticates a principal: a principal given a password on the command line must bring
+        /// it; then each registered authenticator in turn until one allows or denies, then the
+        /// system authentication store, which decides for the principals it holds and for anonymous
+        /// connections (any other principal is allowed, as the stand-in keeps no closed list of
+        /// principals). Gives null when refused, else the properties granted.
         /// </summary>
         private async Task<IReadOnlyDictionary<string, string>> AuthenticateAsync(string principal, ICredentials credentials,
             IReadOnlyDictionary<string, string> sessionProperties, IReadOnlyDictionary<string, string> proposed)
         {
+            if (!HasPassword(principal, credentials))
+            {
+                return null;
+            }
             List<(ServerSession session, string name, ConversationId cid)> registered;
             lock (authenticators)
             {

@@ -1,10 +1,11 @@
 // Stand-in server (stubs/Server): stands in for the publish/subscribe data server, which can't be had
 // here. This file stands in for its client control: a controlling session closes other sessions, gets
 // and sets their properties, changes their roles (kept in their $Roles property) and sets their queue
-// conflation, each by session id or by session filter, reads the table of session locks, and registers
-// its queue event handler. The stand-in keeps no message queues, so conflation changes nothing here
-// and no queue event is ever sent; those requests are checked (the session, or the filter) and
-// answered. The notifications of sessions opening, changing and closing are in SessionEventServices.cs.
+// conflation, each by session id or by session filter, and reads the table of session locks. The
+// stand-in keeps no message queues, so conflation changes nothing here (its requests are checked: the
+// session, or the filter) and no queue event is ever sent: the registration of a queue event handler
+// is answered and not kept. The notifications of sessions opening, changing and closing are in
+// SessionEventServices.cs.
 using System.Collections.Generic;
 using System.Linq;
 using EvteNex.ClientInterface.Client.Callbacks;
@@ -14,7 +15,6 @@ using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
 using EvteNex.ClientInterface.Services.Definition;
-using EvteNex.ClientInterface.Session;
 
 namespace EvteNex.StandIn.Server
 {
@@ -28,13 +28,13 @@ namespace EvteNex.StandIn.Server
                 var target = SessionById(((CloseClientRequest)request).SessionId);
                 // Answered first: the controller may be closing itself.
                 responder.Respond(null);
-                CloseByController(target);
+                target.Abort(CloseReason.CLOSED_BY_CONTROLLER);
             });
             Handle(StandardServices.CLOSE_CLIENT_FILTER, (session, request, responder) =>
             {
                 var targets = SelectSessions(((CloseClientFilterRequest)request).Filter, out var errors);
                 responder.Respond(new CloseClientFilterResult(targets.Count, errors));
-                targets.ForEach(CloseByController);
+                targets.ForEach(target => target.Abort(CloseReason.CLOSED_BY_CONTROLLER));
             });
             Handle(StandardServices.SET_CLIENT_CONFLATION, (session, request) =>
             {
@@ -110,7 +110,7 @@ namespace EvteNex.StandIn.Server
         /// <summary>
         /// The open session with the given id; a request for any other fails with NO_SUCH_SESSION.
         /// </summary>
-        private ServerSession SessionById(IInternalSessionId id)
+        private ServerSession SessionById(ISessionId id)
         {
             return Sessions.FirstOrDefault(session => session.Id.Equals(id))
                 ?? throw new ServiceFailure(ErrorReason.NO_SUCH_SESSION, $"There is no session {id}.");
@@ -127,15 +127,6 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Closes a session as its controller asked: it is told (abort) and closed.
-        /// </summary>
-        private static void CloseByController(ServerSession target)
-        {
-            target.Send(AbortMessage());
-            target.Close(CloseReason.CLOSED_BY_CONTROLLER);
-        }
-
-        /// <summary>
         /// Removes roles from and adds roles to a session's $Roles property. Returns whether its
         /// roles changed.
         /// </summary>
@@ -143,8 +134,7 @@ namespace EvteNex.StandIn.Server
         {
             lock (sessionEventGate)
             {
-                target.Properties.TryGetValue(SessionProperty.ROLES, out var current);
-                var roles = SessionRoles.StringToRoles(current ?? string.Empty).Except(rolesToRemove).Union(rolesToAdd).ToList();
+                var roles = RolesOf(target).Except(rolesToRemove).Union(rolesToAdd).ToList();
                 var changes = new Dictionary<string, string> { [SessionProperty.ROLES] = Diffusion.RolesToString(roles) };
                 return ChangeSessionProperties(target, changes, new string[0]).Count > 0;
             }

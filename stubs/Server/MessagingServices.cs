@@ -103,12 +103,7 @@ namespace EvteNex.StandIn.Server
         private void SendRequestToSession(ServerSession sender, object request, Responder responder)
         {
             var send = (MessagingClientSendRequest)request;
-            var target = Sessions.FirstOrDefault(session => session.Id.Equals(send.SessionId));
-            if (target == null)
-            {
-                throw new ServiceFailure(ErrorReason.NO_SUCH_SESSION, $"There is no session {send.SessionId}.");
-            }
-            RelayResponse(SendRequest(target, StandardServices.MESSAGING_SEND, send.AsMessagingSendRequest()), responder);
+            RelayResponse(SendRequest(SessionById(send.SessionId), StandardServices.MESSAGING_SEND, send.AsMessagingSendRequest()), responder);
         }
 
         /// <summary>
@@ -119,12 +114,12 @@ namespace EvteNex.StandIn.Server
         private void SendRequestToFilter(ServerSession sender, object request, Responder responder)
         {
             var send = (MessagingClientFilterSendRequest)request;
-            if (!SessionFilter.TryParse(send.Filter, out var filter, out var errors))
+            var targets = SelectSessions(send.Filter, out var errors);
+            if (errors.Count > 0)
             {
                 responder.Respond(new MessagingClientFilterSendResult(errors));
                 return;
             }
-            var targets = Sessions.Where(filter.Matches).ToList();
             responder.Respond(new MessagingClientFilterSendResult(targets.Count));
             foreach (var target in targets)
             {

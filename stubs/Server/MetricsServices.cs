@@ -11,7 +11,6 @@ using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Features.Metrics;
 using EvteNex.ClientInterface.Client.Security.AuthenticatedPrincipal;
 using EvteNex.ClientInterface.Client.Security.Common;
-using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.Services.Definition;
 
@@ -91,10 +90,7 @@ namespace EvteNex.StandIn.Server
                     return new SetMetricAlertResult(new List<IErrorReport> { new ErrorReport("Empty metric alert specification") });
                 }
                 // The alert keeps the principal and roles of the session that set it.
-                string roles;
-                session.Properties.TryGetValue(SessionProperty.ROLES, out roles);
-                var principal = new AuthenticatedPrincipal(session.Principal,
-                    SessionRoles.StringToRoles(roles ?? string.Empty).ToList());
+                var principal = new AuthenticatedPrincipal(session.Principal, RolesOf(session).ToList());
                 lock (metricsGate)
                 {
                     PutNamed(metricAlerts, new MetricAlert(alert.Name, alert.Specification, principal), alert.Name, each => each.Name);
@@ -105,7 +101,8 @@ namespace EvteNex.StandIn.Server
             {
                 lock (metricsGate)
                 {
-                    return new ListMetricAlertsResult(metricAlerts);
+                    // A copy: the response is written after the gate is left.
+                    return new ListMetricAlertsResult(metricAlerts.ToList());
                 }
             });
             Handle(StandardServices.REMOVE_METRIC_ALERT, (session, request) =>

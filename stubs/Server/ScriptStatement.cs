@@ -33,7 +33,7 @@ namespace EvteNex.StandIn.Server
         /// gives an error report (line and column counted from 1); the others still run, so that
         /// every error is reported. The caller keeps the changes only when there is no error.
         /// </summary>
-        public static SecurityCommandScriptResult Run(string script, Action<ScriptStatement> apply)
+        private static SecurityCommandScriptResult Run(string script, Action<ScriptStatement> apply)
         {
             var errors = new List<IErrorReport>();
             // The security builder joins statements with "\n", the system authentication builder

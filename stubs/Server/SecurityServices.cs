@@ -23,24 +23,6 @@ namespace EvteNex.StandIn.Server
 
         partial void RegisterSecurityServices()
         {
-            ConnectionAuthenticator = (session, credentialsType, credentials, proposed) =>
-            {
-                var granted = AuthenticateAsync(
-                    session.Principal,
-                    new Credentials(CredentialsType.FromCode(credentialsType), credentials),
-                    new Dictionary<string, string>(session.Properties),
-                    proposed).GetAwaiter().GetResult();
-                if (granted == null)
-                {
-                    return false;
-                }
-                // Not yet announced to session event listeners: its properties are set as they are.
-                foreach (var property in AuthenticatedProperties(session.Principal, granted))
-                {
-                    session.Properties[property.Key] = property.Value;
-                }
-                return true;
-            };
             Handle(StandardServices.RE_AUTHENTICATE, (session, request, responder) =>
             {
                 var reauthenticate = (ReauthenticateRequest)request;
@@ -99,6 +81,26 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
+        /// Decides a new session's connection before the session is kept: true opens it, with the
+        /// principal's roles and the properties granted; false refuses it.
+        /// </summary>
+        private bool AuthenticateConnection(ServerSession session, ICredentials credentials, IReadOnlyDictionary<string, string> proposed)
+        {
+            var granted = AuthenticateAsync(session.Principal, credentials, new Dictionary<string, string>(session.Properties), proposed)
+                .GetAwaiter().GetResult();
+            if (granted == null)
+            {
+                return false;
+            }
+            // Not yet announced to session event listeners: its properties are set as they are.
+            foreach (var property in AuthenticatedProperties(session.Principal, granted))
+            {
+                session.Properties[property.Key] = property.Value;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Authenticates a session again as a principal, as a new connection is: on success the
         /// session takes the principal, the proposed properties and the roles of the principal (the
         /// session event listeners are told), and the answer is true; else nothing changes and the
@@ -107,10 +109,8 @@ namespace EvteNex.StandIn.Server
         private async Task ReauthenticateAsync(ServerSession session, string principal, ICredentials credentials,
             IReadOnlyDictionary<string, string> proposed, Responder responder)
         {
-            var granted = Authenticate(principal, credentials.Type.Code, credentials.ToBytes())
-                ? await AuthenticateAsync(principal, credentials, new Dictionary<string, string>(session.Properties), proposed)
-                    .ConfigureAwait(false)
-                : null;
+            var granted = await AuthenticateAsync(principal, credentials, new Dictionary<string, string>(session.Properties), proposed)
+                .ConfigureAwait(false);
             if (granted != null)
             {
                 var changes = new Dictionary<string, string>(proposed);
@@ -151,6 +151,7 @@ namespace EvteNex.StandIn.Server
             return properties;
         }
 
+        /// <summary>The roles of a session: those its $Roles property holds.</summary>
         private static IReadOnlyCollection<string> RolesOf(ServerSession session)
         {
             return session.Properties.TryGetValue(SessionProperty.ROLES, out var roles)

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Messaging;
@@ -31,6 +30,7 @@ namespace EvteNex.StandIn.Server
         private WebSocketLink link;
         private Timer pingTimer;
         private int lossCount;
+        private Action<ServerSession> closing;
 
         public SessionId Id { get; }
         public string Token { get; }
@@ -48,14 +48,37 @@ namespace EvteNex.StandIn.Server
         /// <summary>Why the session closed; null while it is open.</summary>
         public CloseReason CloseReason { get; private set; }
 
-        /// <summary>Raised once, when the session closes.</summary>
-        public event Action<ServerSession> Closing;
+        /// <summary>
+        /// Raised once, when the session closes; a handler added after that is called at once.
+        /// </summary>
+        public event Action<ServerSession> Closing
+        {
+            add
+            {
+                lock (gate)
+                {
+                    if (!Closed)
+                    {
+                        closing += value;
+                        return;
+                    }
+                }
+                value(this);
+            }
+            remove
+            {
+                lock (gate)
+                {
+                    closing -= value;
+                }
+            }
+        }
 
         /// <summary>Raised when the session's connection is lost without a close (the session is kept).</summary>
         public event Action<ServerSession> Disconnected;
 
-        public ServerSession(StandInServer server, SessionId id, string token, string principal, int reconnectionTimeout,
-            IReadOnlyDictionary<string, string> proposedProperties)
+        public ServerSession(StandInServer server, SessionId id, string token, string principal, string clientIP,
+            int reconnectionTimeout, IReadOnlyDictionary<string, string> proposedProperties)
         {
             this.server = server;
             Id = id;
@@ -66,14 +89,16 @@ namespace EvteNex.StandIn.Server
             {
                 Properties[property.Key] = property.Value;
             }
-            Properties["$SessionId"] = id.ToString();
-            Properties["$Principal"] = principal;
-            Properties["$ClientIP"] = "127.0.0.1";
-            Properties["$ClientType"] = "DOTNET";
-            Properties["$Connector"] = "stand-in";
-            Properties["$Transport"] = "WEBSOCKET";
-            Properties["$Roles"] = string.Empty;
-            Properties["$StartTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
+            Properties[SessionProperty.SESSION_ID] = id.ToString();
+            Properties[SessionProperty.PRINCIPAL] = principal;
+            Properties[SessionProperty.CLIENT_IP] = clientIP;
+            // The connect frame's client type code has no name in the library; this library's
+            // client is the only one that connects here.
+            Properties[SessionProperty.CLIENT_TYPE] = "DOTNET";
+            Properties[SessionProperty.CONNECTOR] = "stand-in";
+            Properties[SessionProperty.TRANSPORT] = "WEBSOCKET";
+            Properties[SessionProperty.ROLES] = string.Empty;
+            Properties[SessionProperty.START_TIME] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
         }
 
         public void Attach(WebSocketLink newLink)
@@ -141,9 +166,13 @@ namespace EvteNex.StandIn.Server
         public void StartPings()
         {
             var period = server.PingPeriod;
-            if (period > TimeSpan.Zero)
+            lock (gate)
             {
-                pingTimer = new Timer(_ => SendSystemPing(), null, period, period);
+                // A session closed before its pings start gets none.
+                if (period > TimeSpan.Zero && !Closed)
+                {
+                    pingTimer = new Timer(_ => SendSystemPing(), null, period, period);
+                }
             }
         }
 
@@ -187,14 +216,18 @@ namespace EvteNex.StandIn.Server
         {
             var completion = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
             pending[cid.Id] = (completion, service);
+            if (Closed)
+            {
+                // Closed meanwhile: Close may not have seen this request to cancel it.
+                completion.TrySetCanceled();
+            }
             return completion.Task;
         }
 
         /// <summary>
-        /// Ends a request of the server's with the client's response body, or its error (a
-        /// <see cref="ServiceFailure"/> when the reason is given).
+        /// Ends a request of the server's with the client's response body, or with its error.
         /// </summary>
-        public void Complete(ConversationId cid, Stream body, string error, ErrorReason reason = null)
+        public void Complete(ConversationId cid, Stream body, ServiceFailure error = null)
         {
             if (!pending.TryRemove(cid.Id, out var entry))
             {
@@ -202,7 +235,7 @@ namespace EvteNex.StandIn.Server
             }
             if (error != null)
             {
-                entry.completion.TrySetException(reason == null ? new InvalidOperationException(error) : new ServiceFailure(reason, error));
+                entry.completion.TrySetException(error);
                 return;
             }
             try
@@ -222,6 +255,7 @@ namespace EvteNex.StandIn.Server
         public void Close(CloseReason reason = null)
         {
             WebSocketLink current;
+            Action<ServerSession> handlers;
             lock (gate)
             {
                 if (Closed)
@@ -232,6 +266,8 @@ namespace EvteNex.StandIn.Server
                 CloseReason = reason ?? CloseReason.SERVER_CLOSING;
                 current = link;
                 link = null;
+                handlers = closing;
+                closing = null;
             }
             pingTimer?.Dispose();
             current?.Dispose();
@@ -240,7 +276,29 @@ namespace EvteNex.StandIn.Server
                 entry.completion.TrySetCanceled();
             }
             server.Forget(this);
-            Closing?.Invoke(this);
+            handlers?.Invoke(this);
+        }
+
+        /// <summary>
+        /// Tells the client that the session ends (abort) and closes it.
+        /// </summary>
+        public void Abort(CloseReason reason)
+        {
+            Send(new AbortMessage());
+            Close(reason);
+        }
+
+        /// <summary>
+        /// The abort notification: its type byte alone. The library's AbortNotificationMessage is
+        /// not written by its own class.
+        /// </summary>
+        private sealed class AbortMessage : IMessage
+        {
+            public MessageType Type => MessageType.ABORT;
+
+            public int Size => 0;
+
+            public void Write(Stream outputStream) => outputStream.WriteByte(Type.ToByte());
         }
     }
 }

@@ -188,7 +188,6 @@ namespace EvteNex.StandIn.Server
 
         private void NotifyOpened(ServerSession session)
         {
-            session.Closing += NotifyClosed;
             lock (sessionEventGate)
             {
                 announcedSessions.Add(session);
@@ -196,6 +195,8 @@ namespace EvteNex.StandIn.Server
                 {
                     SendEvents(listener, SessionPropertiesEvent.CreateOpenEvent(session.Id, SelectProperties(session.Properties, listener.Properties)));
                 }
+                // After its open events: a session that closed already is told of at once.
+                session.Closing += NotifyClosed;
             }
         }
 

@@ -74,11 +74,6 @@ namespace EvteNex.StandIn.Server
             }
         }
 
-        partial void IsLockHeld(ServerSession session, string lockName, long sequence, ref bool held)
-        {
-            held = IsLockHeld(lockName, sequence, session);
-        }
-
         private void AcquireLock(ServerSession session, SessionLockRequest request, Responder responder)
         {
             if (lockingSessions.TryAdd(session, true))

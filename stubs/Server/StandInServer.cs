@@ -1,7 +1,8 @@
 // Stand-in server (stubs/Server): stands in for the publish/subscribe data server, which can't be had
 // here. This file stands in for its connector: it accepts WebSocket connections on 127.0.0.1 (ws, and
-// wss with a certificate it makes at start), opens, reconnects and closes sessions, pings them, and
-// dispatches their service requests, by service id, to the handlers that the feature files register.
+// wss with a certificate it makes at start), opens (once authenticated: SecurityServices.cs),
+// reconnects and closes sessions, pings them, and dispatches their service requests, by service id,
+// to the handlers that the feature files register.
 // It reuses the library's own serializers, messages and service definitions, so both ends share one
 // wire format.
 using System;
@@ -34,6 +35,7 @@ using EvteNex.ClientInterface.Session;
 using EvteNex.DiffusionCore.Buffering;
 using EvteNex.DiffusionCore.Client.Types;
 using EvteNex.DiffusionCore.Serialization.Encoding;
+using ICredentials = EvteNex.DiffusionCore.Client.Types.ICredentials;
 
 namespace EvteNex.StandIn.Server
 {
@@ -66,14 +68,6 @@ namespace EvteNex.StandIn.Server
 
         /// <summary>The serializers of the library, by type.</summary>
         internal CommandSerializers Serializers { get; } = new CommandSerializers(Diffusion.DataTypes);
-
-        /// <summary>
-        /// When set, decides a new session's connection once its principal's password is checked,
-        /// before the session is kept: true opens it (the function may set the session's principal
-        /// and properties), false refuses it. Given the session, the credentials type code and
-        /// bytes, and the proposed properties.
-        /// </summary>
-        internal Func<ServerSession, byte, byte[], IReadOnlyDictionary<string, string>, bool> ConnectionAuthenticator { get; set; }
 
         /// <summary>The port of ws connections, once started.</summary>
         public int Port { get; private set; }
@@ -240,7 +234,7 @@ namespace EvteNex.StandIn.Server
                     stream = ssl;
                 }
                 link = WebSocketLink.Accept(stream);
-                session = OpenOrResume(link, link.ReadFrame());
+                session = OpenOrResume(link, link.ReadFrame(), ((IPEndPoint)client.Client.RemoteEndPoint).Address.ToString());
                 if (session == null)
                 {
                     return;
@@ -267,7 +261,7 @@ namespace EvteNex.StandIn.Server
         /// <summary>
         /// Reads the connect frame and answers it: a new session, a resumed one, or a refusal (null).
         /// </summary>
-        private ServerSession OpenOrResume(WebSocketLink link, byte[] frame)
+        private ServerSession OpenOrResume(WebSocketLink link, byte[] frame, string clientIP)
         {
             if (frame == null || frame.Length < 4)
             {
@@ -287,8 +281,7 @@ namespace EvteNex.StandIn.Server
             {
                 var reconnectionTimeout = EncodedDataCodec.ReadInt32(input);
                 var principal = EncodedDataCodec.ReadString(input);
-                var credentialsType = EncodedDataCodec.ReadByte(input);
-                var credentials = EncodedDataCodec.ReadBytes(input);
+                var credentials = (ICredentials)Serializers.SerializerFor(typeof(ICredentials)).Read(input);
                 var proposed = new Dictionary<string, string>();
                 var count = EncodedDataCodec.ReadInt32(input);
                 for (int i = 0; i < count; i++)
@@ -296,19 +289,15 @@ namespace EvteNex.StandIn.Server
                     var key = EncodedDataCodec.ReadString(input);
                     proposed[key] = EncodedDataCodec.ReadString(input);
                 }
-                if (!Authenticate(principal, credentialsType, credentials))
-                {
-                    Refuse(link, ResponseCode.AUTHENTICATION_FAILED);
-                    return null;
-                }
                 var session = new ServerSession(
                     this,
                     new SessionId(serverInstance, Interlocked.Increment(ref lastSessionValue)),
                     NewToken(),
                     principal,
+                    clientIP,
                     reconnectionTimeout,
                     proposed);
-                if (ConnectionAuthenticator != null && !ConnectionAuthenticator(session, credentialsType, credentials, proposed))
+                if (!AuthenticateConnection(session, credentials, proposed))
                 {
                     Refuse(link, ResponseCode.AUTHENTICATION_FAILED);
                     return null;
@@ -335,14 +324,14 @@ namespace EvteNex.StandIn.Server
             }
         }
 
-        private bool Authenticate(string principal, byte credentialsType, byte[] credentials)
+        /// <summary>
+        /// Whether the credentials are the password given for the principal on the command line
+        /// (or the principal was given none).
+        /// </summary>
+        private bool HasPassword(string principal, ICredentials credentials)
         {
-            if (!passwords.TryGetValue(principal ?? string.Empty, out var password))
-            {
-                return true;
-            }
-            return credentialsType == CredentialsType.PLAIN_PASSWORD.Code
-                && Encoding.UTF8.GetString(credentials) == password;
+            return !passwords.TryGetValue(principal ?? string.Empty, out var password)
+                || Credentials.CreatePasswordCredentials(password).Equals(credentials);
         }
 
         private static string NewToken()
@@ -389,8 +378,7 @@ namespace EvteNex.StandIn.Server
                 session.ReceivedMessages++;
                 if (MessageTypeConverter.FromByte(frame[0]) == MessageType.CLOSE)
                 {
-                    session.Send(AbortMessage());
-                    session.Close(CloseReason.CLOSED_BY_CLIENT);
+                    session.Abort(CloseReason.CLOSED_BY_CLIENT);
                     return;
                 }
                 var buffer = new ByteBuffer(frame.Length, false);
@@ -399,36 +387,36 @@ namespace EvteNex.StandIn.Server
                 var message = parser.ParseMessage(frame[0], buffer);
                 if (message is ServiceMessage serviceMessage)
                 {
-                    var body = new MemoryStream(serviceMessage.Body.ToByteArray());
+                    var body = serviceMessage.Body.AsInputStream();
                     switch (serviceMessage.Type)
                     {
                         case MessageType.SERVICE_REQUEST:
                             Dispatch(session, body);
                             break;
                         case MessageType.SERVICE_RESPONSE:
-                            session.Complete(new ConversationId(EncodedDataCodec.ReadInt64(body)), body, null);
+                            session.Complete(new ConversationId(EncodedDataCodec.ReadInt64(body)), body);
                             break;
                         case MessageType.SERVICE_ERROR:
                             var cid = new ConversationId(EncodedDataCodec.ReadInt64(body));
                             var description = EncodedDataCodec.ReadString(body);
-                            session.Complete(cid, null, description, new ErrorReason(EncodedDataCodec.ReadInt32(body), description));
+                            session.Complete(cid, null, new ServiceFailure(new ErrorReason(EncodedDataCodec.ReadInt32(body), description), description));
                             break;
                     }
                 }
             }
         }
 
-        private void Dispatch(ServerSession session, MemoryStream body)
+        private void Dispatch(ServerSession session, Stream body)
         {
             var serviceId = EncodedDataCodec.ReadInt32(body);
             var cid = new ConversationId(EncodedDataCodec.ReadInt64(body));
-            var responder = new Responder(this, session, cid, null);
-            if (!definitions.TryGetValue(serviceId, out var definition) || !handlers.TryGetValue(serviceId, out var handler))
+            definitions.TryGetValue(serviceId, out var definition);
+            var responder = new Responder(this, session, cid, definition);
+            if (definition == null || !handlers.TryGetValue(serviceId, out var handler))
             {
                 responder.Fail(ErrorReason.UNHANDLED_MESSAGE, "The stand-in server has no handler for service " + serviceId);
                 return;
             }
-            responder = new Responder(this, session, cid, definition);
             object request;
             try
             {
@@ -471,21 +459,6 @@ namespace EvteNex.StandIn.Server
         internal void Forget(ServerSession session)
         {
             sessionsByToken.TryRemove(session.Token, out _);
-        }
-
-        private static IMessage AbortMessage() => new AbortFrame();
-
-        /// <summary>
-        /// The abort notification: its type byte alone. The library's AbortNotificationMessage is
-        /// not written by its own class.
-        /// </summary>
-        private sealed class AbortFrame : IMessage
-        {
-            public MessageType Type => MessageType.ABORT;
-
-            public int Size => 0;
-
-            public void Write(Stream outputStream) => outputStream.WriteByte(Type.ToByte());
         }
     }
 

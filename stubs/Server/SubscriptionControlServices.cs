@@ -4,14 +4,10 @@
 // scope or (unsubscribing) in all of them, and reads back another session's selectors by scope. The
 // topic tree (TopicTree.cs) keeps the selections and sends the sessions what follows; a topic taken
 // away by another session is unsubscribed with the reason CONTROL.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using EvteNex.ClientInterface.Client.Callbacks;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Features.Control.Topics;
-using EvteNex.ClientInterface.Client.Session;
-using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
 using EvteNex.ClientInterface.Common;
 using EvteNex.ClientInterface.Services.Definition;
@@ -26,70 +22,48 @@ namespace EvteNex.StandIn.Server
             Handle(StandardServices.SUBSCRIBE_CONTROL, (session, request) =>
             {
                 var subscription = (SubscriptionRequest)request;
-                TopicTree.Subscribe(SubscriptionTarget(subscription.SessionId), subscription.TopicSelector, subscription.Scope);
+                TopicTree.Subscribe(SessionById(subscription.SessionId), subscription.TopicSelector, subscription.Scope);
                 return null;
             });
             Handle(StandardServices.UNSUBSCRIBE_CONTROL, (session, request) =>
             {
                 var subscription = (SubscriptionRequest)request;
-                TopicTree.Unsubscribe(SubscriptionTarget(subscription.SessionId), subscription.TopicSelector,
+                TopicTree.Unsubscribe(SessionById(subscription.SessionId), subscription.TopicSelector,
                     subscription.Scope, TopicUnsubscribeReason.CONTROL);
                 return null;
             });
             Handle(StandardServices.UNSUBSCRIBE_ALL_CONTROL, (session, request) =>
             {
                 var unsubscription = (UnsubscribeAllControlRequest)request;
-                TopicTree.Unsubscribe(SubscriptionTarget(unsubscription.SessionId), unsubscription.TopicSelector,
+                TopicTree.Unsubscribe(SessionById(unsubscription.SessionId), unsubscription.TopicSelector,
                     null, TopicUnsubscribeReason.CONTROL);
                 return null;
             });
             Handle(StandardServices.FILTER_SUBSCRIBE, (session, request) =>
             {
                 var subscription = (ClientFilterSubscribeRequest)request;
-                var count = ForEachSessionOf(subscription.SessionFilter,
-                    target => TopicTree.Subscribe(target, subscription.TopicSelector, subscription.Scope), out var errors);
-                return count.HasValue ? new ClientFilterSubscribeResult(count.Value) : new ClientFilterSubscribeResult(errors);
+                var targets = SelectSessions(subscription.SessionFilter, out var errors);
+                targets.ForEach(target => TopicTree.Subscribe(target, subscription.TopicSelector, subscription.Scope));
+                return errors.Count == 0 ? new ClientFilterSubscribeResult(targets.Count) : new ClientFilterSubscribeResult(errors);
             });
             Handle(StandardServices.FILTER_UNSUBSCRIBE, (session, request) =>
             {
                 var unsubscription = (ClientFilterUnsubscribeRequest)request;
-                var count = ForEachSessionOf(unsubscription.SessionFilter,
-                    target => TopicTree.Unsubscribe(target, unsubscription.TopicSelector, unsubscription.Scope, TopicUnsubscribeReason.CONTROL),
-                    out var errors);
-                return count.HasValue ? new ClientFilterUnsubscribeResult(count.Value) : new ClientFilterUnsubscribeResult(errors);
+                var targets = SelectSessions(unsubscription.SessionFilter, out var errors);
+                targets.ForEach(target =>
+                    TopicTree.Unsubscribe(target, unsubscription.TopicSelector, unsubscription.Scope, TopicUnsubscribeReason.CONTROL));
+                return errors.Count == 0 ? new ClientFilterUnsubscribeResult(targets.Count) : new ClientFilterUnsubscribeResult(errors);
             });
             Handle(StandardServices.UNSUBSCRIBE_ALL_BY_FILTER, (session, request) =>
             {
                 var unsubscription = (UnsubscribeAllByFilterRequest)request;
-                var count = ForEachSessionOf(unsubscription.SessionFilter,
-                    target => TopicTree.Unsubscribe(target, unsubscription.SelectorExpression, null, TopicUnsubscribeReason.CONTROL),
-                    out var errors);
-                return count.HasValue ? new CountOrParserErrors(count.Value) : new CountOrParserErrors(errors);
+                var targets = SelectSessions(unsubscription.SessionFilter, out var errors);
+                targets.ForEach(target =>
+                    TopicTree.Unsubscribe(target, unsubscription.SelectorExpression, null, TopicUnsubscribeReason.CONTROL));
+                return errors.Count == 0 ? new CountOrParserErrors(targets.Count) : new CountOrParserErrors(errors);
             });
             Handle(StandardServices.GET_SELECTORS, (session, request) =>
-                new GetSelectorsResult(TopicTree.SelectorsOf(SubscriptionTarget(((GetSelectorsRequest)request).SessionId))));
-        }
-
-        /// <summary>
-        /// Applies an action to each open session that a filter selects and returns how many; null,
-        /// with the filter's errors, when the filter is not valid.
-        /// </summary>
-        private int? ForEachSessionOf(string filterText, Action<ServerSession> action, out List<IErrorReport> errors)
-        {
-            if (!SessionFilter.TryParse(filterText, out var filter, out errors))
-            {
-                return null;
-            }
-            var targets = Sessions.Where(filter.Matches).ToList();
-            targets.ForEach(action);
-            return targets.Count;
-        }
-
-        /// <summary>The open session with an id, failing with NO_SUCH_SESSION when there is none.</summary>
-        private ServerSession SubscriptionTarget(ISessionId id)
-        {
-            return Sessions.FirstOrDefault(session => session.Id.Equals(id))
-                ?? throw new ServiceFailure(ErrorReason.NO_SUCH_SESSION, $"There is no session {id}.");
+                new GetSelectorsResult(TopicTree.SelectorsOf(SessionById(((GetSelectorsRequest)request).SessionId))));
         }
     }
 

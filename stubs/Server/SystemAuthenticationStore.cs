@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using EvteNex.ClientInterface.Client.Features.Control.Clients;
 using EvteNex.ClientInterface.Client.Security.Common;
 using EvteNex.DiffusionCore.Client.Types;
@@ -135,8 +134,7 @@ namespace EvteNex.StandIn.Server
             {
                 return null;
             }
-            return credentials.Type.Code == CredentialsType.PLAIN_PASSWORD.Code
-                && Encoding.UTF8.GetString(credentials.ToBytes()) == stored.password;
+            return Credentials.CreatePasswordCredentials(stored.password).Equals(credentials);
         }
 
         /// <summary>

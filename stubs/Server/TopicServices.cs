@@ -4,10 +4,10 @@
 // (a subscription that selects no topic, under a handler's path, is passed to that handler before it
 // is answered), fetching topics by selector, range, type and limit, the topic views (kept by name,
 // with the roles of the session that created them), and the selections of topic-notification
-// listeners. The update services are in TopicUpdateServices.cs.
+// listeners. The update services are in TopicUpdateServices.cs. A topic view's specification is kept
+// as it was given and not run: the stand-in makes no reference topics.
 using System.Collections.Generic;
 using System.Linq;
-using EvteNex.ClientInterface.Client.Factories;
 using EvteNex.ClientInterface.Client.Features;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Types;
@@ -173,7 +173,9 @@ namespace EvteNex.StandIn.Server
             var size = 0L;
             foreach (var topic in candidates)
             {
-                var value = query.WithValues && topic.Value != null ? new Bytes(topic.Value, 0, topic.Value.Length) : null;
+                // Read once: an update may set another value meanwhile.
+                var current = topic.Value;
+                var value = query.WithValues && current != null ? new Bytes(current, 0, current.Length) : null;
                 size += topic.Path.Length + (value?.Length ?? 0);
                 if (size > query.MaximumResultSize)
                 {
@@ -192,7 +194,7 @@ namespace EvteNex.StandIn.Server
                     }
                 }
                 results.Add(new FetchTopicResult(topic.Path, topic.Specification.Type, value, index,
-                    query.WithSizes ? new SimpleTopicSizeInfo(topic.Value?.Length ?? 0) : (IFetchTopicSizeInfo)new NoTopicSizeInfo()));
+                    query.WithSizes ? new SimpleTopicSizeInfo(current?.Length ?? 0) : (IFetchTopicSizeInfo)new NoTopicSizeInfo()));
             }
             return new FetchQueryResult(properties, results, hasMore);
         }
@@ -223,7 +225,7 @@ namespace EvteNex.StandIn.Server
             Handle(StandardServices.CREATE_TOPIC_VIEW, (session, request) =>
             {
                 var named = (NamedTopicViewSpecification)request;
-                var view = new TopicView(named.Name, named.Specification, Diffusion.StringToRoles(session.Properties["$Roles"]));
+                var view = new TopicView(named.Name, named.Specification, RolesOf(session));
                 lock (topicViews)
                 {
                     topicViews[named.Name] = view;

@@ -160,10 +160,9 @@ namespace EvteNex.StandIn.Server
         /// <summary>Removes the topics a selector selects; returns how many.</summary>
         public int Remove(string selector)
         {
-            var parsed = ParseSelector(selector);
             lock (Gate)
             {
-                var removed = topics.Values.Where(topic => parsed.Selects(topic.Path)).ToList();
+                var removed = Select(selector);
                 foreach (var topic in removed)
                 {
                     topics.Remove(topic.Path);
@@ -270,7 +269,7 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>Two specifications are the same when their types and properties are.</summary>
-        public static bool SameSpecification(ITopicSpecification one, ITopicSpecification other)
+        private static bool SameSpecification(ITopicSpecification one, ITopicSpecification other)
         {
             return one.Type == other.Type
                 && one.Properties.Count == other.Properties.Count

@@ -2,7 +2,8 @@
 // here. This file stands in for its check of update constraints against what is at a topic path: no
 // topic, no value, a value (IS compares the bytes; EQ, NE, GT, GE, LT and LE compare the value read
 // from its CBOR), a partial JSON value (values and absences at JSON pointers), a session lock, and
-// the conjunction and disjunction of two constraints.
+// the conjunction and disjunction of two constraints. The session locks are those of
+// SessionLockServices.cs.
 using System;
 using System.Linq;
 using System.Text.Json;
@@ -19,13 +20,6 @@ namespace EvteNex.StandIn.Server
 {
     public sealed partial class StandInServer
     {
-        /// <summary>
-        /// Filled by the session-lock stand-in: sets <paramref name="held"/> when the session holds
-        /// the named lock with that sequence number. While it is not filled, no session holds a lock
-        /// and every Locked constraint fails.
-        /// </summary>
-        partial void IsLockHeld(ServerSession session, string lockName, long sequence, ref bool held);
-
         /// <summary>
         /// Fails with UNSATISFIED_CONSTRAINT unless the constraint holds for the topic (null: no
         /// topic at the path).
@@ -54,9 +48,7 @@ namespace EvteNex.StandIn.Server
                 case NoValueConstraint _:
                     return topic?.Value == null;
                 case LockConstraint locked:
-                    var held = false;
-                    IsLockHeld(session, locked.Name, locked.Sequence, ref held);
-                    return held;
+                    return IsLockHeld(locked.Name, locked.Sequence, session);
                 case TopicValueConstraint value:
                     if (topic?.Value == null)
                     {

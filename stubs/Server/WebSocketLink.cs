@@ -7,6 +7,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using EvteNex.ClientInterface.Connection.Protocol.WebSocket;
+using EvteNex.DiffusionCore.Connection.Connectors.ExternalClient;
 
 namespace EvteNex.StandIn.Server
 {
@@ -16,18 +17,12 @@ namespace EvteNex.StandIn.Server
     /// </summary>
     internal sealed class WebSocketLink : IDisposable
     {
-        private const string ACCEPT_MAGIC_KEY = "258EAFA5-E914-47DA-95CA-C5AB0DC85B11";
-
         private readonly Stream stream;
         private readonly object writeLock = new object();
 
-        /// <summary>The request line and headers of the upgrade.</summary>
-        public HttpHeaders Request { get; }
-
-        private WebSocketLink(Stream stream, HttpHeaders request)
+        private WebSocketLink(Stream stream)
         {
             this.stream = stream;
-            Request = request;
         }
 
         /// <summary>
@@ -41,26 +36,14 @@ namespace EvteNex.StandIn.Server
             string accept;
             using (var sha1 = SHA1.Create())
             {
-                accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(key + ACCEPT_MAGIC_KEY)));
+                accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(key + WebSocketConstants.WEBSOCKET_GUID)));
             }
-            var response = "HTTP/1.1 101 Switching Protocols\r\nUpgrade:websocket\r\nConnection:Upgrade\r\n"
-                + "Sec-WebSocket-Accept:" + accept + "\r\n\r\n";
+            var response = WebSocketConstants.WEB_SOCKET_HTTP_RESPONSE_V10 + "\r\nUpgrade:websocket\r\nConnection:Upgrade\r\n"
+                + WebSocketConstants.WEBSOCKET_ACCEPT + ":" + accept + "\r\n\r\n";
             var bytes = Encoding.ASCII.GetBytes(response);
             stream.Write(bytes, 0, bytes.Length);
             stream.Flush();
-            return new WebSocketLink(stream, request);
-        }
-
-        /// <summary>
-        /// The path and query of the request line ("GET /diffusion?connect=initial HTTP/1.1").
-        /// </summary>
-        public string RequestTarget
-        {
-            get
-            {
-                var parts = Request.InitialHeader.Split(' ');
-                return parts.Length > 1 ? parts[1] : string.Empty;
-            }
+            return new WebSocketLink(stream);
         }
 
         /// <summary>
@@ -78,15 +61,15 @@ namespace EvteNex.StandIn.Server
                 }
                 int second = ReadByteOrThrow();
                 long length = second & 0x7F;
-                if (length == 126)
+                if (length == WebSocketConstants.PAYLOAD_LENGTH_SIZE_2)
                 {
                     length = BinaryPrimitives.ReadUInt16BigEndian(ReadExactly(2));
                 }
-                else if (length == 127)
+                else if (length == WebSocketConstants.PAYLOAD_LENGTH_SIZE_8)
                 {
                     length = BinaryPrimitives.ReadInt64BigEndian(ReadExactly(8));
                 }
-                byte[] mask = (second & 0x80) != 0 ? ReadExactly(4) : null;
+                byte[] mask = (second & WebSocketConstants.HAS_MASK_FLAG) != 0 ? ReadExactly(WebSocketConstants.MASK_SIZE) : null;
                 var payload = ReadExactly((int)length);
                 if (mask != null)
                 {
@@ -96,11 +79,11 @@ namespace EvteNex.StandIn.Server
                     }
                 }
                 int opcode = first & 0x0F;
-                if (opcode == 8)
+                if (opcode == WebSocketConstants.CLOSE_OPCODE)
                 {
                     return null;
                 }
-                if (opcode == 1 || opcode == 2)
+                if (opcode == WebSocketConstants.TEXT_FRAME_OPCODE || opcode == WebSocketConstants.BINARY_FRAME_OPCODE)
                 {
                     return payload;
                 }
@@ -114,7 +97,7 @@ namespace EvteNex.StandIn.Server
         {
             var header = new byte[10];
             int headerLength;
-            header[0] = 0x82;
+            header[0] = WebSocketConstants.BINARY_FRAME_PREFIX;
             if (payload.Length < 126)
             {
                 header[1] = (byte)payload.Length;

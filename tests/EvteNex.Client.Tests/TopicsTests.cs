@@ -187,7 +187,7 @@ namespace EvteNex.Client.Tests
             Assert.Equal("{\"x\":1}", fetched.Results.Single().Value.ToJSONString());
         }
 
-        // Needs the session locks of the stand-in (RegisterLockServices), which fill its IsLockHeld hook.
+        // Needs the session locks of the stand-in (RegisterLockServices), which the constraint check asks.
         [Fact]
         public async Task ALockedConstraintNeedsTheLock()
         {
