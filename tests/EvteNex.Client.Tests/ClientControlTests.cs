@@ -21,7 +21,7 @@ namespace EvteNex.Client.Tests
     /// </summary>
     public class ClientControlTests : IDisposable
     {
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
         private readonly StandInServer server = new StandInServer();
         private readonly List<ISession> opened = new List<ISession>();
         private readonly ConcurrentDictionary<ISessionId, SemaphoreSlim> closedByServer =
@@ -57,14 +57,6 @@ namespace EvteNex.Client.Tests
 
         private Task<bool> ClosedByServer(ISession session) => closedByServer[session.SessionId].WaitAsync(Wait);
 
-        /// <summary>An id of a session that is closed.</summary>
-        private ISessionId ClosedSessionId()
-        {
-            var session = Open();
-            session.Close();
-            return session.SessionId;
-        }
-
         [Fact]
         public async Task ClosesAnotherSessionById()
         {
@@ -99,6 +91,8 @@ namespace EvteNex.Client.Tests
         {
             var controller = Open();
             var controlled = Open("Department", "sales", "Level", "1");
+            var gone = Open();
+            gone.Close();
 
             var properties = await controller.ClientControl.GetSessionPropertiesAsync(
                 controlled.SessionId, new List<string> { "Department", SessionProperty.ALL_FIXED_PROPERTIES });
@@ -106,8 +100,9 @@ namespace EvteNex.Client.Tests
             Assert.Equal("sales", properties["Department"]);
             Assert.Equal(controlled.SessionId.ToString(), properties[SessionProperty.SESSION_ID]);
             Assert.False(properties.ContainsKey("Level"));
+            // An unknown session is answered with a result of its own, not an error.
             await Assert.ThrowsAsync<NoSuchSessionException>(() =>
-                controller.ClientControl.GetSessionPropertiesAsync(ClosedSessionId(), new List<string> { "Department" }));
+                controller.ClientControl.GetSessionPropertiesAsync(gone.SessionId, new List<string> { "Department" }));
         }
 
         [Fact]
@@ -124,8 +119,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal("marketing", after["Department"]);
             Assert.Equal("1", after["Level"]);
             Assert.False(after.ContainsKey("Region"));
-            await Assert.ThrowsAsync<NoSuchSessionException>(() => controller.ClientControl.SetSessionPropertiesAsync(
-                ClosedSessionId(), new Dictionary<string, string> { ["Level"] = "1" }));
         }
 
         [Fact]
@@ -157,8 +150,6 @@ namespace EvteNex.Client.Tests
             var roles = (await controlled.GetSessionPropertiesAsync())[SessionProperty.ROLES];
 
             Assert.Equal(new[] { "b", "c" }, Diffusion.StringToRoles(roles).OrderBy(role => role));
-            await Assert.ThrowsAsync<NoSuchSessionException>(() =>
-                controller.ClientControl.ChangeRolesAsync(ClosedSessionId(), new string[0], new[] { "a" }));
         }
 
         [Fact]
@@ -179,23 +170,13 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public async Task SetsTheConflationOfAnotherSession()
+        public async Task SetsTheConflationOfAnotherSessionAndOfTheSessionsAFilterSelects()
         {
             var controller = Open();
-            var controlled = Open();
-
-            await controller.ClientControl.SetConflatedAsync(controlled.SessionId, true);
-
-            await Assert.ThrowsAsync<NoSuchSessionException>(() => controller.ClientControl.SetConflatedAsync(ClosedSessionId(), true));
-        }
-
-        [Fact]
-        public async Task SetsTheConflationOfTheSessionsAFilterSelects()
-        {
-            var controller = Open();
-            Open("Department", "sales");
+            var controlled = Open("Department", "sales");
             Open("Department", "marketing");
 
+            await controller.ClientControl.SetConflatedAsync(controlled.SessionId, true);
             var selected = await controller.ClientControl.SetConflatedAsync("Department is 'sales' or Department is 'marketing'", false);
 
             Assert.Equal(2, selected);

@@ -18,11 +18,11 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void ValuesGoToBytesAndBack()
         {
-            var json = dataTypes.JSON.FromJSONString("{\"a\":[1,2.5,true,null,\"x\"]}");
+            const string text = "{\"name\":\"x\",\"values\":[1,-2,2.5,true,null,{\"ok\":false}],\"none\":null}";
+            var json = dataTypes.JSON.FromJSONString(text);
             var binary = dataTypes.Binary.ReadValue(new byte[] { 0, 1, 2, 255 });
 
-            Assert.Equal(json.ToJSONString(),
-                dataTypes.JSON.ReadValue(dataTypes.JSON.ToBytes(json).ToByteArray()).ToJSONString());
+            Assert.Equal(text, dataTypes.JSON.ReadValue(dataTypes.JSON.ToBytes(json).ToByteArray()).ToJSONString());
             Assert.Equal("héllo", dataTypes.String.ReadValue(dataTypes.String.ToBytes("héllo").ToByteArray()));
             Assert.Equal(-1234567890123L, dataTypes.Int64.ReadValue(dataTypes.Int64.ToBytes(-1234567890123L).ToByteArray()));
             Assert.Equal(3.25, dataTypes.DoubleFloat.ReadValue(dataTypes.DoubleFloat.ToBytes(3.25).ToByteArray()));
@@ -30,14 +30,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(new byte[] { 0, 1, 2, 255 },
                 dataTypes.Binary.ReadValue(dataTypes.Binary.ToBytes(binary).ToByteArray()).ToByteArray());
             Assert.Same(dataTypes.String, dataTypes.Get(typeof(string)));
-        }
-
-        [Fact]
-        public void JSONTextGoesInAndOut()
-        {
-            const string text = "{\"name\":\"x\",\"values\":[1,-2,{\"ok\":false}],\"none\":null}";
-
-            Assert.Equal(text, dataTypes.JSON.FromJSONString(text).ToJSONString());
         }
 
         [Fact]
@@ -54,20 +46,12 @@ namespace EvteNex.Client.Tests
 
             Assert.True(sent.Length < newValue.Length);
             Assert.Equal(newValue.ToByteArray(), oldValue.Apply(received).ToByteArray());
-        }
 
-        [Fact]
-        public void BinaryDeltaOfEqualValuesIsEmptyAndOfAnEmptyValueEmptiesIt()
-        {
-            var deltaType = dataTypes.Binary.BinaryDeltaType;
-            var value = dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 });
-            var empty = dataTypes.Binary.ReadValue(new byte[0]);
-
-            var noChange = deltaType.Diff(value, dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 }));
-
+            // Equal values give an empty delta that leaves the value as it is; a diff to an empty value empties it.
+            var noChange = deltaType.Diff(oldValue, dataTypes.Binary.ReadValue(oldValue.ToByteArray()));
             Assert.Equal(0, deltaType.ToBytes(noChange).Length);
-            Assert.Same(value, value.Apply(noChange));
-            Assert.Equal(0, value.Apply(deltaType.Diff(value, empty)).Length);
+            Assert.Same(oldValue, oldValue.Apply(noChange));
+            Assert.Equal(0, oldValue.Apply(deltaType.Diff(oldValue, dataTypes.Binary.ReadValue(new byte[0]))).Length);
         }
 
         [Fact]
@@ -104,18 +88,10 @@ namespace EvteNex.Client.Tests
             Assert.Throws<System.ArgumentException>(() => dataTypes.Get("float"));
             // Only string and the byte types have binary deltas among the primitives.
             Assert.Throws<System.InvalidOperationException>(() => dataTypes.DoubleFloat.DeltaType<IBinaryDelta>());
-        }
-
-        [Fact]
-        public void BinaryDeltaThatDoesNotFitTheValueIsRefused()
-        {
+            // A delta that copies 4 bytes from offset 0 does not fit a 3-byte value.
             var deltaType = dataTypes.Binary.DeltaType(typeof(IBinaryDelta));
-            var value = dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 });
-
-            // Copy 4 bytes from offset 0 of a 3-byte value.
-            var delta = deltaType.ReadDelta(new byte[] { 0x00, 0x04 });
-
-            Assert.Throws<InvalidDataException>(() => deltaType.Apply(value, delta));
+            Assert.Throws<InvalidDataException>(() =>
+                deltaType.Apply(dataTypes.Binary.ReadValue(new byte[] { 1, 2, 3 }), deltaType.ReadDelta(new byte[] { 0x00, 0x04 })));
         }
 
         [Fact]

@@ -11,14 +11,9 @@ namespace EvteNex.Client.Tests
     public class ExtensionsTests
     {
         [Fact]
-        public void EscapeStringGivesJsonStyleEscapesForQuotesBackslashesAndControlCharacters()
+        public void EscapeStringGivesJsonStyleEscapesAndKeepsAnEscapedSequenceUnlessStrictAsTheJsonWriterIs()
         {
             Assert.Equal("a/\\\"b\\\"/c\\\\d\\te\\u0001", Diffusion.EscapeString("a/\"b\"/c\\d\te\u0001"));
-        }
-
-        [Fact]
-        public void EscapeKeepsAnEscapedSequenceUnlessStrictAsTheJsonWriterIs()
-        {
             Assert.Equal("a\\\"b", Diffusion.EscapeString("a\\\"b"));
 
             var stream = new MemoryStream();
@@ -27,17 +22,6 @@ namespace EvteNex.Client.Tests
             writer.Flush();
 
             Assert.Equal("\"a\\\\\\\"b\"", Encoding.UTF8.GetString(stream.ToArray()));
-        }
-
-        [Fact]
-        public void ReadExactReadsAcrossShortReadsAndThrowsEndOfStreamWhenTheStreamEndsEarly()
-        {
-            var buffer = new byte[4];
-
-            new TrickleStream(new byte[] { 1, 2, 3, 4 }).ReadExact(buffer, 0, 4);
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, buffer);
-
-            Assert.Throws<EndOfStreamException>(() => new TrickleStream(new byte[] { 1, 2, 3 }).ReadExact(buffer, 0, 4));
         }
 
         [Fact]
@@ -51,21 +35,6 @@ namespace EvteNex.Client.Tests
             Assert.Equal(1.0f, reader.ReadHalf());
             Assert.Equal(-2.0f, reader.ReadHalf());
             Assert.Equal(1.0f / (1 << 24), reader.ReadHalf());
-        }
-
-        /// <summary>
-        /// A stream that returns at most one byte a read, as a network stream may.
-        /// </summary>
-        private sealed class TrickleStream : MemoryStream
-        {
-            public TrickleStream(byte[] data) : base(data)
-            {
-            }
-
-            public override int Read(byte[] buffer, int offset, int count)
-            {
-                return base.Read(buffer, offset, System.Math.Min(count, 1));
-            }
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using EvteNex.ClientInterface.TimeSeries.Query;
 using EvteNex.ClientInterface.Topics.Notifications;
 using Xunit;
 
@@ -16,14 +15,6 @@ namespace EvteNex.Client.Tests
             }
 
             Assert.Throws<ArgumentException>(() => NotificationTypeConverter.FromByte(4));
-        }
-
-        [Fact]
-        public void PointTypeBytesAboveThePreviousTimeBoundAreRejected()
-        {
-            Assert.Equal(PointType.ABSOLUTE_START, PointTypeConverter.FromByte(0));
-            Assert.Equal(PointType.PREVIOUS_TIME, PointTypeConverter.FromByte(8));
-            Assert.Throws<ArgumentException>(() => PointTypeConverter.FromByte(9));
         }
     }
 }

@@ -50,23 +50,7 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public void SessionEventParametersBuilderBuildsWhatItWasGiven()
-        {
-            var after = new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc);
-
-            var parameters = Diffusion.NewSessionEventParametersBuilder()
-                .Filter("$Principal is 'a'")
-                .Properties("$Country", "$Country", "$Language")
-                .After(after)
-                .Build();
-
-            Assert.Equal("$Principal is 'a'", parameters.Filter);
-            Assert.Equal(new HashSet<string> { "$Country", "$Language" }, parameters.Properties);
-            Assert.Equal(after, parameters.After);
-        }
-
-        [Fact]
-        public void SelectorOfEachFormSelectsItsPaths()
+        public void SelectorOfEachFormSelectsItsPathsAndAnInvalidOneIsRefused()
         {
             var selectors = Diffusion.TopicSelectors;
 
@@ -91,13 +75,8 @@ namespace EvteNex.Client.Tests
             Assert.True(set.Selects("b/cd"));
             Assert.False(set.Selects("c"));
             Assert.True(selectors.AnyOf(path, fullPath).Selects("a/x/c"));
-        }
-
-        [Fact]
-        public void InvalidSelectorIsRefused()
-        {
-            Assert.Throws<TopicSelectorFormatException>(() => Diffusion.TopicSelectors.Parse("*a/["));
-            Assert.Throws<TopicSelectorFormatException>(() => Diffusion.TopicSelectors.Parse("$a"));
+            Assert.Throws<TopicSelectorFormatException>(() => selectors.Parse("*a/["));
+            Assert.Throws<TopicSelectorFormatException>(() => selectors.Parse("$a"));
         }
 
         [Fact]

@@ -29,16 +29,12 @@ namespace EvteNex.Client.Tests
                     Assert.Equal(encoding, MessageEncodingConverter.FromByte(first));
                 }
             }
-        }
 
-        [Fact]
-        public void ReservedEncodingBitsReadAsNoEncoding()
-        {
-            var first = (byte)(0x80 | MessageType.TOPIC_VALUE.ToByte());
-
-            Assert.Equal(MessageEncoding.NONE, MessageEncodingConverter.FromByte(first));
-            Assert.Equal(MessageEncoding.NONE, MessageEncodingConverter.FromByte((byte)(first | 0x40)));
-            Assert.Equal(MessageType.TOPIC_VALUE, MessageTypeConverter.FromByte(first));
+            // The reserved encoding bits read as no encoding and leave the type alone.
+            var reserved = (byte)(0x80 | MessageType.TOPIC_VALUE.ToByte());
+            Assert.Equal(MessageEncoding.NONE, MessageEncodingConverter.FromByte(reserved));
+            Assert.Equal(MessageEncoding.NONE, MessageEncodingConverter.FromByte((byte)(reserved | 0x40)));
+            Assert.Equal(MessageType.TOPIC_VALUE, MessageTypeConverter.FromByte(reserved));
         }
 
         [Fact]

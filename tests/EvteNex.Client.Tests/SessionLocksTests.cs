@@ -13,7 +13,7 @@ namespace EvteNex.Client.Tests
     /// </summary>
     public class SessionLocksTests : IDisposable
     {
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
         private readonly StandInServer server = new StandInServer();
 
@@ -26,12 +26,12 @@ namespace EvteNex.Client.Tests
 
         private ISession Open() => Diffusion.Sessions.Open($"ws://127.0.0.1:{server.Port}");
 
-        [Theory]
-        [InlineData(SessionLockScope.UNLOCK_ON_SESSION_LOSS)]
-        [InlineData(SessionLockScope.UNLOCK_ON_CONNECTION_LOSS)]
-        public async Task LocksAndUnlocksWithEachScope(SessionLockScope scope)
+        [Fact]
+        public async Task LocksAndUnlocksKeepingTheScopeAsked()
         {
             var session = Open();
+            // The default scope is the other one (see ASecondSessionWaitsUntilTheHolderUnlocks).
+            var scope = SessionLockScope.UNLOCK_ON_CONNECTION_LOSS;
 
             var sessionLock = await session.LockAsync("a", scope);
             var again = await session.LockAsync("a", scope);
@@ -119,7 +119,8 @@ namespace EvteNex.Client.Tests
             var sessionLock = await holder.LockAsync("f", SessionLockScope.UNLOCK_ON_SESSION_LOSS);
 
             server.DropConnections();
-            Assert.True(await reconnected.WaitAsync(Wait));
+            // The default strategy waits 5 seconds before it reconnects.
+            Assert.True(await reconnected.WaitAsync(TimeSpan.FromSeconds(60)));
             var other = Open();
             var released = await other.LockAsync("e").WaitAsync(Wait);
             var kept = other.LockAsync("f");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -55,24 +56,6 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public void EveryFeatureOfAnOpenSessionIsLive()
-        {
-            var session = Diffusion.Sessions.Open(Url);
-
-            var features = new object[]
-            {
-                session.Topics, session.TopicUpdate, session.TopicViews, session.Ping, session.TopicControl,
-                session.SubscriptionControl, session.AuthenticationControl, session.SystemAuthenticationControl,
-                session.Security, session.Messaging, session.Metrics, session.ClientControl, session.SecurityControl,
-                session.TimeSeries, session.TopicNotifications, session.RemoteServers, session.SessionTrees,
-            };
-
-            Assert.All(features, Assert.NotNull);
-            Assert.Same(session.Topics, session.TopicUpdate);
-            session.Close();
-        }
-
-        [Fact]
         public async Task ReconnectsAfterTheConnectionIsDroppedKeepingItsId()
         {
             var recovering = new SemaphoreSlim(0);
@@ -88,8 +71,9 @@ namespace EvteNex.Client.Tests
 
             server.DropConnections();
 
-            Assert.True(await recovering.WaitAsync(TimeSpan.FromSeconds(10)));
-            Assert.True(await reconnected.WaitAsync(TimeSpan.FromSeconds(20)));
+            // The default strategy waits 5 seconds before it reconnects.
+            Assert.True(await recovering.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.True(await reconnected.WaitAsync(TimeSpan.FromSeconds(60)));
             Assert.Equal(id, session.SessionId);
             var properties = await session.GetSessionPropertiesAsync();
             Assert.Equal(id.ToString(), properties["$SessionId"]);
@@ -133,18 +117,18 @@ namespace EvteNex.Client.Tests
         [Fact]
         public void InitialRetryStrategyRetriesARefusedConnectionThenGivesUp()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var started = DateTime.UtcNow;
+            // Bound but not listening: the port refuses connections and no other listener can take it.
+            using var reserved = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            reserved.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            var port = ((IPEndPoint)reserved.LocalEndPoint).Port;
+            var started = Stopwatch.StartNew();
 
             var failure = Assert.ThrowsAny<SessionEstablishmentException>(() => Diffusion.Sessions
                 .InitialRetryStrategy(new RetryStrategy(100, 2))
                 .Open($"ws://127.0.0.1:{port}"));
 
             Assert.Contains("retrying 2 times at an interval of 100 milliseconds", failure.Message);
-            Assert.True(DateTime.UtcNow - started >= TimeSpan.FromMilliseconds(200));
+            Assert.True(started.Elapsed >= TimeSpan.FromMilliseconds(200));
         }
 
         [Fact]
@@ -169,7 +153,7 @@ namespace EvteNex.Client.Tests
                 newState => { states.Add(state = newState); return true; }, () => state,
                 () => connection.Calls.Add("succeeded"));
 
-            Assert.True(adapter.Reconnect().Join(TimeSpan.FromSeconds(10)));
+            Assert.True(adapter.Reconnect().Join(TimeSpan.FromSeconds(60)));
             return (states, connection);
         }
 

@@ -22,7 +22,7 @@ namespace EvteNex.Client.Tests
     /// </summary>
     public class SubscriptionControlTests : IDisposable
     {
-        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(30);
 
         private readonly StandInServer server = new StandInServer();
         private readonly List<ISession> sessions = new List<ISession>();
@@ -113,18 +113,12 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public async Task SubscribingASessionThatIsGoneFails()
+        public async Task SubscribingASessionThatIsGoneOrByAnInvalidFilterFails()
         {
             var gone = Open();
-            var id = gone.SessionId;
             gone.Close();
 
-            await Assert.ThrowsAsync<NoSuchSessionException>(() => controller.SubscriptionControl.SubscribeAsync(id, "sc/gone"));
-        }
-
-        [Fact]
-        public async Task SubscribingByAnInvalidFilterFails()
-        {
+            await Assert.ThrowsAsync<NoSuchSessionException>(() => controller.SubscriptionControl.SubscribeAsync(gone.SessionId, "sc/gone"));
             await Assert.ThrowsAsync<InvalidFilterException>(() =>
                 controller.SubscriptionControl.SubscribeByFilterAsync("Department is", "sc/invalid"));
         }

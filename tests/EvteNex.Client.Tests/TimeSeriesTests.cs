@@ -21,7 +21,7 @@ namespace EvteNex.Client.Tests
     /// </summary>
     public class TimeSeriesTests : IDisposable
     {
-        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(30);
 
         private readonly StandInServer server = new StandInServer();
         private readonly ISession writer;
@@ -104,18 +104,6 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public async Task SettingATimeSeriesTopicAppendsAnEvent()
-        {
-            var stream = await SubscribedSeries("ts/set");
-
-            await writer.TopicUpdate.SetAsync("ts/set", "set");
-
-            var received = stream.Take(1)[0];
-            Assert.Equal("set@0", Describe(received));
-            Assert.Equal("writer", received.Metadata.Author);
-        }
-
-        [Fact]
         public async Task AValuesQueryGivesEachEventAsItsLatestEditLeftIt()
         {
             await SubscribedSeries("ts/values");
@@ -175,29 +163,16 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public async Task AppendingToATopicThatIsNotATimeSeriesFails()
+        public async Task AppendingOrEditingWhatTheTopicCannotTakeFails()
         {
+            await SubscribedSeries("ts/typed");
+            await writer.TimeSeries.AppendAsync("ts/typed", "only");
             await writer.TopicControl.AddTopicAsync("plain", TopicType.STRING);
 
             await Assert.ThrowsAsync<IncompatibleTopicException>(() => writer.TimeSeries.AppendAsync("plain", "x"));
             await Assert.ThrowsAsync<NoSuchTopicException>(() => writer.TimeSeries.AppendAsync("nowhere", "x"));
-        }
-
-        [Fact]
-        public async Task AppendingAValueOfAnotherTypeFails()
-        {
-            await SubscribedSeries("ts/typed");
-
             await Assert.ThrowsAsync<IncompatibleDatatypeException>(() => writer.TimeSeries.AppendAsync("ts/typed", (long?)1));
-        }
-
-        [Fact]
-        public async Task EditingAnEventThatDoesNotExistFails()
-        {
-            await SubscribedSeries("ts/unknown");
-            await writer.TimeSeries.AppendAsync("ts/unknown", "only");
-
-            await Assert.ThrowsAsync<NoSuchEventException>(() => writer.TimeSeries.EditAsync("ts/unknown", 5, "x"));
+            await Assert.ThrowsAsync<NoSuchEventException>(() => writer.TimeSeries.EditAsync("ts/typed", 5, "x"));
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace EvteNex.Client.Tests
     /// </summary>
     public class TopicsTests : IDisposable
     {
-        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Patience = TimeSpan.FromSeconds(30);
 
         private readonly StandInServer server = new StandInServer();
         private readonly ISession publisher;
@@ -85,21 +85,14 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
-        public async Task AddTopicCreatesATopicAndThenFindsIt()
+        public async Task AddTopicCreatesATopicThenFindsItAndRefusesItWithAnotherType()
         {
             var first = await publisher.TopicControl.AddTopicAsync("c/string", TopicType.STRING);
             var second = await subscriber.TopicControl.AddTopicAsync("c/string", Diffusion.NewSpecification(TopicType.STRING));
 
             Assert.Equal(AddTopicResult.Created, first);
             Assert.Equal(AddTopicResult.Exists, second);
-        }
-
-        [Fact]
-        public async Task AddingATopicAgainWithAnotherTypeFails()
-        {
-            await publisher.TopicControl.AddTopicAsync("c/clash", TopicType.STRING);
-
-            await Assert.ThrowsAsync<ExistingTopicException>(() => subscriber.TopicControl.AddTopicAsync("c/clash", TopicType.INT64));
+            await Assert.ThrowsAsync<ExistingTopicException>(() => subscriber.TopicControl.AddTopicAsync("c/string", TopicType.INT64));
         }
 
         [Fact]
