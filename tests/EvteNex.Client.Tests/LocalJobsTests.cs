@@ -21,6 +21,22 @@ namespace EvteNex.Client.Tests
     public class LocalJobsTests
     {
         [Fact]
+        public void SessionEventParametersBuilderBuildsWhatItWasGiven()
+        {
+            var after = new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+
+            var parameters = Diffusion.NewSessionEventParametersBuilder()
+                .Filter("$Principal is 'a'")
+                .Properties("$Country", "$Country", "$Language")
+                .After(after)
+                .Build();
+
+            Assert.Equal("$Principal is 'a'", parameters.Filter);
+            Assert.Equal(new HashSet<string> { "$Country", "$Language" }, parameters.Properties);
+            Assert.Equal(after, parameters.After);
+        }
+
+        [Fact]
         public void SpecificationKeepsItsPropertiesAndRefusesAnUnknownKey()
         {
             var plain = Diffusion.NewSpecification(TopicType.JSON);

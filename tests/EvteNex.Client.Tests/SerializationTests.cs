@@ -5,11 +5,77 @@ using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Conversation.Conversation;
 using EvteNex.DiffusionCore.Serialization;
 using Xunit;
+using System;
+using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Features.Control.Topics;
+using EvteNex.ClientInterface.Client.Topics;
+using EvteNex.ClientInterface.Client.Topics.Details;
+using EvteNex.ClientInterface.CommandServices.Commands.Control.Client;
+using EvteNex.ClientInterface.CommandServices.Commands.Send;
+using EvteNex.ClientInterface.CommandServices.Serializers;
+using EvteNex.ClientInterface.Data;
+using EvteNex.ClientInterface.Services.Definition;
+using EvteNex.ClientInterface.Subscription;
+using EvteNex.ClientInterface.Topics.Control;
+using EvteNex.DiffusionCore.Serialization.Encoding;
 
 namespace EvteNex.Client.Tests
 {
     public class SerializationTests
     {
+        [Fact]
+        public void CodecRoundTripsBoundaryValuesMostSignificantByteFirst()
+        {
+            var stream = new MemoryStream();
+            EncodedDataCodec.WriteInt32(stream, int.MinValue);
+            EncodedDataCodec.WriteInt32(stream, int.MaxValue);
+            EncodedDataCodec.WriteInt64(stream, long.MinValue);
+            EncodedDataCodec.WriteInt64(stream, long.MaxValue);
+            EncodedDataCodec.WriteString(stream, string.Empty);
+            EncodedDataCodec.WriteString(stream, "é€😀");
+            EncodedDataCodec.WriteBytes(stream, new byte[0]);
+
+            var bytes = stream.ToArray();
+            Assert.Equal(new byte[] { 0x80, 0, 0, 0, 0x7F, 0xFF, 0xFF, 0xFF }, bytes[..8]);
+            // The string length counts UTF-8 bytes, not characters.
+            Assert.Equal(new byte[] { 0, 0, 0, 9 }, bytes[28..32]);
+
+            stream.Position = 0;
+            Assert.Equal(int.MinValue, EncodedDataCodec.ReadInt32(stream));
+            Assert.Equal(int.MaxValue, EncodedDataCodec.ReadInt32(stream));
+            Assert.Equal(long.MinValue, EncodedDataCodec.ReadInt64(stream));
+            Assert.Equal(long.MaxValue, EncodedDataCodec.ReadInt64(stream));
+            Assert.Equal(string.Empty, EncodedDataCodec.ReadString(stream));
+            Assert.Equal("é€😀", EncodedDataCodec.ReadString(stream));
+            Assert.Empty(EncodedDataCodec.ReadBytes(stream));
+            Assert.Equal(stream.Length, stream.Position);
+        }
+
+        [Fact]
+        public void RequestsAndResponsesOfServicesReadBackThroughTheSessionsRegistry()
+        {
+            var serializers = new CommandSerializers(new DataTypes());
+            var json = Diffusion.DataTypes.JSON;
+            var body = (IInternalBytes)json.ToBytes(json.FromJSONString("{\"a\":1}"));
+            var add = new TopicAddRequest("a/b",
+                Diffusion.NewSpecification(TopicType.JSON).WithProperty(TopicSpecificationProperty.Persistent, "false"));
+            var subscribe = new TopicSelectionRequest("?a//", "");
+
+            Assert.Equal(add, RoundTrip(serializers, StandardServices.TOPIC_ADD.RequestType, add));
+            Assert.Equal(AddTopicResult.Exists,
+                RoundTrip(serializers, StandardServices.TOPIC_ADD.ResponseType, AddTopicResult.Exists));
+            Assert.Equal(subscribe, RoundTrip(serializers, StandardServices.SUBSCRIBE.RequestType, subscribe));
+            var send = (MessagingSendRequest)RoundTrip(
+                serializers, StandardServices.MESSAGING_SEND.RequestType, new MessagingSendRequest("a/b", json, body));
+            Assert.Equal("a/b", send.Path);
+            Assert.Equal("json", send.DataType.TypeName);
+            Assert.Equal(body, send.Request);
+            var response = (MessagingResponse)RoundTrip(
+                serializers, StandardServices.MESSAGING_SEND.ResponseType, new MessagingResponse(json, body));
+            Assert.Equal("json", response.DataType.TypeName);
+            Assert.Equal(body, response.Response);
+        }
+
         [Fact]
         public void ConversationIdRoundTripsThroughTheUntypedSerializerAcrossShortReads()
         {
@@ -65,6 +131,17 @@ namespace EvteNex.Client.Tests
             {
                 return base.Read(buffer, offset, System.Math.Min(count, 1));
             }
+        }
+
+        private static object RoundTrip(CommandSerializers serializers, Type type, object value)
+        {
+            var serializer = serializers.SerializerFor(type);
+            var stream = new MemoryStream();
+            serializer.Write(stream, value);
+            stream.Position = 0;
+            var result = serializer.Read(stream);
+            Assert.Equal(stream.Length, stream.Position);
+            return result;
         }
     }
 }

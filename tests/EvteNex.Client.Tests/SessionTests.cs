@@ -35,6 +35,24 @@ namespace EvteNex.Client.Tests
         private string Url => $"ws://127.0.0.1:{server.Port}";
 
         [Fact]
+        public void EveryFeatureOfAnOpenSessionIsLive()
+        {
+            var session = Diffusion.Sessions.Open(Url);
+
+            var features = new object[]
+            {
+                session.Topics, session.TopicUpdate, session.TopicViews, session.Ping, session.TopicControl,
+                session.SubscriptionControl, session.AuthenticationControl, session.SystemAuthenticationControl,
+                session.Security, session.Messaging, session.Metrics, session.ClientControl, session.SecurityControl,
+                session.TimeSeries, session.TopicNotifications, session.RemoteServers, session.SessionTrees,
+            };
+
+            Assert.All(features, Assert.NotNull);
+            Assert.Same(session.Topics, session.TopicUpdate);
+            session.Close();
+        }
+
+        [Fact]
         public async Task OpenReadPropertiesAndCloseSeesEachState()
         {
             var states = new ConcurrentQueue<SessionState>();
