@@ -57,7 +57,11 @@ namespace EvteNex.Client.Tests
         {
             var states = new ConcurrentQueue<SessionState>();
             var factory = Diffusion.Sessions.Principal("admin").Password("secret")
-                .SessionStateChangedHandler((sender, e) => states.Enqueue(e.NewState));
+                .SessionStateChangedHandler((sender, e) =>
+                {
+                    if (states.IsEmpty) states.Enqueue(e.OldState);
+                    states.Enqueue(e.NewState);
+                });
 
             var session = factory.Open(Url);
             var properties = await session.GetSessionPropertiesAsync();
@@ -67,7 +71,7 @@ namespace EvteNex.Client.Tests
             Assert.Equal("admin", session.Principal);
             Assert.Equal(session.SessionId.ToString(), properties["$SessionId"]);
             Assert.Equal("admin", properties["$Principal"]);
-            Assert.Equal(new[] { SessionState.CONNECTED_ACTIVE, SessionState.CLOSED_BY_CLIENT, SessionState.CONNECTED_ACTIVE },
+            Assert.Equal(new[] { SessionState.CONNECTING, SessionState.CONNECTED_ACTIVE, SessionState.CLOSED_BY_CLIENT, SessionState.CONNECTED_ACTIVE },
                 states.ToArray());
             Assert.NotEqual(session.SessionId, other.SessionId);
             other.Close();
