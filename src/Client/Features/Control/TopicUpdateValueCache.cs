@@ -3,6 +3,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control
     using System.Collections.Generic;
     using System.Linq;
     using Topics;
+    using EvteNex.ClientInterface.Client.Topics;
     using System;
 
     /// <summary>

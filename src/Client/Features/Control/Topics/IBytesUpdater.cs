@@ -1,5 +1,4 @@
 using System;
-using EvteNex.ClientInterface.Client.Security.Authorisation;
 using EvteNex.ClientInterface.Data;
 
 namespace EvteNex.ClientInterface.Client.Features.Control.Topics

@@ -2,7 +2,6 @@ using System;
 using EvteNex.ClientInterface.Client.Content;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Types;
-using EvteNex.ClientInterface.CommandServices.CommandImpl;
 using EvteNex.ClientInterface.CommandServices.Commands.Send;
 using EvteNex.ClientInterface.CommandServices.SessionImpl;
 using EvteNex.ClientInterface.CommandServices.Types;
