@@ -74,6 +74,22 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public void MetadataXmlRoundTripKeepsSingleFields()
+        {
+            IMRecord Trade() => factory.RecordBuilder("trade")
+                .Add(factory.String("symbol", "N/A"))
+                .Add(factory.Integer("qty", 5))
+                .Add(factory.Decimal("price", "1.50"))
+                .Add(factory.String("tags"), 0, Multiplicity.UNLIMITED)
+                .Build();
+            var trade = Trade();
+            var content = factory.Content("trades", Trade());
+
+            Assert.Equal(trade, factory.DecodeFromXml(factory.EncodeAsXml(trade)));
+            Assert.Equal(content, factory.DecodeFromXml(factory.EncodeAsXml(content)));
+        }
+
+        [Fact]
         public void RecordTopicDetailsBuilderBuildsFullDetailsThatRebuildAlike()
         {
             var metadata = factory.Content("Prices", PriceRecord());
@@ -145,6 +161,17 @@ namespace EvteNex.Client.Tests
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("Currency", "a", "b"));
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("None", "a"));
             Assert.Equal(new[] { "", "" }, contents.NewDeltaRecordBuilder(metadata).Build().Fields);
+        }
+
+        [Fact]
+        public void StructuredRecordBuilderLeavesAnUnsetOptionalFieldOut()
+        {
+            var metadata = factory.RecordBuilder("R")
+                .Add(factory.String("a"))
+                .Add(factory.String("b"), 0, 1)
+                .Build();
+
+            Assert.Equal(new[] { "x" }, contents.NewRecordBuilder(metadata).Set("a", "x").Build().Fields);
         }
 
         [Fact]

@@ -78,6 +78,22 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public void RecordV2FieldsAddedChangeGivesTheOccurrenceIndex()
+        {
+            var recordType = dataTypes.RecordV2;
+            var schema = recordType.CreateSchemaBuilder()
+                .Record("quote", 1, -1).String("name").Integer("lots", 1, -1)
+                .Build();
+            var oldValue = recordType.CreateValueBuilder().AddRecord("A", "1").AddRecord("B", "2").Build();
+            var newValue = recordType.CreateValueBuilder().AddRecord("A", "1").AddRecord("B", "2", "3").Build();
+
+            var changes = newValue.Diff(oldValue).Changes(schema);
+
+            Assert.Equal(new[] { "FIELDS_ADDED quote(1).lots(1)" }, System.Linq.Enumerable.Select(changes, c => c.ToString()));
+            Assert.Equal(1, System.Linq.Enumerable.Single(changes).FieldIndex);
+        }
+
+        [Fact]
         public void InvalidValuesAreRefused()
         {
             Assert.Throws<InvalidDataException>(() => dataTypes.JSON.FromJSONString("{\"a\":nope}"));

@@ -175,6 +175,21 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public void SessionMetricCollectorBuilderKeepsCreatedCollectorsApart()
+        {
+            var builder = Diffusion.NewSessionMetricCollectorBuilder();
+            var properties = new List<string> { "$Principal", "Department" };
+
+            var first = builder.GroupByProperties(properties).Create("first", "all");
+            builder.GroupByProperty("Country");
+            var second = builder.Create("second", "all");
+
+            Assert.Equal(new[] { "$Principal", "Department" }, first.GroupByProperties);
+            Assert.Equal(new[] { "$Principal", "Department", "Country" }, second.GroupByProperties);
+            Assert.Equal(new[] { "$Principal", "Department" }, properties);
+        }
+
+        [Fact]
         public void TopicMetricCollectorBuilderBuildsWhatItWasGiven()
         {
             var builder = Diffusion.NewTopicMetricCollectorBuilder();

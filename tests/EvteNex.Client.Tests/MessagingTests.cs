@@ -89,6 +89,7 @@ namespace EvteNex.Client.Tests
 
             await registration.CloseAsync();
 
+            Assert.Null(await registration.CloseAsync());
             await Assert.ThrowsAsync<UnhandledMessageException>(() =>
                 sender.Messaging.SendRequestAsync<string, string>("service/closed", "hello"));
             await Assert.ThrowsAsync<UnhandledMessageException>(() =>

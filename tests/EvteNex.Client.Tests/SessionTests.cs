@@ -103,6 +103,29 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public async Task ReconnectionAttemptsKeepTheFactorysConnectionTimeout()
+        {
+            var session = Diffusion.Sessions.ConnectionTimeout(600).ReconnectionTimeout(15000)
+                .ReconnectionStrategy(new RetryAndReconnectionTests.StartingStrategy()).Open(Url);
+            server.Dispose();
+            // A server that takes each reconnection attempt's connection and never answers it.
+            var silent = new TcpListener(IPAddress.Loopback, server.Port);
+            silent.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            silent.Start();
+
+            using (await silent.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(30)))
+            {
+                var waited = Stopwatch.StartNew();
+                using (await silent.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(30)))
+                {
+                    Assert.InRange(waited.ElapsedMilliseconds, 0, 3000);
+                }
+            }
+            silent.Stop();
+            session.Close();
+        }
+
+        [Fact]
         public void OpensOverWssWithTheCertificateValidationCallback()
         {
             var checkedCertificates = 0;
@@ -179,12 +202,11 @@ namespace EvteNex.Client.Tests
             return (states, connection);
         }
 
-        private sealed class StartingStrategy : IReconnectionStrategy
+        internal sealed class StartingStrategy : IReconnectionStrategy
         {
             public Task PerformReconnection(IReconnectionAttempt reconnectionAttempt)
             {
-                reconnectionAttempt.Start();
-                return Task.CompletedTask;
+                return Task.Run(reconnectionAttempt.Start);
             }
         }
 

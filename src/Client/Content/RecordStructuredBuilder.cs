@@ -153,13 +153,12 @@ namespace EvteNex.ClientInterface.Client.Content
             foreach (var fieldValue in theFields.Values)
             {
                 var s = fieldValue as string;
-                // A null value from an optional field is neither a string nor a list; it goes to
-                // the cast below.
+                // A null value from an unset optional field is absent from the record.
                 if (s != null)
                 {
                     fintTemp.Add(s);
                 }
-                else
+                else if (fieldValue != null)
                 {
                     fintTemp.AddRange((List<string>)fieldValue);
                 }

@@ -205,13 +205,13 @@ namespace EvteNex.ClientInterface.Data.Record
 			// are there any changes to this field set?
 			if (fieldChange != null)
 			{
-				// The added or removed entry carries Item2 in its field index slot.
+				// The reported index is relative to this field's first occurrence, as for records.
 				changes.Add(new Change(
 					fieldChange.Item1 ? ChangeType.FIELDS_ADDED : ChangeType.FIELDS_REMOVED,
 					record.Name,
 					recordIndex,
 					field.Name,
-					fieldChange.Item2
+					fieldChange.Item2 - startIndex
 				));
 			}
 			return dataFieldIndex;

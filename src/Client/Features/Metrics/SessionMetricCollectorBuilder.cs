@@ -23,15 +23,14 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
       {
         throw new ArgumentNullException(nameof(sessionFilter), "sessionFilter is null");
       }
-      // The collector is handed the builder's current list itself. Reset and GroupByProperties
-      // replace that list rather than clearing it.
+      // The collector is handed a copy of the builder's current list.
       return new SessionMetricCollector(
         name,
         ExportToPrometheus,
         MaxGroups,
         removeMetricsWithNoMatches,
         sessionFilter,
-        groupByProperties);
+        new List<String>(groupByProperties));
     }
 
     public ISessionMetricCollectorBuilder GroupByProperties(
@@ -42,8 +41,8 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
       {
         throw new ArgumentNullException(nameof(propertyNames), "propertyNames is null");
       }
-      // The caller's list is kept as given, and later GroupByProperty calls append to it.
-      groupByProperties = propertyNames;
+      // The caller's list is copied, and later GroupByProperty calls append to the copy.
+      groupByProperties = new List<String>(propertyNames);
       return this;
     }
 

@@ -228,7 +228,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
                 public async Task<object> CloseAsync()
                 {
                     // A second close returns the first outcome without deregistering again.
-                    if (this.result.Task.IsCompleted) return this.result.Task;
+                    if (this.result.Task.IsCompleted) return await this.result.Task.ConfigureAwait(continueOnCapturedContext: false);
 
                     try
                     {

@@ -148,10 +148,10 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
         public static Multiplicity Parse(string value)
         {
 
-            // Null or empty text gives NONE rather than an error.
+            // Null or empty text is the implied single required multiplicity, which writers leave out.
             if (string.IsNullOrEmpty(value))
             {
-                return NONE;
+                return SINGLE;
             }
 
             if (!PARSE_PATTERN.IsMatch(value))

@@ -243,11 +243,14 @@ namespace EvteNex.DiffusionCore.Connection.Connectors
 				.SetDestination(details.Url)
 				.SetOutputBufferSize(details.Settings.OutputBufferSize)
 				.SetInputBufferSize(details.Settings.InputBufferSize)
+				.SetMaximumMessageSize(details.MaximumMessageSize)
 				.SetWriteTimeout(
 					(int) Math.Max(Math.Min(Int32.MaxValue, details.WriteTimeout), Int32.MinValue))
 				.SetLocalEndPoint(details.LocalEndPoint)
 				.SetHttpProxy(details.ProxyAttributes)
-				.SetCertificateValidationCallback(details.RemoteCertificateValidationCallback);
+				.SetCertificateValidationCallback(details.RemoteCertificateValidationCallback)
+				.SetConnectionTimeout(details.ConnectionTimeout)
+				.SetReconnectionTimeout(reconnectionTimeout);
 
 			var response = EstablishConnection(attributes,
 				(currentProtocol, channel, currentAttributes) =>
