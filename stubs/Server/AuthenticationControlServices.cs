@@ -55,8 +55,8 @@ namespace EvteNex.StandIn.Server
         /// Authenticates a principal: a principal given a password on the command line must bring
         /// it; then each registered authenticator in turn until one allows or denies, then the
         /// system authentication store, which decides for the principals it holds and for anonymous
-        /// connections (any other principal is allowed, as the stand-in keeps no closed list of
-        /// principals). Gives null when refused, else the properties granted.
+        /// connections and refuses the principals a script removed (any other principal is allowed,
+        /// as the stand-in keeps no closed list of principals). Gives null when refused, else the properties granted.
         /// </summary>
         private async Task<IReadOnlyDictionary<string, string>> AuthenticateAsync(string principal, ICredentials credentials,
             IReadOnlyDictionary<string, string> sessionProperties, IReadOnlyDictionary<string, string> proposed)

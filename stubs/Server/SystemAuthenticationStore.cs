@@ -19,6 +19,8 @@ namespace EvteNex.StandIn.Server
     {
         private readonly SortedDictionary<string, (string password, IReadOnlyList<string> roles)> principals =
             new SortedDictionary<string, (string, IReadOnlyList<string>)>(StringComparer.Ordinal);
+        // Principals a script removed: refused until a script adds them again.
+        private readonly HashSet<string> removed = new HashSet<string>(StringComparer.Ordinal);
         private AnonymousConnectionAction anonymousAction = AnonymousConnectionAction.ALLOW;
         private IReadOnlyList<string> anonymousRoles = new string[0];
 
@@ -32,6 +34,7 @@ namespace EvteNex.StandIn.Server
             {
                 copy.principals[principal.Key] = principal.Value;
             }
+            copy.removed.UnionWith(removed);
             return copy;
         }
 
@@ -56,6 +59,7 @@ namespace EvteNex.StandIn.Server
                     throw new ScriptError("Principal '" + name + "' already exists", column);
                 }
                 principals[name] = (password, roles);
+                removed.Remove(name);
             }
             else if (statement.TryKeyword("set"))
             {
@@ -95,6 +99,7 @@ namespace EvteNex.StandIn.Server
                 statement.End();
                 Known(name, column);
                 principals.Remove(name);
+                removed.Add(name);
             }
             else
             {
@@ -121,8 +126,8 @@ namespace EvteNex.StandIn.Server
         /// <summary>
         /// Decides a connection: a principal the store holds must bring its password; an anonymous
         /// one is allowed only when the store allows anonymous connections (when it abstains, the
-        /// registered authenticators, asked before the store, were the ones to allow it). Null
-        /// when the store does not hold the principal.
+        /// registered authenticators, asked before the store, were the ones to allow it); a principal
+        /// a script removed is refused. Null when the store does not hold the principal.
         /// </summary>
         public bool? Authenticate(string principal, ICredentials credentials)
         {
@@ -132,7 +137,7 @@ namespace EvteNex.StandIn.Server
             }
             if (!principals.TryGetValue(principal, out var stored))
             {
-                return null;
+                return removed.Contains(principal) ? false : (bool?)null;
             }
             return Credentials.CreatePasswordCredentials(stored.password).Equals(credentials);
         }

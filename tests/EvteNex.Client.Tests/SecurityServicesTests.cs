@@ -146,6 +146,27 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public async Task APrincipalRemovedFromTheSystemAuthenticationStoreIsRefused()
+        {
+            var admin = Open("admin", "secret");
+            var control = admin.SystemAuthenticationControl;
+            var add = control.ScriptBuilder().AddPrincipal("erin", "pw", new string[0]).ToScript();
+            var remove = control.ScriptBuilder().RemovePrincipal("erin").ToScript();
+
+            Assert.Null(await Ask(replied => control.UpdateSystemAuthentication(add, replied, Replies.Instance)));
+            Open("erin", "pw").Close();
+            Assert.Null(await Ask(replied => control.UpdateSystemAuthentication(remove, replied, Replies.Instance)));
+            var refused = Assert.ThrowsAny<SessionException>(() => Open("erin", "pw"));
+            Assert.Null(await Ask(replied => control.UpdateSystemAuthentication(add, replied, Replies.Instance)));
+            var readded = Open("erin", "pw");
+
+            Assert.IsType<AuthenticationException>(refused.InnerException);
+            Assert.True(readded.State.Connected);
+            readded.Close();
+            admin.Close();
+        }
+
+        [Fact]
         public async Task ARegisteredAuthenticatorDecidesNewConnections()
         {
             var admin = Open("admin", "secret");
