@@ -1,14 +1,17 @@
 // Stand-in server (stubs/Server): stands in for the publish/subscribe data server, which can't be had
 // here. This file stands in for its record of one client session: identity, principal, properties,
-// the connection it is reached on, the requests the server is waiting on, and its lifetime (kept for
-// its reconnection timeout when its connection is lost, then closed).
+// the connection it is reached on, the messages it was last sent (sent again after a reconnection),
+// the requests the server is waiting on, and its lifetime (kept for its reconnection timeout when its
+// connection is lost, then closed).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Session;
+using EvteNex.ClientInterface.Connection;
 using EvteNex.ClientInterface.Conversation;
 using EvteNex.ClientInterface.Messaging;
 using EvteNex.ClientInterface.Services;
@@ -23,10 +26,17 @@ namespace EvteNex.StandIn.Server
     /// </summary>
     internal sealed partial class ServerSession
     {
+        // How many of the last messages sent are kept to send again after a reconnection.
+        private const int RECOVERY_BUFFER_SIZE = 1000;
+
         private readonly StandInServer server;
         private readonly ConcurrentDictionary<long, (TaskCompletionSource<object> completion, IServiceDefinition service)> pending =
             new ConcurrentDictionary<long, (TaskCompletionSource<object>, IServiceDefinition)>();
         private readonly object gate = new object();
+        // Numbers the messages sent and writes them in that order; taken before gate.
+        private readonly object sendGate = new object();
+        private readonly Queue<byte[]> recent = new Queue<byte[]>();
+        private int sentMessages;
         private WebSocketLink link;
         private Timer pingTimer;
         private int lossCount;
@@ -110,9 +120,12 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Takes a new connection for a session whose connection was lost, if it is still kept.
+        /// Takes a new connection for a session whose connection was lost, if it is still kept,
+        /// and answers it: RECONNECTED followed by the messages after the last one the client
+        /// received when all are still kept, else RECONNECTED_WITH_MESSAGE_LOSS, after which both
+        /// ends count their messages from 0 again.
         /// </summary>
-        public bool TryResume(WebSocketLink newLink)
+        public bool TryResume(WebSocketLink newLink, int lastReceived, Action<ResponseCode> respond)
         {
             bool replaced;
             lock (gate)
@@ -122,9 +135,31 @@ namespace EvteNex.StandIn.Server
                     return false;
                 }
                 replaced = link != null;
+                // Closed first, so that a send blocked on it gives way; what is sent until the new
+                // link is attached is kept and sent after the answer.
                 link?.Dispose();
-                link = newLink;
+                link = null;
                 lossCount++;
+            }
+            lock (sendGate)
+            {
+                Attach(newLink);
+                var firstKept = sentMessages - recent.Count;
+                if (lastReceived >= firstKept && lastReceived <= sentMessages)
+                {
+                    respond(ResponseCode.RECONNECTED);
+                    foreach (var frame in recent.Skip(lastReceived - firstKept))
+                    {
+                        Write(frame);
+                    }
+                }
+                else
+                {
+                    recent.Clear();
+                    sentMessages = 0;
+                    ReceivedMessages = 0;
+                    respond(ResponseCode.RECONNECTED_WITH_MESSAGE_LOSS);
+                }
             }
             if (replaced)
             {
@@ -188,9 +223,27 @@ namespace EvteNex.StandIn.Server
         }
 
         /// <summary>
-        /// Sends a message if the session is connected; a message for a lost connection is dropped.
+        /// Sends a message if the session is connected, and keeps it among the last messages sent,
+        /// to send again after a reconnection if the client did not receive it.
         /// </summary>
         public void Send(IMessage message)
+        {
+            var output = new MemoryStream();
+            message.Write(output);
+            var frame = output.ToArray();
+            lock (sendGate)
+            {
+                sentMessages++;
+                recent.Enqueue(frame);
+                if (recent.Count > RECOVERY_BUFFER_SIZE)
+                {
+                    recent.Dequeue();
+                }
+                Write(frame);
+            }
+        }
+
+        private void Write(byte[] frame)
         {
             WebSocketLink current;
             lock (gate)
@@ -201,11 +254,9 @@ namespace EvteNex.StandIn.Server
             {
                 return;
             }
-            var output = new MemoryStream();
-            message.Write(output);
             try
             {
-                current.WriteFrame(output.ToArray());
+                current.WriteFrame(frame);
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException)
             {

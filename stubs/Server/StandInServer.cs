@@ -313,13 +313,13 @@ namespace EvteNex.StandIn.Server
             {
                 var token = EncodedDataCodec.ReadString(input);
                 EncodedDataCodec.ReadInt32(input); // messages the client still holds
-                EncodedDataCodec.ReadInt32(input); // last message the client received
-                if (!sessionsByToken.TryGetValue(token, out var session) || !session.TryResume(link))
+                var lastReceived = EncodedDataCodec.ReadInt32(input); // last message the client received
+                if (!sessionsByToken.TryGetValue(token, out var session)
+                    || !session.TryResume(link, lastReceived, code => Respond(link, code, session)))
                 {
                     Refuse(link, ResponseCode.UNKNOWN_SESSION);
                     return null;
                 }
-                Respond(link, ResponseCode.RECONNECTED, session);
                 return session;
             }
         }

@@ -9,8 +9,11 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteNex.ClientInterface.Client.Factories;
+using EvteNex.ClientInterface.Client.Features.Topics;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Session.Reconnection;
+using EvteNex.ClientInterface.Client.Topics;
+using EvteNex.ClientInterface.Client.Topics.Details;
 using EvteNex.DiffusionCore.Connection.Connectors;
 using EvteNex.StandIn.Server;
 using Xunit;
@@ -103,6 +106,29 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public async Task AReconnectedSessionReceivesTheValuesSentWhileItsConnectionWasLost()
+        {
+            var bobIsDone = new TaskCompletionSource();
+            var values = new Values();
+            var alice = Diffusion.Sessions.ReconnectionStrategy(new ReconnectAfter(bobIsDone.Task)).Open(Url);
+            await alice.TopicControl.AddTopicAsync("r/string", TopicType.STRING);
+            alice.Topics.AddStream("r/string", values);
+            await alice.Topics.SubscribeAsync("r/string");
+
+            server.DropConnections();
+            var bob = Diffusion.Sessions.Open(Url);
+            await bob.TopicUpdate.SetAsync("r/string", "during-1");
+            await bob.TopicUpdate.SetAsync("r/string", "during-2");
+            bobIsDone.SetResult();
+
+            Assert.True(values.Received.TryTake(out var first, TimeSpan.FromSeconds(60)));
+            Assert.True(values.Received.TryTake(out var second, TimeSpan.FromSeconds(60)));
+            Assert.Equal(("during-1", "during-2"), (first, second));
+            bob.Close();
+            alice.Close();
+        }
+
+        [Fact]
         public void OpensOverWssWithTheCertificateValidationCallback()
         {
             var checkedCertificates = 0;
@@ -128,6 +154,27 @@ namespace EvteNex.Client.Tests
 
             Assert.IsType<EvteNex.ClientInterface.Connection.AuthenticationException>(refused.InnerException);
             Assert.IsType<ArgumentException>(unknown.InnerException);
+        }
+
+        private sealed class ReconnectAfter : IReconnectionStrategy
+        {
+            private readonly Task signal;
+
+            public ReconnectAfter(Task signal) => this.signal = signal;
+
+            public async Task PerformReconnection(IReconnectionAttempt reconnectionAttempt)
+            {
+                await signal;
+                reconnectionAttempt.Start();
+            }
+        }
+
+        private sealed class Values : DefaultValueStream<string>
+        {
+            public readonly BlockingCollection<string> Received = new BlockingCollection<string>();
+
+            public override void OnValue(string topicPath, ITopicSpecification specification, string oldValue, string newValue) =>
+                Received.Add(newValue);
         }
     }
 
