@@ -5,10 +5,13 @@
 // is answered), fetching topics by selector, range, type and limit, the topic views (kept by name,
 // with the roles of the session that created them), and the selections of topic-notification
 // listeners. The update services are in TopicUpdateServices.cs. A topic view's specification is kept
-// as it was given and not run: the stand-in makes no reference topics.
+// as it was given and not run: the stand-in makes no reference topics; one that does not have the
+// form "map <topic selector> to <path template>" (optional clauses may follow) is refused.
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using EvteNex.ClientInterface.Client.Features;
+using EvteNex.ClientInterface.Client.Security.Common;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Types;
 using EvteNex.ClientInterface.CommandServices.Commands.Control.Topics;
@@ -225,6 +228,13 @@ namespace EvteNex.StandIn.Server
             Handle(StandardServices.CREATE_TOPIC_VIEW, (session, request) =>
             {
                 var named = (NamedTopicViewSpecification)request;
+                if (!Regex.IsMatch(named.Specification, @"^\s*map\s+\S+\s+to\s+\S+(\s.*)?$", RegexOptions.Singleline))
+                {
+                    return new CreateTopicViewResult(null, new List<IErrorReport>
+                    {
+                        new ErrorReport("Expected 'map <topic selector> to <path template>'", 1, 1),
+                    });
+                }
                 var view = new TopicView(named.Name, named.Specification, RolesOf(session));
                 lock (topicViews)
                 {

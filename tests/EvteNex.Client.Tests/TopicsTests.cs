@@ -295,6 +295,17 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public async Task ATopicViewSpecificationThatIsNotAMapIsRefused()
+        {
+            var refused = await Assert.ThrowsAsync<InvalidTopicViewException>(
+                () => publisher.TopicViews.CreateTopicViewAsync("v-bad", "not a view specification"));
+            await publisher.TopicViews.CreateTopicViewAsync("v-good", "map ?a// to b/<path(1)> throttle to 1 update every 1 second");
+
+            Assert.NotEmpty(refused.Reports);
+            Assert.Equal(new[] { "v-good" }, (await subscriber.TopicViews.ListTopicViewsAsync()).Select(view => view.Name));
+        }
+
+        [Fact]
         public async Task ANotificationListenerHearsOfItsSelectedTopicsComingAndGoing()
         {
             var events = new BlockingCollection<string>();
