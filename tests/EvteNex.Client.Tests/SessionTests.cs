@@ -109,7 +109,7 @@ namespace EvteNex.Client.Tests
         public async Task ReconnectionAttemptsKeepTheFactorysConnectionTimeout()
         {
             var session = Diffusion.Sessions.ConnectionTimeout(600).ReconnectionTimeout(15000)
-                .ReconnectionStrategy(new RetryAndReconnectionTests.StartingStrategy()).Open(Url);
+                .ReconnectionStrategy(new ReconnectAfter(Task.CompletedTask)).Open(Url);
             server.Dispose();
             // A server that takes each reconnection attempt's connection and never answers it.
             var silent = new TcpListener(IPAddress.Loopback, server.Port);
@@ -132,7 +132,7 @@ namespace EvteNex.Client.Tests
         public async Task AReconnectedSessionReceivesTheValuesSentWhileItsConnectionWasLost()
         {
             var bobIsDone = new TaskCompletionSource();
-            var values = new Values();
+            var values = new TopicsTests.Recorder<string>();
             var alice = Diffusion.Sessions.ReconnectionStrategy(new ReconnectAfter(bobIsDone.Task)).Open(Url);
             await alice.TopicControl.AddTopicAsync("r/string", TopicType.STRING);
             alice.Topics.AddStream("r/string", values);
@@ -144,9 +144,7 @@ namespace EvteNex.Client.Tests
             await bob.TopicUpdate.SetAsync("r/string", "during-2");
             bobIsDone.SetResult();
 
-            Assert.True(values.Received.TryTake(out var first, TimeSpan.FromSeconds(60)));
-            Assert.True(values.Received.TryTake(out var second, TimeSpan.FromSeconds(60)));
-            Assert.Equal(("during-1", "during-2"), (first, second));
+            Assert.Equal(new[] { "subscribed r/string STRING", "value r/string during-1", "value r/string during-2" }, values.Take(3));
             bob.Close();
             alice.Close();
         }
@@ -179,7 +177,8 @@ namespace EvteNex.Client.Tests
             Assert.IsType<ArgumentException>(unknown.InnerException);
         }
 
-        private sealed class ReconnectAfter : IReconnectionStrategy
+        /// <summary>Starts a reconnection attempt once a signal is given; a failed attempt faults its task.</summary>
+        internal sealed class ReconnectAfter : IReconnectionStrategy
         {
             private readonly Task signal;
 
@@ -190,14 +189,6 @@ namespace EvteNex.Client.Tests
                 await signal;
                 reconnectionAttempt.Start();
             }
-        }
-
-        private sealed class Values : DefaultValueStream<string>
-        {
-            public readonly BlockingCollection<string> Received = new BlockingCollection<string>();
-
-            public override void OnValue(string topicPath, ITopicSpecification specification, string oldValue, string newValue) =>
-                Received.Add(newValue);
         }
     }
 
@@ -227,7 +218,7 @@ namespace EvteNex.Client.Tests
         public void AbortStrategyEndsRecoveryAndAStartedAttemptReconnects()
         {
             var aborted = Recover(ReconnectionStrategy.CreateAbortStrategy());
-            var started = Recover(new StartingStrategy());
+            var started = Recover(new SessionTests.ReconnectAfter(Task.CompletedTask));
 
             Assert.Equal(new[] { SessionState.RECOVERING_RECONNECT, SessionState.CLOSE_FAILED }, aborted.States);
             Assert.Equal(new[] { "Dispose" }, aborted.Connection.Calls);
@@ -247,14 +238,6 @@ namespace EvteNex.Client.Tests
 
             Assert.True(adapter.Reconnect().Join(TimeSpan.FromSeconds(60)));
             return (states, connection);
-        }
-
-        internal sealed class StartingStrategy : IReconnectionStrategy
-        {
-            public Task PerformReconnection(IReconnectionAttempt reconnectionAttempt)
-            {
-                return Task.Run(reconnectionAttempt.Start);
-            }
         }
 
         /// <summary>

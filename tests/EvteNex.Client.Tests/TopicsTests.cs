@@ -328,7 +328,7 @@ namespace EvteNex.Client.Tests
         }
 
         /// <summary>A value stream that queues what it is told, for a test to wait on.</summary>
-        private sealed class Recorder<T> : IValueStream<T>
+        internal sealed class Recorder<T> : IValueStream<T>
         {
             private readonly BlockingCollection<string> events = new BlockingCollection<string>();
 
