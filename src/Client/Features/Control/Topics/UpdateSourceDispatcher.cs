@@ -55,7 +55,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
         public void Set<TContext>(ConversationId cid, string topic, IInternalBytes value, TContext context, ITopicUpdaterUpdateContextCallback<TContext> callback)
         {
             var serverCallback = new ReferenceCallback<UpdateSourceUpdateResponse>(
-                responseAcceptor: (rc, response) =>
+                onResponse: (rc, response) =>
                 {
                     // A reply can carry an error and still arrive normally. Such replies call
                     // OnError with the server's reason and never call OnSuccess.
@@ -66,7 +66,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
                     }
                     callback.OnSuccess(context);
                 },
-                errorAcceptor: (rc, error) =>
+                onError: (rc, error) =>
                 {
                     // Transport or service failures are mapped to an ErrorReason, so the callback
                     // sees a single error shape.
@@ -84,7 +84,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
         public void DeltaUpdate<TContext>(ConversationId cid, string topic, IInternalBytes delta, TContext context, ITopicUpdaterUpdateContextCallback<TContext> callback)
         {
             var serverCallback = new ReferenceCallback<UpdateSourceUpdateResponse>(
-                responseAcceptor: (rc, response) =>
+                onResponse: (rc, response) =>
                 {
                     if (response.IsError)
                     {
@@ -93,7 +93,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
                     }
                     callback.OnSuccess(context);
                 },
-                errorAcceptor: (rc, error) =>
+                onError: (rc, error) =>
                 {
                     callback.OnError(context, error.ExceptionToErrorReason());
                 });

@@ -2,6 +2,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
 {
     using EvteNex.ClientInterface.Client.Details;
     using EvteNex.ClientInterface.Client.Session;
+    using EvteNex.ClientInterface.Session;
     using EvteNex.ClientInterface.Utils;
     using System;
     using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         /// <paramref name="sessionId"/> is <see langword="null"/> or
         /// <paramref name="types"/> is <see langword="null"/>.
         /// </exception>
-        public GetSessionDetailsRequest(ISessionId sessionId,
+        public GetSessionDetailsRequest(IInternalSessionId sessionId,
             IEnumerable<DetailType> types)
             : base(sessionId)
         {

@@ -1,7 +1,7 @@
 using System.Text;
 using EvteNex.ClientInterface.Client.Enums;
 using EvteNex.ClientInterface.Client.Session;
-using EvteNex.ClientInterface.CommandServices.CommandImpl;
+using EvteNex.ClientInterface.Session;
 
 namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
 {
@@ -14,7 +14,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         public ThrottlerType ThrottlerType { get; private set; }
         public int ThrottlingLimit { get; private set; }
 
-        public ThrottleClientQueueRequest(ISessionId sessionId, ThrottlerType throttlerType, int throttlingLimit) : base(sessionId)
+        public ThrottleClientQueueRequest(IInternalSessionId sessionId, ThrottlerType throttlerType, int throttlingLimit) : base(sessionId)
         {
             ThrottlerType = throttlerType;
             ThrottlingLimit = throttlingLimit;

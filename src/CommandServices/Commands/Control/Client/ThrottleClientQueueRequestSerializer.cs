@@ -1,7 +1,7 @@
 using System.IO;
 using EvteNex.ClientInterface.Client.Enums;
 using EvteNex.ClientInterface.Client.Session;
-using EvteNex.ClientInterface.CommandServices.SessionImpl;
+using EvteNex.ClientInterface.Session;
 using EvteNex.DiffusionCore;
 using EvteNex.DiffusionCore.Serialization.Encoding;
 
@@ -23,7 +23,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             EncodedDataCodec.WriteInt32(output, value.ThrottlingLimit);
         }
 
-        protected override ThrottleClientQueueRequest CompleteRead(Stream input, ISessionId sessionId)
+        protected override ThrottleClientQueueRequest CompleteRead(Stream input, IInternalSessionId sessionId)
         {
             // Read order must match CompleteWrite: type byte first, then the limit.
             ThrottlerType throttlerType = CodeEnum<ThrottlerType, byte>.FromCode(EncodedDataCodec.ReadByte(input));
