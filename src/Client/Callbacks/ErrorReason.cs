@@ -243,9 +243,11 @@ namespace EvteNex.ClientInterface.Client.Callbacks {
             {UNHANDLED_MESSAGE.ReasonCode,                  UNHANDLED_MESSAGE },
             {CLUSTER_REPARTITION.ReasonCode,                CLUSTER_REPARTITION },
             {INCOMPATIBLE_STATE.ReasonCode,                 INCOMPATIBLE_STATE },
+            {CLUSTER_ROUTING.ReasonCode,                    CLUSTER_ROUTING },
             //TopicTree errors
             {TOPIC_TREE_REGISTRATION_CONFLICT.ReasonCode,   TOPIC_TREE_REGISTRATION_CONFLICT },
             {HANDLER_CONFLICT.ReasonCode,                   HANDLER_CONFLICT },
+            {INVALID_PATH.ReasonCode,                       INVALID_PATH },
             // Topic update failures
             {INCOMPATIBLE_UPDATE.ReasonCode,                INCOMPATIBLE_UPDATE },
             {UPDATE_FAILED.ReasonCode,                      UPDATE_FAILED },
@@ -269,6 +271,7 @@ namespace EvteNex.ClientInterface.Client.Callbacks {
             { INVALID_UPDATE_STREAM.ReasonCode,             INVALID_UPDATE_STREAM },
             { INVALID_JSON_PATCH.ReasonCode,                INVALID_JSON_PATCH },
             { APPLY_PATCH_FAIL.ReasonCode,                  APPLY_PATCH_FAIL },
+            { REMOTE_SERVER_EXISTS.ReasonCode,              REMOTE_SERVER_EXISTS },
             { INVALID_BRANCH_MAPPING.ReasonCode,            INVALID_BRANCH_MAPPING }
         };
 
