@@ -99,9 +99,8 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
 
         public override bool Equals(object obj)
         {
-            // The cast assumes base.Equals has already ruled out other types; otherwise it could
-            // throw. The order of the children counts.
-            return base.Equals(obj) && ChildNodes.SequenceEqual(((MGroup) obj).ChildNodes);
+            // Only another group can be equal to a group. The order of the children counts.
+            return base.Equals(obj) && obj is MGroup && ChildNodes.SequenceEqual(((MGroup) obj).ChildNodes);
         }
 
         public override int GetHashCode()
