@@ -34,14 +34,18 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
         public override bool InitialAllowsEmpty => false;
 
         /// <summary>
-        /// Convert.ToString on a string argument returns it as is, so no integer check happens here
-        /// and any non-null text is accepted as the default.
+        /// Text that is not empty must parse as a 64-bit integer, as field values do; it is then
+        /// returned as is.
         /// </summary>
         public override string ValidateDefaultValue(string defaultValue)
         {
             try
             {
-                return Convert.ToString(defaultValue);
+                if (defaultValue.Length > 0)
+                {
+                    Convert.ToInt64(defaultValue);
+                }
+                return defaultValue;
             }
             catch (Exception)
             {
