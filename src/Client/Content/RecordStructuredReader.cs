@@ -167,6 +167,10 @@ namespace EvteNex.ClientInterface.Client.Content {
                                 string.Format(
                                     "Unable to parse field '{0}' at index {1} in record: {2}",
                                     fieldName, fieldIndex, e.Message));
+                        } catch (ArgumentOutOfRangeException) {
+                            throw new MetadataViolationException(
+                                string.Format("Mandatory field '{0}' not found in record.",
+                                    fieldName));
                         }
     
                         fieldIndex++;
@@ -217,7 +221,7 @@ namespace EvteNex.ClientInterface.Client.Content {
                     throw new MetadataViolationException(
                         string.Format("Unable to parse field '{0}' ({1}).",
                             fieldName, fieldValues.Count));
-                } catch (IndexOutOfRangeException) {
+                } catch (ArgumentOutOfRangeException) {
                     throw new MetadataViolationException(
                         string.Format("Mandatory occurrence of '{0}' ({1}) not found in record.",
                             fieldName,repeatingFieldLoopIndex));
