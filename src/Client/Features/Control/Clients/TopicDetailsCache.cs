@@ -195,11 +195,11 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
             }
             else if (value is double doubleValue)
             {
-                // Doubles are fixed at two places to match the default decimal details. "N2" adds
-                // group separators, so 1234.5 becomes "1,234.50".
+                // Doubles are fixed at two places to match the default decimal details. "F2" adds
+                // no group separators, so 1234.5 becomes "1234.50".
                 valueString = Math
                     .Round(doubleValue, 2, MidpointRounding.AwayFromZero)
-                    .ToString("N2", CultureInfo.InvariantCulture);
+                    .ToString("F2", CultureInfo.InvariantCulture);
                 details = theDefaultDecimalDetails;
             }
             else if (value is float floatValue)
@@ -208,7 +208,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
                 valueString = Math
                     .Round(
                         Convert.ToSingle(floatValue), 2, MidpointRounding.AwayFromZero)
-                    .ToString("N2", CultureInfo.InvariantCulture);
+                    .ToString("F2", CultureInfo.InvariantCulture);
                 details = theDefaultDecimalDetails;
             }
             else
@@ -335,14 +335,14 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
                         Convert.ToInt32(field);
                         key.Append(Integer);
                     }
-                    catch (FormatException)
+                    catch (Exception e) when (e is FormatException || e is OverflowException)
                     {
                         try
                         {
                             var valueAsDecimal = Convert.ToDecimal(field);
                             key.Append(Decimal).Append(GetScaleForDecimalValue(valueAsDecimal));
                         }
-                        catch (FormatException)
+                        catch (Exception e2) when (e2 is FormatException || e2 is OverflowException)
                         {
                             key.Append(String);
                         }
