@@ -22,6 +22,6 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
         /// </summary>
         /// <param name="schemaId">The schema id of the schema cached</param>
         /// <param name="context">The context supplied on the <see cref="ICacheSchemaHandler{TC}"/></param>
-        void OnSchemaCached(ISchemaId schemaId, TaiwanCalendar context);
+        void OnSchemaCached(ISchemaId schemaId, TC context);
     }
 }
