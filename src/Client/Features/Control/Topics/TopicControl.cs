@@ -477,7 +477,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
         {
             var exception = ErrorReasonException.ToApiException(error);
             if (exception is ExistingTopicException) {
-                return TopicAddFailReason.EXISTS;
+                return TopicAddFailReason.EXISTS_MISMATCH;
             }
 
             if (exception is InvalidTopicPathException) {
