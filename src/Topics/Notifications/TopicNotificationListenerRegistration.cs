@@ -212,12 +212,12 @@ namespace EvteNex.ClientInterface.Topics.Notifications
       }
 
       /// <summary>
-      /// SetResult throws if the source is already complete. This holds when cancellation or an
-      /// error has already completed it before activation.
+      /// TrySetResult leaves the source as it is when cancellation or an error has already
+      /// completed it before activation.
       /// </summary>
       public void ActivateHandler(IInternalRegistration registration)
       {
-        taskCompletionSource.SetResult(
+        taskCompletionSource.TrySetResult(
             new NotificationRegistration(
                 internalSession,
                 registration,

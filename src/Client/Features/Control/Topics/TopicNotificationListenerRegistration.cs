@@ -189,7 +189,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Topics
             {
                 // The handle wraps this registration, so its select and deselect requests name the
                 // same conversation.
-                taskCompletionSource.SetResult(
+                taskCompletionSource.TrySetResult(
                     new NotificationRegistration(
                         internalSession,
                         registration,
