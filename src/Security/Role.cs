@@ -130,7 +130,7 @@ namespace EvteNex.ClientInterface.Security
                 LockingPrincipal?.GetHashCode() ?? 0,
                 HashCode.GetValueHashCode(GlobalPermissions),
                 HashCode.GetValueHashCode(DefaultPathPermissions),
-                HashCode.GetKeyValueHashCode(PathPermissions),
+                HashCode.GetValueHashCode(PathPermissions.OrderBy(x => x.Key, StringComparer.Ordinal), PathPermissionsComparer.INSTANCE.Value),
                 HashCode.GetValueHashCode(IncludedRoles));
         }
 

@@ -141,10 +141,10 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
             return HashCode.Calculate<object>(
                 HashCode.INITIAL_HASH,
                 Name,
-                GlobalPermissions,
-                DefaultTopicPermissions,
-                TopicPermissions,
-                IncludedRoles);
+                GlobalPermissions.Count,
+                DefaultTopicPermissions.Count,
+                TopicPermissions.Count,
+                IncludedRoles.Count);
         }
 
         /// <inheritdoc/>
