@@ -65,9 +65,8 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 
     public override int GetHashCode()
     {
-      // Throws NullReferenceException if the name, the specification or the principal is null,
-      // although Equals accepts nulls for all three.
-      return HashCode.Combine(this.Name.GetHashCode(), this.Specification.GetHashCode(), this.AuthenticatedPrincipal.GetHashCode());
+      // Accepts null for the name, the specification and the principal, as Equals does.
+      return HashCode.Combine(this.Name?.GetHashCode() ?? 0, this.Specification?.GetHashCode() ?? 0, this.AuthenticatedPrincipal?.GetHashCode() ?? 0);
     }
 
 

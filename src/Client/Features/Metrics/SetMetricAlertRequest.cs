@@ -45,8 +45,8 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 
     public override int GetHashCode()
     {
-      // Throws NullReferenceException if either property is null, although Equals accepts nulls.
-      return HashCode.Combine(this.Name.GetHashCode(), this.Specification.GetHashCode());
+      // Accepts null for either property, as Equals does.
+      return HashCode.Combine(this.Name?.GetHashCode() ?? 0, this.Specification?.GetHashCode() ?? 0);
     }
 
 
