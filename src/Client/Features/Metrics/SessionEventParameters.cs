@@ -44,7 +44,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
             // treats two null filters as equal.
             return HashCode.Combine(
                     Filter?.GetHashCode() ?? 0,
-                    HashCode.GetValueHashCode(Properties),
+                    HashCode.GetValueHashCode(Properties?.OrderBy(property => property, StringComparer.Ordinal)),
                     After.GetHashCode()
             );
         }
@@ -75,11 +75,11 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         }
 
         /// <summary>
-        /// Two null sets are never equal here. Non-null sets are compared element by element in
+        /// Two null sets are never equal here. Non-null sets are compared as sets, regardless of
         /// enumeration order.
         /// </summary>
         private bool IsEqual(HashSet<string> list1, HashSet<string> list2)
-        => (list1 == null || list2 == null) ? false : Enumerable.SequenceEqual(list1, list2);
+        => (list1 == null || list2 == null) ? false : list1.SetEquals(list2);
 
 
         override public string ToString()

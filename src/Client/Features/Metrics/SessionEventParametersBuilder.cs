@@ -88,7 +88,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 
             return HashCode.Combine(
                     theFilter?.GetHashCode() ?? 0,
-                    HashCode.GetValueHashCode(theProperties),
+                    HashCode.GetValueHashCode(theProperties?.OrderBy(property => property, StringComparer.Ordinal)),
                     after.GetHashCode()
             );
         }
@@ -120,7 +120,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
         }
 
         private bool IsEqual(HashSet<string> list1, HashSet<string> list2)
-        => (list1 == null || list2 == null) ? false : Enumerable.SequenceEqual(list1, list2);
+        => (list1 == null || list2 == null) ? false : list1.SetEquals(list2);
 
 
         override public string ToString()

@@ -58,7 +58,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         {
             // Null properties and a null filter both hash as 0, in line with Equals treating two
             // nulls as equal.
-            return HashCode.Combine(IsClusterAware.GetHashCode(), HashCode.GetValueHashCode(RequestedProperties),
+            return HashCode.Combine(IsClusterAware.GetHashCode(), HashCode.GetValueHashCode(RequestedProperties?.OrderBy(property => property, StringComparer.Ordinal)),
                 SessionFilter?.GetHashCode() ?? 0, SessionStartTime.GetHashCode(), ConversationId.GetHashCode());
         }
 
@@ -98,9 +98,8 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                 return false;
             }
 
-            // SequenceEqual follows the sets' enumeration order, so two sets holding the same
-            // strings can still compare unequal if they enumerate differently.
-            return list1.SequenceEqual(list2);
+            // The sets are compared as sets, whatever their enumeration order.
+            return list1.SetEquals(list2);
         }
 
         public override string ToString()
