@@ -223,6 +223,7 @@ namespace EvteNex.Client.Tests
             Assert.Equal(2000, server.RetryDelay);
             Assert.Throws<ArgumentNullException>(() => builder.Build("primary", null, "connector"));
             Assert.Throws<ArgumentException>(() => builder.Build("primary", new List<string> { "http://host" }, "connector"));
+            Assert.Equal(new[] { "wss://host:8443" }, builder.Build("primary", new List<string> { "wss://host:8443" }, "connector").Urls);
             // The builder of another type is not the one asked for.
             Assert.Throws<InvalidCastException>(
                 () => Diffusion<ISecondaryAcceptorBuilder>.NewRemoteServerBuilder(RemoteServerType.PRIMARY_INITIATOR));

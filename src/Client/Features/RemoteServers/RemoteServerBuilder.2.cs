@@ -84,10 +84,11 @@ namespace EvteNex.ClientInterface.Client.Features.RemoteServers
                 throw new ArgumentException("Invalid url");
             }
 
-            if ((uri.IsFile ? uri : new Uri(uri, "/diffusion/")).Scheme
-                .ToLower() != "ws")
+            string scheme = (uri.IsFile ? uri : new Uri(uri, "/diffusion/")).Scheme
+                .ToLower();
+            if (scheme != "ws" && scheme != "wss")
             {
-                throw new ArgumentException("Transport for url " + url + " must be ws");
+                throw new ArgumentException("Transport for url " + url + " must be ws or wss");
             }
 
             return trimmedUrl;
