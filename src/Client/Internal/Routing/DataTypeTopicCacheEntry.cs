@@ -36,7 +36,8 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
         private static bool IsCompatibleStream(IDataType dataType, IStreamProxy streamProxy, ITopicSpecification topicSpec)
         {
             // Deserialize as a TimeSeries event or as a TimeSeriesEventStreamProxy - check only the topic type
-            if (streamProxy.GetType().GetGenericTypeDefinition() == typeof(TimeSeriesEventStreamProxy<>))
+            if (streamProxy.GetType().IsGenericType
+                && streamProxy.GetType().GetGenericTypeDefinition() == typeof(TimeSeriesEventStreamProxy<>))
             {
                 // A time series event stream is matched on topic type alone; its event value type
                 // is not checked here.
