@@ -24,8 +24,8 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
         {
             if (proxies == null)
             {
-                // A null array yields a collection holding a single null entry, not an empty one.
-                return EMPTY.With(default(IStreamProxy));
+                // A null array yields the shared empty collection.
+                return EMPTY;
             }
             
             if (proxies.Length == 0)
