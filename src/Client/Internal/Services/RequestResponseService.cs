@@ -83,6 +83,9 @@ namespace EvteNex.ClientInterface.Client.Internal.Services {
                     stream.RequestType.Name,
                     ex.Message);
                 stream.OnError(ErrorReason.INVALID_DATA);
+                callback.Fail(
+                    ErrorReason.INVALID_DATA,
+                    ex.Message);
                 return;
             }
 
