@@ -255,8 +255,8 @@ namespace EvteNex.ClientInterface.Client.Internal.Streams
                     discard.Add(stream);
                 }
 
-                // The cache is not cleared here; cached lists may still name discarded streams
-                // until they are rebuilt.
+                // The cache is cleared with the streams so no cached list names a discarded stream.
+                this.cache.Clear();
                 this.streams.Clear();
                 this.fallbackStreams = this.noStreams;
             }
