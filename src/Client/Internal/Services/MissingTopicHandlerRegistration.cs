@@ -175,7 +175,8 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
                     && TopicPath.Equals(that.TopicPath)
                     && TopicSelectorExpression.Equals(that.TopicSelectorExpression)
                     && TopicSelector.Equals(that.TopicSelector)
-                    && SessionProperties.SequenceEqual(that.SessionProperties)
+                    && SessionProperties.Count == that.SessionProperties.Count
+                    && !SessionProperties.Except(that.SessionProperties).Any()
                     && ServerNames.SequenceEqual(that.ServerNames);
             }
 

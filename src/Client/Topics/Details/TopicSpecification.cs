@@ -148,9 +148,10 @@ namespace EvteNex.ClientInterface.Client.Topics.Details
                 return false;
             }
 
-            // SequenceEqual compares enumeration order, so two maps with the same entries in a
-            // different order can compare unequal.
-            return Type == other.Type && Properties.SequenceEqual(other.Properties);
+            // Entries are matched by key, so two maps with the same entries in a different order
+            // compare equal.
+            return Type == other.Type && Properties.Count == other.Properties.Count &&
+                Properties.All(entry => other.Properties.TryGetValue(entry.Key, out var otherValue) && otherValue == entry.Value);
         }
 
         public override string ToString()
