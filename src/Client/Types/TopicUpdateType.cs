@@ -74,13 +74,14 @@ namespace EvteNex.ClientInterface.Client.Types {
         /// </summary>
         public static void Initialise() {
             // The null check is not synchronised; two threads arriving at once can both build the
-            // table, and one may read it while the other is still filling it.
+            // table, but each one only publishes a table that is already filled.
             if (theCodeToEnum == null) {
-                theCodeToEnum = new Dictionary<byte, TopicUpdateType>();
+                var table = new Dictionary<byte, TopicUpdateType>();
                 foreach (var i in TopicUpdateType.Values()) {
                     // Add throws if two instances share a code, so each code must be unique.
-                    theCodeToEnum.Add(i.Code, i);
+                    table.Add(i.Code, i);
                 }
+                theCodeToEnum = table;
             }
         }
 
