@@ -395,9 +395,9 @@ namespace EvteNex.ClientInterface.Collections
 			}
 
 			/// <summary>
-			/// The non-generic Current yields the raw key/value entry, not a BidirectionalPair.
+			/// The non-generic Current yields the same BidirectionalPair as the generic Current.
 			/// </summary>
-			object IEnumerator.Current => enumerator.Current;
+			object IEnumerator.Current => Current;
 		}
 	}
 }
