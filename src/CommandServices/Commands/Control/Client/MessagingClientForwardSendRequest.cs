@@ -63,8 +63,8 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             Dictionary<string, string> sessionProperties,
             ConversationId conversationId)
         {
-            // ConversationId is the only field not checked for null here. It may be null, but
-            // Equals and GetHashCode call members on it.
+            // ConversationId is the only field not checked for null here. It may be null, and
+            // Equals and GetHashCode allow for that.
             ConversationId = conversationId;
             SessionId = sessionId ?? throw new ArgumentNullException(nameof(sessionId));
             Path = path ?? throw new ArgumentNullException(nameof(path));
@@ -90,7 +90,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                    && Path == other.Path
                    && DataType == other.DataType
                    && Request.Equals(other.Request)
-                   && ConversationId.Equals(other.ConversationId)
+                   && Equals(ConversationId, other.ConversationId)
                    && SessionProperties.Count == other.SessionProperties.Count
                    && !SessionProperties.Except(other.SessionProperties).Any();
         }
@@ -98,7 +98,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         public override int GetHashCode()
         {
             return HashCode.Combine(
-                ConversationId.GetHashCode(),
+                ConversationId?.GetHashCode() ?? 0,
                 SessionId.GetHashCode(),
                 Path.GetHashCode(),
                 DataType.GetHashCode(),
