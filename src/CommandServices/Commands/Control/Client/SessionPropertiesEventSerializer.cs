@@ -76,12 +76,8 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                     break;
                 case SessionPropertiesEvent.SessionEventType.Update:
                     EncodedDataCodec.WriteByte(output, 1);
-                    if (value.UpdateType != SessionPropertiesListenerEventType.NONE)
-                    {
-                        EncodedDataCodec.WriteByte(output, (byte)value.UpdateType);
-                        WriteUpdateMaps(output, value.OldProperties, value.NewProperties);
-                    }
-
+                    EncodedDataCodec.WriteByte(output, (byte)value.UpdateType);
+                    WriteUpdateMaps(output, value.OldProperties, value.NewProperties);
                     break;
                 case SessionPropertiesEvent.SessionEventType.Close:
                     EncodedDataCodec.WriteByte(output, 2);
