@@ -12,10 +12,10 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Topics
         /// <inheritdoc></inheritdoc>
         public override void Write(Stream output, UpdateTopicDeltaRequest value)
         {
-            // No conversation id is written here; the layout is path, 32-bit delta id, then delta
-            // bytes.
+            // No conversation id is written here; the layout is path, a 32-bit slot written as 0,
+            // then delta bytes.
             EncodedDataCodec.WriteString(output, value.TopicPath);
-            EncodedDataCodec.WriteInt32(output, value.DeltaId);
+            EncodedDataCodec.WriteInt32(output, 0);
             EncodedDataCodec.WriteBytes(output, value.Delta);
         }
 
@@ -23,10 +23,10 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Topics
         protected override UpdateTopicDeltaRequest ReadUnchecked(Stream input)
         {
             var topicPath = EncodedDataCodec.ReadString(input);
-            // The delta id must be read before the bytes to keep the stream in step.
-            var deltaId = EncodedDataCodec.ReadInt32(input);
+            // The slot must be read before the bytes to keep the stream in step.
+            EncodedDataCodec.ReadInt32(input);
             var delta = EncodedDataCodec.ReadBytes(input);
-            return new UpdateTopicDeltaRequest(topicPath, deltaId, delta);
+            return new UpdateTopicDeltaRequest(topicPath, delta);
         }
     }
 }
