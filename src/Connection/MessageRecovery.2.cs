@@ -157,9 +157,10 @@ namespace EvteNex.ClientInterface.Connection
       // offset is 1 and the buffer skips its oldest entry.
       int bufferStart = startingMessage - OutboundMessageStart;
 
-      // An unbounded BlockingCollection reports BoundedCapacity as -1, which fails this check
-      // whenever there is at least one message to copy.
-      if (destination.BoundedCapacity < outboundBuffer.Count - bufferStart)
+      // An unbounded BlockingCollection reports BoundedCapacity as -1, so it is not limited by
+      // this check.
+      if (destination.BoundedCapacity != -1 &&
+          destination.BoundedCapacity < outboundBuffer.Count - bufferStart)
       {
         throw new ArgumentException(
             string.Format(

@@ -109,7 +109,7 @@ namespace EvteNex.ClientInterface.Connection
 
                 // Checked before any Add, so a destination too small fails before anything is
                 // copied. Add on a full bounded collection would block.
-                if (destination.BoundedCapacity < outboundBuffer.Count - start)
+                if (destination.BoundedCapacity != -1 && destination.BoundedCapacity < outboundBuffer.Count - start)
                 {
                     throw new ArgumentException(string.Format(INVALID_DESTINATION_SIZE_ERROR_MESSAGE, destination.BoundedCapacity, outboundBuffer.Count - start), nameof(destination));
                 }
