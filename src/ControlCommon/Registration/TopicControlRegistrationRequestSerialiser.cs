@@ -23,8 +23,8 @@ namespace EvteNex.ClientInterface.ControlCommon.Registration
             Conversation.ConversationId cid)
         {
             return new TopicControlRegistrationRequest(
-                topicParameters: key,
-                cid: cid);
+                key,
+                cid);
         }
     }
 }
