@@ -480,9 +480,12 @@ namespace EvteNex.ClientInterface.Conversation
             // threads keep changing the dictionary.
             foreach (KeyValuePair<ConversationId, Conversation> cv in conversations.ToArray())
             {
-                cv.Value.Discard(cv.Key, reason);
+                Discard(cv.Key, reason);
             }
-            conversations.Clear();
+            foreach (ConversationId cid in conversations.Keys)
+            {
+                Discard(cid, reason);
+            }
         }
 
         /// <summary>

@@ -75,10 +75,16 @@ namespace EvteNex.ClientInterface.Client.Internal.Streams
         /// </summary>
         public void DiscardAll()
         {
-            // Values is a snapshot, so the streams can still be notified after the map has been
-            // cleared.
-            ICollection<IInternalRequestStream> oldStreams = this.streams.Values;
-            this.streams.Clear();
+            // Each stream is removed one by one, so one registered while this runs is either
+            // removed and notified here or stays registered.
+            var oldStreams = new List<IInternalRequestStream>();
+            foreach (string path in this.streams.Keys)
+            {
+                if (this.streams.TryRemove(path, out var requestStream))
+                {
+                    oldStreams.Add(requestStream);
+                }
+            }
             // Distinct means a stream registered under several paths receives SESSION_CLOSED only
             // once.
             foreach (IInternalRequestStream requestStream in oldStreams.Distinct())
