@@ -75,6 +75,18 @@ namespace EvteNex.Client.Tests
             Assert.Equal(2, model.RecordCount("trade"));
             Assert.Equal(new[] { "FIELD_CHANGED quote(0).price(0)", "RECORDS_ADDED trade(1)" },
                 System.Linq.Enumerable.Select(changes, c => c.ToString()));
+
+            // A decimal field reads "1.75" alike where the culture writes a decimal comma.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try
+            {
+                Assert.Equal("1.75", newValue.AsValidatedModel(schema).Get("quote.price"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

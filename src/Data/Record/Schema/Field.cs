@@ -92,7 +92,7 @@ namespace EvteNex.ClientInterface.Data.Record.Schema
 					}
 					return i.ToString();
 				case FieldType.DECIMAL:
-					if (!decimal.TryParse(value, out decimal d))
+					if (!decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal d))
 					{
 						throw new SchemaViolationException(string.Format("Invalid decimal value '{0}'.", value));
 					}
