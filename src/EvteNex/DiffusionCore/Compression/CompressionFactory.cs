@@ -16,7 +16,7 @@ namespace EvteNex.DiffusionCore.Compression
         /// </summary>
         private static volatile CompressionFactory theInstance;
         /// <summary>
-        /// These stacks have no locking, so concurrent callers can race on push and pop.
+        /// Each push and pop on these stacks is done under a lock on the stack itself.
         /// </summary>
         private static Stack<DiffusionDeflater> theDeflaters;
         private static Stack<DiffusionInflater> theInflaters;
@@ -66,7 +66,7 @@ namespace EvteNex.DiffusionCore.Compression
             try
             {
                 // An empty pool makes Pop throw, and a fresh deflater is created instead.
-                client = theDeflaters.Pop();
+                lock (theDeflaters) client = theDeflaters.Pop();
             }
             catch (InvalidOperationException)
             {
@@ -87,7 +87,7 @@ namespace EvteNex.DiffusionCore.Compression
             {
                 // Every deflater used, new or pooled, is pushed back, so the pool grows to the
                 // peak concurrent use.
-                theDeflaters.Push(client);
+                lock (theDeflaters) theDeflaters.Push(client);
             }
         }
 
@@ -97,7 +97,7 @@ namespace EvteNex.DiffusionCore.Compression
             DiffusionInflater client;
             try
             {
-                client = theInflaters.Pop();
+                lock (theInflaters) client = theInflaters.Pop();
             }
             catch (InvalidOperationException)
             {
@@ -114,7 +114,7 @@ namespace EvteNex.DiffusionCore.Compression
             }
             finally
             {
-                theInflaters.Push(client);
+                lock (theInflaters) theInflaters.Push(client);
             }
         }
     }
