@@ -17,14 +17,20 @@ namespace EvteNex.DiffusionCore.Compression
             inputBuffer.Get(inputBytes, 0, inputBytes.Length);
             theInflater.SetInput(inputBytes);
 
-            // The scratch array grows only to the input size, and a single read fills at most that
-            // many bytes.
+            // The scratch array starts at the input size and doubles until one read holds the whole
+            // output.
             if (theOutputBuffer.Length < inputBytes.Length)
             {
                 theOutputBuffer = new byte[inputBytes.Length];
             }
 
             var outputLength = (int) theInflater.Inflate(theOutputBuffer);
+
+            while (outputLength == theOutputBuffer.Length)
+            {
+                theOutputBuffer = new byte[theOutputBuffer.Length * 2];
+                outputLength = (int) theInflater.Inflate(theOutputBuffer);
+            }
 
             outputBuffer.Put(theOutputBuffer, 0, outputLength);
         }
