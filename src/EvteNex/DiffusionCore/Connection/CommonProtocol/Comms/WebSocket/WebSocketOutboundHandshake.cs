@@ -171,6 +171,8 @@ namespace EvteNex.DiffusionCore.Connection.CommonProtocol.Comms.WebSocket
 
                 // After appending the new bytes, the buffer is flipped again so the parse restarts
                 // from the start of the buffer.
+                buffer.Position = buffer.Limit;
+                buffer.Limit = buffer.Capacity;
                 buffer.Put(response, 0, lvReadResult.BytesRead);
                 buffer.Flip();
             }
