@@ -106,7 +106,7 @@ namespace EvteNex.DiffusionCore.Connection.Connectors.ExternalClient
                 // The key is matched only at the very start of a line, ignoring case, and should
                 // include the colon; for "Upgrade: websocket" the key "Upgrade:" yields
                 // "websocket".
-                int idx = data.IndexOf(key, start, key.Length, StringComparison.OrdinalIgnoreCase);
+                int idx = data.IndexOf(key, start, Math.Min(key.Length, data.Length - start), StringComparison.OrdinalIgnoreCase);
                 if (idx != -1)
                 {
 
