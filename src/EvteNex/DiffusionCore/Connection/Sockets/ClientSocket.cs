@@ -110,8 +110,9 @@ namespace EvteNex.DiffusionCore.Connection.Sockets
                 catch (Exception)
                 {
                     // The socket is closed before rethrowing so a failed connect does not leak it;
-                    // the field still holds the closed socket, so a later Connect returns early.
+                    // the field is cleared so that a later Connect can try again.
                     this.socket.Close();
+                    this.socket = null;
                     throw;
                 }
             }
