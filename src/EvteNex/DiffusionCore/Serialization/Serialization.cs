@@ -55,7 +55,8 @@ namespace EvteNex.DiffusionCore.Serialization
 
         public override int GetHashCode()
         {
-            return theValue.GetHashCode();
+            // A collection hashes by its elements in order, as Equals compares it.
+            return HashCode.Calculate<object>(HashCode.INITIAL_HASH, theValue);
         }
 
         public override bool Equals(object obj)
