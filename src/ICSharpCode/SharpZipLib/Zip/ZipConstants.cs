@@ -46,7 +46,7 @@ namespace ICSharpCode.SharpZipLib.Zip
 		/// <summary>
 		/// BZip2 compression.
 		/// </summary>
-		BZip2 = 11,
+		BZip2 = 12,
 
 		/// <summary>
 		/// WinZip AES encryption marker.
