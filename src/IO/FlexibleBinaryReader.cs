@@ -86,11 +86,9 @@ namespace EvteNex.ClientInterface.IO
         public void Read(byte[] outputBuffer, int offset, int length)
         {
             outputBuffer.CheckBounds(offset, length);
-            // A single Read call is made, and any shortfall is reported as end of stream.
-            if (this.inputStream.Read(outputBuffer, offset, length) != length)
-            {
-                throw new EndOfStreamException();
-            }
+            // Reads repeatedly until length bytes arrive; the stream ending first is reported as end
+            // of stream.
+            this.ReadFully(outputBuffer, offset, length);
         }
 
         /// <summary>
@@ -112,10 +110,7 @@ namespace EvteNex.ClientInterface.IO
             }
 
             byte[] result = new byte[length];
-            if (this.inputStream.Read(result, 0, length) != length)
-            {
-                throw new EndOfStreamException();
-            }
+            this.ReadFully(result, 0, length);
 
             return result;
         }
@@ -276,9 +271,24 @@ namespace EvteNex.ClientInterface.IO
 
             // Values are decoded from the start of the buffer, so every read refills it from index
             // 0.
-            if (this.inputStream.Read(this.buffer, 0, size) != size)
+            this.ReadFully(this.buffer, 0, size);
+        }
+
+        /// <summary>
+        /// Reads exactly length bytes from the stream into target, calling Read as often as needed.
+        /// </summary>
+        private void ReadFully(byte[] target, int offset, int length)
+        {
+            while (length > 0)
             {
-                throw new EndOfStreamException();
+                int read = this.inputStream.Read(target, offset, length);
+                if (read <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+
+                offset += read;
+                length -= read;
             }
         }
     }
