@@ -121,9 +121,9 @@ namespace EvteNex.ClientInterface.IO
         /// <exception cref="IOException">On IO error.</exception>
         public void Write(char value)
         {
-            // Writes one byte, the low 8 bits of the char. A char read back with ReadChar takes 2
-            // bytes.
-            this.outputStream.WriteByte((byte)value);
+            // Writes two bytes, the full 16 bits of the char, matching the 2 bytes ReadChar takes.
+            FlexibleBitConverter.GetBytes((ushort)value, this.buffer, 0, this.byteOrder);
+            this.outputStream.Write(this.buffer, 0, 2);
         }
 
         /// <summary>
