@@ -606,8 +606,11 @@ namespace EvteNex.ClientInterface.IO.JSON
             }
 
             // For a code below 0xD800, or from 0xE000 to 0xFFFF, this gives one character; a lone
-            // low surrogate makes ConvertFromUtf32 throw ArgumentOutOfRangeException, which the
-            // catch in ReadNext does not handle.
+            // low surrogate is rejected like any other bad escape.
+            if (value >= 0xDC00 && value <= 0xDFFF)
+            {
+                return 0;
+            }
             stringBuilder.Append(char.ConvertFromUtf32((int)value));
             return start - result;
         }
