@@ -142,13 +142,13 @@ namespace EvteNex.ClientInterface.Session.Locks
             var completionSource = new TaskCompletionSource<ISessionLock>();
             // Cancelling the token ends the wait, and the catch block below then sends a
             // cancellation for this request id.
-            var cancellation = cancellationToken.Register(() => completionSource.SetCanceled());
+            var cancellation = cancellationToken.Register(() => completionSource.TrySetCanceled());
             _ = acquireLock.SendRequestAsync<SessionLockAcquisition>(request, CancellationToken.None)
                 .ContinueWith(antecedent =>
                 {
                     if (antecedent.IsFaulted)
                     {
-                        completionSource.SetException(antecedent.Exception.InnerException);
+                        completionSource.TrySetException(antecedent.Exception.InnerException);
                     }
                     else
                     {
