@@ -35,8 +35,8 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
             }
 
             var that = obj as RoutingTopicDetailsAttributes;
-            // Equality compares only Handler.
-            return that != null && Handler == that.Handler;
+            // Equality compares the base attributes and Handler.
+            return that != null && base.Equals(obj) && Handler == that.Handler;
         }
 
         public override int GetHashCode()
