@@ -80,9 +80,8 @@ namespace EvteNex.ClientInterface.TopicDetails.Details
 				return true;
 			}
 			SlaveTopicDetailsAttributes other = obj as SlaveTopicDetailsAttributes;
-			// Only MasterTopic is compared; the base attributes are not part of this comparison,
-			// so two instances with the same master topic but different properties count as equal.
-			return other != null && MasterTopic == other.MasterTopic;
+			// Both the base attributes and MasterTopic are compared.
+			return other != null && base.Equals(other) && MasterTopic == other.MasterTopic;
 		}
 
 		/// <summary>
