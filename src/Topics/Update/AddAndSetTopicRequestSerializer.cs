@@ -15,10 +15,9 @@ namespace EvteNex.ClientInterface.Topics.Update
 		public static int GetSize(AddAndSetTopicRequest request)
 		{
 			// The 8 bytes are the two 4-byte length prefixes, one for the path and one for the
-			// value; this assumes a path string costs one byte per character, so a path with
-			// non-ASCII characters would make the size differ from what Write emits.
+			// value; the path is counted by its UTF-8 encoded byte length, matching what Write emits.
 			return 8
-				+ request.Path.Length
+				+ System.Text.Encoding.UTF8.GetByteCount(request.Path)
 				+ request.Value.Length
 				+ TopicSpecificationSerializer.GetSize(request.Specification) 
 				+ UpdateConstraintSerializer.GetSize(request.Constraint);
