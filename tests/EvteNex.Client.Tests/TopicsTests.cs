@@ -216,6 +216,20 @@ namespace EvteNex.Client.Tests
         }
 
         [Fact]
+        public async Task AnUpdateStreamTakesANullStringWhileItsFirstRequestIsAnswered()
+        {
+            await publisher.TopicControl.AddTopicAsync("u/nullable", TopicType.STRING);
+            var builder = publisher.TopicUpdate.NewUpdateStreamBuilder();
+            var setting = builder.Build<string>("u/nullable");
+            var validating = builder.Build<string>("u/nullable");
+
+            Assert.Equal(new[] { TopicCreationResult.EXISTS, TopicCreationResult.EXISTS },
+                await Task.WhenAll(setting.SetAsync("a"), setting.SetAsync(null)));
+            Assert.Equal(new[] { TopicCreationResult.EXISTS, TopicCreationResult.EXISTS, TopicCreationResult.EXISTS },
+                await Task.WhenAll(validating.ValidateAsync(), validating.SetAsync("b"), validating.SetAsync(null)));
+        }
+
+        [Fact]
         public async Task ARecoverableUpdateStreamSetsTheTopic()
         {
             await publisher.TopicControl.AddTopicAsync("u/string", TopicType.STRING);

@@ -21,14 +21,6 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
         private readonly List<Tuple<TaskCompletionSource<TopicCreationResult>, TValue>> deferredUpdates =
             new List<Tuple<TaskCompletionSource<TopicCreationResult>, TValue>>();
 
-        /// <summary>
-        /// New instances, so the != tests in SetAsync compare references; they hold only if
-        /// IDataType equality is overridden.
-        /// </summary>
-        private readonly IDataType<double?> double_data_type = new DoubleDataType();
-        private readonly IDataType<long?> int64_data_type = new Int64DataType();
-        private readonly IDataType<string> string_data_type = new StringDataType();
-
         public TValue Value { get; private set; }
 
         public PendingSetUpdateStream(
@@ -93,9 +85,9 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
 
             // A null value is refused unless the topic is int64, double or string.
             if (value == null
-                && parentStream.DataType != int64_data_type
-                && parentStream.DataType != double_data_type
-                && parentStream.DataType != string_data_type)
+                && !(parentStream.DataType is Int64DataType)
+                && !(parentStream.DataType is DoubleDataType)
+                && !(parentStream.DataType is StringDataType))
             {
                 throw new ArgumentException("null can only be passed for int64, double or string topics.");
             }
@@ -151,8 +143,8 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
             var lastValue = deferredUpdates[deferredUpdates.Count - 1].Item2;
             var currentValue = initialValue;
 
-            // Equals on a null initial value would throw NullReferenceException.
-            if (!currentValue.Equals(lastValue))
+            // The static Equals also accepts a null initial value.
+            if (!Equals(currentValue, lastValue))
             {
                 var delta = parentStream.CalculateDelta(initialValue, lastValue);
                 var request = new UpdateStreamRequest(response.StreamId, delta);
