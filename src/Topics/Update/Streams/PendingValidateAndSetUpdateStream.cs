@@ -20,10 +20,6 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
         private readonly List<Tuple<TaskCompletionSource<TopicCreationResult>, TValue>> deferredUpdates =
             new List<Tuple<TaskCompletionSource<TopicCreationResult>, TValue>>();
 
-        private readonly IDataType<double?> double_data_type = new DoubleDataType();
-        private readonly IDataType<long?> int64_data_type = new Int64DataType();
-        private readonly IDataType<string> string_data_type = new StringDataType();
-
         public TValue Value { get; private set; }
 
         public PendingValidateAndSetUpdateStream(
@@ -95,7 +91,7 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
             // Returns when the last queued value differs from Value. Since SetAsync updates both
             // together, this should not happen, but if it did, the queued callers would never
             // complete.
-            if (!deferredUpdates[deferredUpdates.Count - 1].Item2.Equals(Value)) { return; }
+            if (!Equals(deferredUpdates[deferredUpdates.Count - 1].Item2, Value)) { return; }
 
             // Switched before sending, so that the parent's set callbacks from the continuations
             // reach SetUpdateStream.
@@ -117,9 +113,9 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
             parentStream.CheckValue(value);
 
             if (value == null
-                && parentStream.DataType != int64_data_type
-                && parentStream.DataType != double_data_type
-                && parentStream.DataType != string_data_type)
+                && !(parentStream.DataType is Int64DataType)
+                && !(parentStream.DataType is DoubleDataType)
+                && !(parentStream.DataType is StringDataType))
             {
                 throw new ArgumentException("null can only be passed for int64, double or string topics.");
             }
