@@ -17,10 +17,6 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
         private readonly IDelegateUpdateStream<TValue> parentStream;
         private readonly Task<TopicCreationResult> pendingValidate;
 
-        private readonly IDataType<double?> double_data_type = new DoubleDataType();
-        private readonly IDataType<long?> int64_data_type = new Int64DataType();
-        private readonly IDataType<string> string_data_type = new StringDataType();
-
         public TValue Value { get { throw new InvalidOperationException("No set request has been sent."); } }
 
         public PendingValidateUpdateStream(
@@ -87,9 +83,9 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
             parentStream.CheckValue(value);
 
             if (value == null
-                && parentStream.DataType != int64_data_type
-                && parentStream.DataType != double_data_type
-                && parentStream.DataType != string_data_type)
+                && !(parentStream.DataType is Int64DataType)
+                && !(parentStream.DataType is DoubleDataType)
+                && !(parentStream.DataType is StringDataType))
             {
                 throw new ArgumentException("null can only be passed for int64, double or string topics.");
             }
