@@ -150,6 +150,10 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
                     }
 
                     await ProcessQueuedWork(cancellationToken).ConfigureAwait(false);
+                    lock (locker)
+                    {
+                        priorException = null;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -210,10 +214,14 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
 
             // The update is queued before the write is awaited, so it is still there to be
             // replayed if the write fails.
-            update = new PendingTopicUpdate<TValue>(counter++, value);
+            lock (locker)
+            {
+                update = new PendingTopicUpdate<TValue>(counter++, value);
+                queue.Add(update);
+            }
+
             writeTask = delegateStream.SetAsync(value, cancellationToken);
             update.InitTask(writeTask);
-            queue.Add(update);
 
             try
             {
@@ -317,16 +325,19 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
                 LOG.Trace("Received SetAsync response: {}, result: {}", update.UpdateValue);
             }
 
-            // Equality is by sequence number and value, so only this exact pending entry is
-            // matched.
-            if (!queue.Contains(update))
+            lock (locker)
             {
-                throw new InvalidOperationException("Cannot find topic update in queue " + update);
-            }
+                // Equality is by sequence number and value, so only this exact pending entry is
+                // matched.
+                if (!queue.Contains(update))
+                {
+                    throw new InvalidOperationException("Cannot find topic update in queue " + update);
+                }
 
-            // Value follows acknowledged writes only, not writes that are still in flight.
-            Value = update.UpdateValue;
-            queue.Remove(update);
+                // Value follows acknowledged writes only, not writes that are still in flight.
+                Value = update.UpdateValue;
+                queue.Remove(update);
+            }
         }
 
         /// <summary>
