@@ -30,9 +30,9 @@ namespace EvteNex.ClientInterface.Topics.Update
                 case DisjunctionConstraint constraint:
                     return 5 + (new List<IUpdateConstraint>() { constraint.Left, constraint.Right }.Sum(x => GetSize(x)));
                 case TopicValueConstraint constraint:
-                    // A value constraint costs 5 bytes of header plus its value bytes, yet Write
+                    // A value constraint costs 7 bytes of header plus its value bytes, as Write
                     // emits 7 header bytes: tag, operator, value type and a 4-byte length.
-                    return 5 + constraint.Bytes.Length;
+                    return 7 + constraint.Bytes.Length;
                 case NoValueConstraint _:
                     return 1;
                 case LockConstraint constraint:
