@@ -28,7 +28,7 @@ namespace EvteNex.ClientInterface.Client.Content {
         /// @param metadata
         ///     Metadata that described the record.
         public RecordStructuredReader(IRecord record, IMRecord metadata) 
-          : this(record, (IMGroup)metadata, "") { }
+          : this(record, metadata, "") { }
     
         /// <summary>
         /// Construct a RecordStructuredReader given the IRecord the data is contained within

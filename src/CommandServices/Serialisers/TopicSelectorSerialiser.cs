@@ -34,10 +34,9 @@ namespace EvteNex.ClientInterface.CommandServices.Serialisers
              * We serialise only the selector string, allowing the recipient to apply their
              * own parsing rules to it.
              */
-            var selector = (IInternalTopicSelector) value;
             // Only the expression text goes on the wire, so any state held by the selector object
             // beyond its expression is lost on a round trip and rebuilt by the parser on read.
-            EncodedDataCodec.WriteString(output, selector.Expression);
+            EncodedDataCodec.WriteString(output, value.Expression);
         }
 
         /// <inheritdoc />

@@ -13,11 +13,11 @@ namespace EvteNex.ClientInterface.CommandServices.Types
     {
         public override void Write(Stream output, ITopicSendOptions value)
         {
-            // The priority code is narrowed to one byte on write, and read maps that byte back
+            // The priority code is written as one byte, and read maps that byte back
             // through FromCode.
             EncodedDataCodec.WriteByte(
                 output: output,
-                value: (byte)value.Priority.Code);
+                value: value.Priority.Code);
             // Headers follow the priority byte as a string list, matching the order ReadUnchecked
             // uses.
             this.WriteStrings(

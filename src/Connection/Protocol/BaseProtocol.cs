@@ -111,7 +111,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol
             // The response must open with the '#' protocol byte and then a version equal to
             // PROTOCOL_VERSION. Any other byte ends the handshake with InvalidDataException before
             // the response body is parsed.
-            if (inboundStream.ReadExactByte() != (byte)PROTOCOL_BYTE)
+            if (inboundStream.ReadExactByte() != PROTOCOL_BYTE)
             {
                 throw new InvalidDataException(INVALID_CONNECTION_RESPONSE_ERROR_MESSAGE);
             }

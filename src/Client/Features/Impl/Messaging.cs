@@ -149,7 +149,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
 
       // The response is decoded with the data type it carries, converted to TResponse. The
       // request's data type is not used here.
-      return (TResponse)response.DataType.ReadAs(typeof(TResponse), (IBytes)response.Response);
+      return (TResponse)response.DataType.ReadAs(typeof(TResponse), response.Response);
     }
 
     /// <inheritdoc/>
@@ -268,7 +268,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
       var response = await sendService.SendRequestAsync<MessagingResponse>(command, cancellationToken)
         .ConfigureAwait(continueOnCapturedContext: false);
 
-      return (TResponse)response.DataType.ReadAs(typeof(TResponse), (IBytes)response.Response);
+      return (TResponse)response.DataType.ReadAs(typeof(TResponse), response.Response);
     }
 
     /// <inheritdoc/>

@@ -54,7 +54,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
       return
         obj is MetricsResult that &&
         this.DictionariesEquals(this.SamplesByServer, that.SamplesByServer) &&
-        HashSetExtensions.SetEquals(this.ServerNames, ((MetricsResult)obj).ServerNames);
+        HashSetExtensions.SetEquals(this.ServerNames, that.ServerNames);
     }
 
 

@@ -83,7 +83,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
             {
                 // SetResult throws if the task is already complete, so activation must happen at
                 // most once and never after OnError has completed the task.
-                registrationCompletion.SetResult((IRegistration)registration);
+                registrationCompletion.SetResult(registration);
             }
 
             public abstract void RespondToHandler(TValue response);

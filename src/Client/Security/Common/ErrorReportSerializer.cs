@@ -14,8 +14,8 @@ namespace EvteNex.ClientInterface.Client.Security.Common
             // Wire order is message, line, column, and ReadUnchecked must read them back in that
             // same order.
             EncodedDataCodec.WriteString(output, value.Message);
-            EncodedDataCodec.WriteInt32(output, (int)value.Line);
-            EncodedDataCodec.WriteInt32(output, (int)value.Column);
+            EncodedDataCodec.WriteInt32(output, value.Line);
+            EncodedDataCodec.WriteInt32(output, value.Column);
         }
 
         protected override IErrorReport ReadUnchecked(Stream input)
@@ -26,7 +26,7 @@ namespace EvteNex.ClientInterface.Client.Security.Common
             Int32 line = EncodedDataCodec.ReadInt32(input);
             Int32 column = EncodedDataCodec.ReadInt32(input);
 
-            return new ErrorReport(errorMessage, (int) line, (int) column);
+            return new ErrorReport(errorMessage, line, column);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace EvteNex.ClientInterface.Client.Session.Proxy
             socket.SetSocketOption(
                 SocketOptionLevel.Socket,
                 SocketOptionName.KeepAlive,
-                (int)0);
+                0);
 
             socket.Connect(socketEndpoint);
 

@@ -33,7 +33,7 @@ namespace EvteNex.ClientInterface.Data.Record.Model
             {
                 throw new InvalidDataException("Too many occurrences of record '" + recordSchema.Name + "'.");
             }
-            else if (recordsInModel < recordSchemaIndex + ((IRecord)recordSchema).Min)
+            else if (recordsInModel < recordSchemaIndex + recordSchema.Min)
             {
                 throw new InvalidDataException("Too few record occurrences.");
             }

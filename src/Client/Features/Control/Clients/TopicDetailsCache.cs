@@ -207,7 +207,7 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
                 // Floats get the same two-place formatting as doubles.
                 valueString = Math
                     .Round(
-                        Convert.ToSingle(floatValue), 2, MidpointRounding.AwayFromZero)
+                        floatValue, 2, MidpointRounding.AwayFromZero)
                     .ToString("F2", CultureInfo.InvariantCulture);
                 details = theDefaultDecimalDetails;
             }
