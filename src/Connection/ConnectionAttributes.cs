@@ -88,68 +88,57 @@ namespace EvteNex.ClientInterface.Connection
         {
             // The initializer runs after the copy constructor, so it overrides only the copied
             // Destination.
-            var result = new ConnectionAttributes(this) { Destination = destination };
-            return result;
+            return new ConnectionAttributes(this) { Destination = destination };
         }
 
         public ConnectionAttributes SetOutputBufferSize(int sizeInBytes)
         {
-            var result = new ConnectionAttributes(this) { OutputBufferSize = sizeInBytes };
-            return result;
+            return new ConnectionAttributes(this) { OutputBufferSize = sizeInBytes };
         }
 
         public ConnectionAttributes SetInputBufferSize(int sizeInBytes)
         {
-            var result = new ConnectionAttributes(this) { InputBufferSize = sizeInBytes };
-            return result;
+            return new ConnectionAttributes(this) { InputBufferSize = sizeInBytes };
         }
 
         public ConnectionAttributes SetConnectionTimeout(int timeoutInMilliseconds)
         {
-            var result = new ConnectionAttributes(this) { ConnectionTimeout = timeoutInMilliseconds };
-            return result;
+            return new ConnectionAttributes(this) { ConnectionTimeout = timeoutInMilliseconds };
         }
 
         public ConnectionAttributes SetReconnectionTimeout(int timeoutInMilliseconds)
         {
-            var result = new ConnectionAttributes(this) { ReconnectionTimeout = timeoutInMilliseconds };
-            return result;
+            return new ConnectionAttributes(this) { ReconnectionTimeout = timeoutInMilliseconds };
         }
 
         public ConnectionAttributes SetMaximumMessageSize(int sizeInBytes)
         {
-            var result = new ConnectionAttributes(this) { MaximumMessageSize = sizeInBytes };
-            return result;
+            return new ConnectionAttributes(this) { MaximumMessageSize = sizeInBytes };
         }
 
         public ConnectionAttributes SetMaximumQueueSize(int sizeInMessages)
         {
-            var result = new ConnectionAttributes(this) { MaximumQueueSize = sizeInMessages };
-            return result;
+            return new ConnectionAttributes(this) { MaximumQueueSize = sizeInMessages };
         }
 
         public ConnectionAttributes SetWriteTimeout(int timeoutInMilliseconds)
         {
-            var result = new ConnectionAttributes(this) { WriteTimeout = timeoutInMilliseconds };
-            return result;
+            return new ConnectionAttributes(this) { WriteTimeout = timeoutInMilliseconds };
         }
 
         public ConnectionAttributes SetLocalEndPoint(IPEndPoint endPoint)
         {
-            var result = new ConnectionAttributes(this) { LocalEndPoint = endPoint };
-            return result;
+            return new ConnectionAttributes(this) { LocalEndPoint = endPoint };
         }
 
         public ConnectionAttributes SetCertificateValidationCallback(RemoteCertificateValidationCallback callback)
         {
-            var result = new ConnectionAttributes(this) { CertificateValidationCallback = callback };
-            return result;
+            return new ConnectionAttributes(this) { CertificateValidationCallback = callback };
         }
 
         public ConnectionAttributes SetHttpProxy(HttpProxyAttributes proxyAttributes)
         {
-            var result = new ConnectionAttributes(this) { HttpProxy = proxyAttributes };
-            return result;
+            return new ConnectionAttributes(this) { HttpProxy = proxyAttributes };
         }
     }
 }

@@ -283,8 +283,7 @@ namespace EvteNex.ClientInterface.Client.Content
                     // with null, all others with one default.
                     if (multiplicity.IsRepeating)
                     {
-                        var values = InitialValues(fieldMetadata);
-                        theFields[fieldName] = values;
+                        theFields[fieldName] = InitialValues(fieldMetadata);
                     }
                     else if (multiplicity.IsVariable)
                     {

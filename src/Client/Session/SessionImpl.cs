@@ -253,9 +253,8 @@ namespace EvteNex.ClientInterface.Client.Session
             internalSession.AddListener(new SessionListener(OnStateChanged));
             internalSession.ErrorNotified += OnErrorNotified;
 
-            var serviceLocator = internalSession.ServiceLocator;
             // The service is obtained once here and reused for every properties request.
-            getSessionPropertiesService = serviceLocator.ObtainService(StandardServices.GET_OWN_SESSION_PROPERTIES);
+            getSessionPropertiesService = internalSession.ServiceLocator.ObtainService(StandardServices.GET_OWN_SESSION_PROPERTIES);
         }
 
         /// <summary>

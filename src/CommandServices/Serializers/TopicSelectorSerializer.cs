@@ -20,8 +20,7 @@ namespace EvteNex.ClientInterface.CommandServices.Serializers
 
         public override void Write(Stream output, IInternalTopicSelector value)
         {
-            var topicSelector = value;
-            EncodedDataCodec.WriteString(output, topicSelector.Expression);
+            EncodedDataCodec.WriteString(output, value.Expression);
         }
 
         protected override IInternalTopicSelector ReadUnchecked(Stream input)

@@ -36,9 +36,7 @@ namespace EvteNex.ClientInterface.Connection.Request
 			{
 				destination.Put(Protocol4Constants.P4_FIELD_DELIMITER);
 
-				var credentialsAtRest = Protocol4CredentialsTunnel.EncodeAsString(credentials);
-
-				destination.PutUtf8(credentialsAtRest);
+				destination.PutUtf8(Protocol4CredentialsTunnel.EncodeAsString(credentials));
 			}
 			else if (credentials.Type == CredentialsType.PLAIN_PASSWORD)
 			{

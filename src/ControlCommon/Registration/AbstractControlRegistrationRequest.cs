@@ -12,14 +12,13 @@ namespace EvteNex.ClientInterface.ControlCommon.Registration
 
         protected AbstractControlRegistrationRequest(TK parameters, ConversationId cid)
         {
-            TK localParameters = parameters;
             // The parameters are checked before the conversation id, so a request with both null
             // reports the parameters.
             if (parameters == null)
             {
                 throw new ArgumentNullException("parameters");
             }
-            Parameters = localParameters;
+            Parameters = parameters;
             ConversationId = cid ?? throw new ArgumentNullException("cid");
         }
 

@@ -59,9 +59,7 @@ namespace EvteNex.ClientInterface.TimeSeries.Update {
         /// <inheritdoc />
         public override int GetHashCode() {
             // Every field used in Equals feeds the hash, keeping equal requests on equal hashes.
-            var result = HashCode.Combine(TopicPath.GetHashCode(), this.DataType.GetHashCode(), this.Value.GetHashCode());
-
-            return result;
+            return HashCode.Combine(TopicPath.GetHashCode(), this.DataType.GetHashCode(), this.Value.GetHashCode());
         }
 
         /// <inheritdoc />

@@ -30,9 +30,7 @@ namespace EvteNex.ClientInterface.Client.Content.Encoding
                     gzipStream.Write(bytes, 0, bytes.Length);
                 }
 
-                byte[] zippedBytes = memoryStream.ToArray();
-
-                return zippedBytes;
+                return memoryStream.ToArray();
             }
         }
         /// <summary>

@@ -71,8 +71,7 @@ namespace EvteNex.ClientInterface.Client.Features.Impl
                 // Built lazily so the static instances below are all initialised before they are
                 // collected; ToDictionary throws if two properties share a key.
                 var set = AdvancedEnum<FixedSessionProperty>.Values();
-                Dictionary<string, FixedSessionProperty> propertiesDict = set.ToDictionary(property => property.Key);
-                return propertiesDict;
+                return set.ToDictionary(property => property.Key);
             });
 
         /// <summary>

@@ -96,8 +96,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 				throw new ArgumentNullException("name", "name is null");
 			}
 			// The server's reply is passed back as is.
-			var result = await this.removeSessionMetricCollectorService.SendRequestAsync<object>(name, cancellationToken).ConfigureAwait(false);
-			return result;
+			return await this.removeSessionMetricCollectorService.SendRequestAsync<object>(name, cancellationToken).ConfigureAwait(false);
 		}
 
 		public Task<List<ITopicMetricCollector>> ListTopicMetricCollectorsAsync()
@@ -124,8 +123,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 			}
 			// Unlike the session collector, no error list is checked here; any server reply is
 			// returned directly.
-			var result = await this.putTopicMetricCollectorService.SendRequestAsync<object>(collector, cancellationToken).ConfigureAwait(false);
-			return result;
+			return await this.putTopicMetricCollectorService.SendRequestAsync<object>(collector, cancellationToken).ConfigureAwait(false);
 		}
 
 		public Task<object> RemoveTopicMetricCollectorAsync(string name)
@@ -139,8 +137,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 			{
 				throw new ArgumentNullException("name", "name is null");
 			}
-			var result = await this.removeTopicMetricCollectorService.SendRequestAsync<object>(name, cancellationToken).ConfigureAwait(false);
-			return result;
+			return await this.removeTopicMetricCollectorService.SendRequestAsync<object>(name, cancellationToken).ConfigureAwait(false);
 		}
 
 		public IMetricsRequest MetricsRequest()

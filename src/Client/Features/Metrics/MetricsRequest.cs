@@ -117,8 +117,7 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 			// A snapshot of the current parameters is encoded for the wire; the set is copied
 			// again by the constructor.
 			var parameters = new SerializableMetricsRequest(this.filters, this.patternFilter, this.server, this.requestType);
-			var result = await this.getMetrics.SendRequestAsync<IMetricsResult>(parameters, cancellationToken).ConfigureAwait(false);
-			return result;
+			return await this.getMetrics.SendRequestAsync<IMetricsResult>(parameters, cancellationToken).ConfigureAwait(false);
 		}
 
 		public override string ToString()

@@ -74,13 +74,10 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
 				return false;
 			}
 
-			var pattern = this.PatternFilter ?? null;
-			var o_pattern = other.PatternFilter ?? null;
-
 			// Filters are compared as sets, so element order does not matter.
 			return
 				EvteNex.ClientInterface.Utils.HashSetExtensions.SetEquals(this.Filters, other.Filters) &&
-				pattern == o_pattern &&
+				this.PatternFilter == other.PatternFilter &&
 				this.server == other.server &&
 				this.RequestType == other.RequestType;
 		}

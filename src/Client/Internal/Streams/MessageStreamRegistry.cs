@@ -181,8 +181,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Streams
                 return ret;
             }
 
-            var fallback = this.fallbackStreams;
-            return fallback;
+            return this.fallbackStreams;
         }
 
         /// <summary>

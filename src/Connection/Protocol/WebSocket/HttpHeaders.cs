@@ -181,8 +181,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             {
                 // Counted before reading, so the whole block, CR LF pairs included, may be at most
                 // 131072 bytes.
-                int current = ++length;
-                if (current > MAX_LENGTH)
+                if (++length > MAX_LENGTH)
                 {
                     throw new InvalidDataException(TOO_LONG_ERROR_MESSAGE);
                 }

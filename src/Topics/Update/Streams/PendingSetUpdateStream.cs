@@ -141,10 +141,9 @@ namespace EvteNex.ClientInterface.Topics.Update.Streams
             // queued value, so one request covers all of them. Example: sent 1, queued 2 then 3
             // gives a single delta from 1 to 3.
             var lastValue = deferredUpdates[deferredUpdates.Count - 1].Item2;
-            var currentValue = initialValue;
 
             // The static Equals also accepts a null initial value.
-            if (!Equals(currentValue, lastValue))
+            if (!Equals(initialValue, lastValue))
             {
                 var delta = parentStream.CalculateDelta(initialValue, lastValue);
                 var request = new UpdateStreamRequest(response.StreamId, delta);

@@ -91,9 +91,8 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
             // classes can override.
             DefaultValue = (theDefault == null) ? GetDefaultInitialValue() : theDefault;
 
-            var allowsEmpty = field.AllowsEmpty;
             // The XML path copies the attribute directly and does not call GetDefaultAllowsEmpty.
-            AllowsEmpty = allowsEmpty;
+            AllowsEmpty = field.AllowsEmpty;
         }
 
         /// <summary>

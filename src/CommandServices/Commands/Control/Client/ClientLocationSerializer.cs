@@ -51,8 +51,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         private static int FloatToRawIntBits(float longitude)
         {
             var bits = System.BitConverter.GetBytes(longitude);
-            var floatAsInt = System.BitConverter.ToInt32(bits, 0);
-            return floatAsInt;
+            return System.BitConverter.ToInt32(bits, 0);
         }
 
         protected override IClientLocation ReadUnchecked(Stream input)
@@ -100,8 +99,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         private static float IntBitsToFloat(int longitudeInt)
         {
             var bits = System.BitConverter.GetBytes(longitudeInt);
-            var intAsFloat = System.BitConverter.ToSingle(bits, 0);
-            return intAsFloat;
+            return System.BitConverter.ToSingle(bits, 0);
         }
     }
 }
