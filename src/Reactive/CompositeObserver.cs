@@ -121,15 +121,15 @@ namespace EvteNex.ClientInterface.Reactive
 
             // The result is compared by reference: With returns the same list when the observer is
             // already present, and in that case this instance is kept.
-            var newObserver = streamObservers.With(observer);
+            var newObservers = streamObservers.With(observer);
             // Returning this instance when nothing changed lets ValueDispatcher's compare-exchange
             // succeed without creating a new object.
-            if (newObserver == streamObservers)
+            if (newObservers == streamObservers)
             {
                 return this;
             }
 
-            return new CompositeObserver<TValue>(newObserver);
+            return new CompositeObserver<TValue>(newObservers);
         }
 
         /// <summary>
@@ -155,13 +155,13 @@ namespace EvteNex.ClientInterface.Reactive
             
             // Without returns the same list when the observer is absent, and the reference check
             // below relies on that.
-            var newObserver = streamObservers.Without(observer);
-            if (newObserver == streamObservers)
+            var newObservers = streamObservers.Without(observer);
+            if (newObservers == streamObservers)
             {
                 return this;
             }
 
-            return new CompositeObserver<TValue>(newObserver);
+            return new CompositeObserver<TValue>(newObservers);
         }
     }
 }

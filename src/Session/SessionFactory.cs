@@ -557,10 +557,10 @@ namespace EvteNex.ClientInterface.Session {
             int retries = initialRetryStrategy.Attempts;
             int retryInterval = initialRetryStrategy.Interval;
 
-            ISession sessionId;
+            ISession session;
             try {
                 // Try to open the session before performing any retries.
-                sessionId = TryOpenSession(url, cancellationToken);
+                session = TryOpenSession(url, cancellationToken);
             } catch (SessionEstablishmentTransientException) {
                 // Only transient failures are retried; any other exception from the first attempt
                 // propagates at once.
@@ -577,7 +577,7 @@ namespace EvteNex.ClientInterface.Session {
                 for (int retryNumber = 0; retryNumber < retries; retryNumber++) {
                     try {
                         Thread.Sleep(retryInterval);
-                        sessionId = TryOpenSession(url, cancellationToken);
+                        session = TryOpenSession(url, cancellationToken);
                     } catch (SessionEstablishmentTransientException) {
                         LOG.Info("SESSION_CONNECTION_RETRY_FAILED", retryNumber + 1, retryInterval);
                         // Failures after the first carry no cause; when all retries are used up
@@ -587,13 +587,13 @@ namespace EvteNex.ClientInterface.Session {
                         // This should never happen but we wrap it anyway.
                         throw new SessionEstablishmentException(ie);
                     }
-                    return sessionId;
+                    return session;
                 }
                 throw new SessionEstablishmentException(
                     "Failed to establish session after retrying " + retries
                     + " times at an interval of " + retryInterval + " milliseconds.");
             }
-            return sessionId;
+            return session;
         }
 
         /// <summary>

@@ -63,11 +63,11 @@ namespace EvteNex.ClientInterface.Session {
             // Reads 16 bytes in total, instance first and then value, each big-endian; the buffer
             // is reused for both.
             stream.ReadExact(idParts, 0, idParts.Length);
-            long userPart = FlexibleBitConverter.ToInt64(idParts, 0, ByteOrder.MostSignificantByte);
+            long serverInstance = FlexibleBitConverter.ToInt64(idParts, 0, ByteOrder.MostSignificantByte);
             stream.ReadExact(idParts, 0, idParts.Length);
-            long sessionPart = FlexibleBitConverter.ToInt64(idParts, 0, ByteOrder.MostSignificantByte);
+            long value = FlexibleBitConverter.ToInt64(idParts, 0, ByteOrder.MostSignificantByte);
 
-            return new SessionId(userPart, sessionPart);
+            return new SessionId(serverInstance, value);
         }
 
         /// <summary>

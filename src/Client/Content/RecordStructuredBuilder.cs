@@ -148,7 +148,7 @@ namespace EvteNex.ClientInterface.Client.Content
         /// <see cref="IStructuredBuilder{T}.Build"/>
         public IRecord Build()
         {
-            var fintTemp = new List<string>();
+            var fields = new List<string>();
             // Repeating fields give a string list and are flattened into the record in turn.
             foreach (var fieldValue in theFields.Values)
             {
@@ -156,14 +156,14 @@ namespace EvteNex.ClientInterface.Client.Content
                 // A null value from an unset optional field is absent from the record.
                 if (s != null)
                 {
-                    fintTemp.Add(s);
+                    fields.Add(s);
                 }
                 else if (fieldValue != null)
                 {
-                    fintTemp.AddRange((List<string>)fieldValue);
+                    fields.AddRange((List<string>)fieldValue);
                 }
             }
-            return new Record(fintTemp);
+            return new Record(fields);
         }
 
         /// <summary>

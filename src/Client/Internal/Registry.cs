@@ -92,10 +92,10 @@ namespace EvteNex.ClientInterface.Client.Internal
 					// widen the cache: foreach selected topic, add the new element to its registry
 					foreach (var entry in theCache)
 					{
-						var s2 = entry.Key;
-						if (selector.Selects(s2))
+						var topicPath = entry.Key;
+						if (selector.Selects(topicPath))
 						{
-							theCache[s2] = entry.Value.With(elem);
+							theCache[topicPath] = entry.Value.With(elem);
 						}
 					}
 				}

@@ -13,14 +13,14 @@ namespace EvteNex.ClientInterface.Connection.Request
 	{
 		private static readonly ISerializer<ICredentials> SERIALIZER = new CredentialsSerializer();
 
-		public static string EncodeAsString(ICredentials v5)
+		public static string EncodeAsString(ICredentials credentials)
 		{
 			string result;
-			using (var v5Out = new MemoryStream())
+			using (var output = new MemoryStream())
 			{
 				try
 				{
-					SERIALIZER.Write(v5Out, v5);
+					SERIALIZER.Write(output, credentials);
 				}
 				catch (Exception e)
 				{
@@ -28,7 +28,7 @@ namespace EvteNex.ClientInterface.Connection.Request
 					// message only. The inner exception is not kept.
 					throw new InvalidOperationException(e.Message);
 				}
-				result = Convert.ToBase64String(v5Out.ToArray());
+				result = Convert.ToBase64String(output.ToArray());
 			}
 			return result;
 		}
@@ -43,9 +43,9 @@ namespace EvteNex.ClientInterface.Connection.Request
 			}
 
 			ICredentials credentials;
-			using (MemoryStream eOut = new MemoryStream(Convert.FromBase64String(s)))
+			using (MemoryStream input = new MemoryStream(Convert.FromBase64String(s)))
 			{
-				credentials = SERIALIZER.Read(eOut);
+				credentials = SERIALIZER.Read(input);
 			}
 			return credentials;
 		}

@@ -39,16 +39,16 @@ namespace EvteNex.ClientInterface.Data.Record
 		private void WriteRecords(List<List<string>> records, Stream output)
 		{
 			// A delimiter goes only between records, never before the first or after the last.
-			bool first = false;
+			bool writeRecordDelimiter = false;
 			foreach (var record in records)
 			{
-				if (first)
+				if (writeRecordDelimiter)
 				{
 					output.WriteByte(RecordV2Utils.RECORD_DELIMITER);
 				}
 				else
 				{
-					first = true;
+					writeRecordDelimiter = true;
 				}
 				// A single empty field written as no bytes would read back as zero records or as a
 				// record with no fields. The marker keeps it distinct.
@@ -58,16 +58,16 @@ namespace EvteNex.ClientInterface.Data.Record
 				}
 				else
 				{
-					bool first2 = false;
+					bool writeFieldDelimiter = false;
 					foreach (var field in record)
 					{
-						if (first2)
+						if (writeFieldDelimiter)
 						{
 							output.WriteByte(RecordV2Utils.FIELD_DELIMITER);
 						}
 						else
 						{
-							first2 = true;
+							writeFieldDelimiter = true;
 						}
 						// A null field writes no bytes, the same as an empty string.
 						if (field != null)

@@ -196,8 +196,8 @@ namespace EvteNex.ClientInterface.Session.Locks
             }
             catch (TaskCanceledException)
             {
-                var cancellation2 = new SessionLockRequestCancellation(lockName, requestId);
-                _ = cancelLockRequest.SendRequestAsync<object>(cancellation2, CancellationToken.None);
+                var cancelRequest = new SessionLockRequestCancellation(lockName, requestId);
+                _ = cancelLockRequest.SendRequestAsync<object>(cancelRequest, CancellationToken.None);
                 throw;
             }
             finally

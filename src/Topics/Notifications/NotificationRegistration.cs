@@ -102,11 +102,11 @@ namespace EvteNex.ClientInterface.Topics.Notifications
 
       // The selector object is turned into its expression string. After that it takes the same
       // request path as the string overload.
-      var parser = topicSelectorParser.AsInternalSelector(selector);
+      var internalTopicSelector = topicSelectorParser.AsInternalSelector(selector);
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          topicSelector: parser.Expression);
+          topicSelector: internalTopicSelector.Expression);
 
       return deselectionService.SendRequestAsync<object>(
           data, cancellationToken);
@@ -154,11 +154,11 @@ namespace EvteNex.ClientInterface.Topics.Notifications
         throw new ArgumentNullException(nameof(selector));
       }
 
-      var parser = topicSelectorParser.AsInternalSelector(selector);
+      var internalTopicSelector = topicSelectorParser.AsInternalSelector(selector);
 
       var data = new TopicNotificationSelection(
           conversationId: conversationId,
-          topicSelector: parser.Expression);
+          topicSelector: internalTopicSelector.Expression);
 
       return selectionService.SendRequestAsync<object>(
           data, cancellationToken);

@@ -91,8 +91,8 @@ namespace EvteNex.ClientInterface.CommandServices.Sources.Update
     /// </summary>
     public static UpdateSourceUpdateResponse FromByte(byte value)
     {
-      UpdateSourceUpdateResponse code;
-      return VALUES.TryGetValue(value, out code) ? code : null;
+      UpdateSourceUpdateResponse response;
+      return VALUES.TryGetValue(value, out response) ? response : null;
     }
 
     public bool IsError

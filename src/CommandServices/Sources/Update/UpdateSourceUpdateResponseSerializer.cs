@@ -20,9 +20,9 @@ namespace EvteNex.ClientInterface.CommandServices.Sources.Update
     protected override UpdateSourceUpdateResponse ReadUnchecked(Stream input)
     {
       var byteValue = EncodedDataCodec.ReadByte(input);
-      var code = UpdateSourceUpdateResponse.FromByte(byteValue);
-      if (code == null) throw new InvalidDataException(String.Format("Unknown update source update response {0}.", byteValue));
-      return code;
+      var response = UpdateSourceUpdateResponse.FromByte(byteValue);
+      if (response == null) throw new InvalidDataException(String.Format("Unknown update source update response {0}.", byteValue));
+      return response;
     }
   }
 }

@@ -18,7 +18,7 @@ namespace EvteNex.ClientInterface.Connection.Activity.Monitor
     /// <summary>
     /// Factor by which the monitor timeout is calculated from server setting.
     /// </summary>
-    private static readonly double MONITOR_TIMEOUT_FACTORY = 2;
+    private static readonly double MONITOR_TIMEOUT_FACTOR = 2;
 
     /// <see cref="IConnectionActivityMonitorFactory.Create(IClientConnection)"/>
     public IConnectionActivityMonitor Create(IClientConnection connection)
@@ -27,7 +27,7 @@ namespace EvteNex.ClientInterface.Connection.Activity.Monitor
       // 10 seconds.
       return new ConnectionActivityMonitor(
           TimeSpan.FromMilliseconds(
-            connection.LastResponse.SystemPingPeriod * MONITOR_TIMEOUT_FACTORY),
+            connection.LastResponse.SystemPingPeriod * MONITOR_TIMEOUT_FACTOR),
           () =>
           {
             LOG.Info(

@@ -19,7 +19,7 @@ namespace EvteNex.ClientInterface.Connection.Activity.Monitor
         /// <see cref="ConnectionResponse.SystemPingPeriod">SystemPingPeriod</see>, after which the connection will
         /// be considered dead.
         /// </summary>
-        private static readonly double MONITOR_TIMEOUT_FACTORY = 2.0;
+        private static readonly double MONITOR_TIMEOUT_FACTOR = 2.0;
 
         /// <inheritdoc/>
         public IConnectionActivityMonitor Create(IClientConnection connection)
@@ -27,7 +27,7 @@ namespace EvteNex.ClientInterface.Connection.Activity.Monitor
             // The timeout is twice the server's ping period in milliseconds, so one missed ping is
             // tolerated. For example, a period of 5000 gives a 10 second timeout.
             return new ConnectionActivityMonitor(
-                TimeSpan.FromMilliseconds(connection.LastResponse.SystemPingPeriod * MONITOR_TIMEOUT_FACTORY),
+                TimeSpan.FromMilliseconds(connection.LastResponse.SystemPingPeriod * MONITOR_TIMEOUT_FACTOR),
                 () => {
                     // Idle link
                     LOG.Info("The connection activity monitor has detected that the connection '{0}' has been idle and it has been closed, attempting to recover.", connection.ClientId);

@@ -198,11 +198,11 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
     /// </summary>
     private string ExpectedResponseKey()
     {
-      using SHA1Managed shA1Managed = new SHA1Managed();
+      using SHA1Managed sha1 = new SHA1Managed();
 
-      shA1Managed.ComputeHash(
+      sha1.ComputeHash(
         System.Text.Encoding.ASCII.GetBytes(requestKey + WEBSOCKET_GUID));
-      return Convert.ToBase64String(shA1Managed.Hash);
+      return Convert.ToBase64String(sha1.Hash);
     }
 
     public override void WriteMessage(INetworkConnection networkConnection, Messaging.IMessage message)
@@ -268,8 +268,8 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
         }
         prefix = inboundStream.ReadExactByte();
         masked = (byte)(prefix & MASKING_FLAG_MASK) > 0;
-        int num;
-        switch (num = prefix & PAYLOAD_LENGTH_MASK)
+        int lengthField;
+        switch (lengthField = prefix & PAYLOAD_LENGTH_MASK)
         {
           case PAYLOAD_LENGTH_LIMIT_2:
             inboundStream.ReadExact(buffer, 0, 2);
@@ -277,18 +277,18 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             break;
           case PAYLOAD_LENGTH_LIMIT_8:
             inboundStream.ReadExact(buffer, 0, 8);
-            ulong int64 = FlexibleBitConverter.ToUInt64(buffer, 0, ByteOrder.MostSignificantByte);
+            ulong extendedLength = FlexibleBitConverter.ToUInt64(buffer, 0, ByteOrder.MostSignificantByte);
             // Lengths above int.MaxValue are rejected before the cast, which would otherwise go
             // negative.
-            if (int64 > int.MaxValue)
+            if (extendedLength > int.MaxValue)
               throw new InvalidDataException(string.Format(
-                CultureInfo.InvariantCulture, INVALID_PAYLOAD_LENGTH_ERROR_MESSAGE, int64));
-            payloadDataLength = (int)int64;
+                CultureInfo.InvariantCulture, INVALID_PAYLOAD_LENGTH_ERROR_MESSAGE, extendedLength));
+            payloadDataLength = (int)extendedLength;
             break;
           default:
-            if (num < PAYLOAD_LENGTH_LIMIT_2)
+            if (lengthField < PAYLOAD_LENGTH_LIMIT_2)
             {
-              payloadDataLength = num;
+              payloadDataLength = lengthField;
               break;
             }
             throw new InvalidDataException(INVALID_LENGTH_ENCODING_ERROR_MESSAGE);

@@ -420,12 +420,12 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                 byte second = inboundStream.ReadExactByte();
                 // Server frames are handled whether or not they are masked.
                 masked = (second & 0x80) != 0;
-                int temp = second & PAYLOAD_LENGTH_MASK;
-                if (temp < 126)
+                int lengthField = second & PAYLOAD_LENGTH_MASK;
+                if (lengthField < 126)
                 {
-                    length = temp;
+                    length = lengthField;
                 }
-                else if (temp == 126)
+                else if (lengthField == 126)
                 {
                     inboundStream.ReadExact(buffer, 0, 2);
                     length = FlexibleBitConverter.ToUInt16(
@@ -433,7 +433,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                         0,
                         ByteOrder.MostSignificantByte);
                 }
-                else if (temp == 127)
+                else if (lengthField == 127)
                 {
                     inboundStream.ReadExact(buffer, 0, 8);
                     ulong value = FlexibleBitConverter.ToUInt64(

@@ -40,25 +40,25 @@ namespace EvteNex.ClientInterface.Data.Record.Model
 
             foreach (IRecord iRecordSchema in schema.Records)
             {
-                Schema.Record recordSchema0 = (Schema.Record)iRecordSchema;
+                Schema.Record schemaRecord = (Schema.Record)iRecordSchema;
 
-                int recordFirstIndex = recordSchema0.Index;
-                int recordMinOccurs = recordSchema0.Min;
+                int recordFirstIndex = schemaRecord.Index;
+                int recordMinOccurs = schemaRecord.Min;
                 // The first Min occurrences of each record are always present once the count
                 // checks pass, so they are indexed from the record's first slot.
                 for (int i = recordFirstIndex; i < recordFirstIndex + recordMinOccurs; i++)
                 {
-                    ValidateRecord(recordSchema0, i - recordFirstIndex, model[i]);
+                    ValidateRecord(schemaRecord, i - recordFirstIndex, model[i]);
                 }
                 // If variable, iterate over any further values in the list.
-                if (recordSchema0.IsVariable)
+                if (schemaRecord.IsVariable)
                 {
                     for (int i = recordFirstIndex + recordMinOccurs; i < recordsInModel; i++)
                     {
                         // Occurrence index within this record, used in error messages as
                         // Name(index).
                         int schemaIndex = i - recordFirstIndex;
-                        ValidateRecord(recordSchema0, schemaIndex, model[i]);
+                        ValidateRecord(schemaRecord, schemaIndex, model[i]);
                     }
                 }
             }
@@ -87,21 +87,21 @@ namespace EvteNex.ClientInterface.Data.Record.Model
 
             foreach (IField iFieldSchema in schemaRecord.Fields)
             {
-                Field fieldSchema0 = (Field)iFieldSchema;
+                Field schemaField = (Field)iFieldSchema;
 
-                int fieldFirstIndex = fieldSchema0.Index;
-                int fieldMinOccurs = fieldSchema0.Min;
+                int fieldFirstIndex = schemaField.Index;
+                int fieldMinOccurs = schemaField.Min;
                 for (int i = fieldFirstIndex; i < fieldFirstIndex + fieldMinOccurs; i++)
                 {
-                    ValidateField(schemaRecord, recordIndex, fieldSchema0, i - fieldFirstIndex, record[i]);
+                    ValidateField(schemaRecord, recordIndex, schemaField, i - fieldFirstIndex, record[i]);
                 }
                 // If variable, iterate over any further values in the list.
-                if (fieldSchema0.IsVariable)
+                if (schemaField.IsVariable)
                 {
                     for (int i = fieldFirstIndex + fieldMinOccurs; i < fieldsInRecord; i++)
                     {
                         int index = i - fieldFirstIndex;
-                        ValidateField(schemaRecord, recordIndex, fieldSchema0, index, record[i]);
+                        ValidateField(schemaRecord, recordIndex, schemaField, index, record[i]);
                     }
                 }
             }

@@ -50,15 +50,15 @@ namespace EvteNex.DiffusionCore.BufferUnpacker
 
 				if (buffer.Remaining >= 2)
 				{
-					var payloadLength = buffer.Get();
+					var secondByte = buffer.Get();
 					var payloadLengthSize =
-						(byte) (payloadLength & ~WebSocketConstants.HAS_MASK_FLAG);
+						(byte) (secondByte & ~WebSocketConstants.HAS_MASK_FLAG);
 
 					bool hasMask = false;
 					// Counts only the mask and extended-length bytes still to read, not the
 					// payload. A masked frame with marker 126 needs 4 + 2 = 6.
 					int requiredLength = 0;
-					if ((payloadLength & WebSocketConstants.HAS_MASK_FLAG) ==
+					if ((secondByte & WebSocketConstants.HAS_MASK_FLAG) ==
 					    WebSocketConstants.HAS_MASK_FLAG)
 					{
 						hasMask = true;

@@ -62,20 +62,20 @@ namespace EvteNex.DiffusionCore.Compression
         void DeflateImpl(
             ByteBuffer inputBuffer, ByteBuffer outputBuffer)
         {
-            DiffusionDeflater client;
+            DiffusionDeflater deflater;
             try
             {
                 // An empty pool makes Pop throw, and a fresh deflater is created instead.
-                lock (theDeflaters) client = theDeflaters.Pop();
+                lock (theDeflaters) deflater = theDeflaters.Pop();
             }
             catch (InvalidOperationException)
             {
-                client = new DiffusionDeflater();
+                deflater = new DiffusionDeflater();
             }
                 
             try
             {
-                client.Deflate(inputBuffer, outputBuffer);
+                deflater.Deflate(inputBuffer, outputBuffer);
             }
             catch (NotCompressedException)
             {
@@ -87,26 +87,26 @@ namespace EvteNex.DiffusionCore.Compression
             {
                 // Every deflater used, new or pooled, is pushed back, so the pool grows to the
                 // peak concurrent use.
-                lock (theDeflaters) theDeflaters.Push(client);
+                lock (theDeflaters) theDeflaters.Push(deflater);
             }
         }
 
         void InflateImpl(
             ByteBuffer inputBuffer, ByteBuffer outputBuffer)
         {
-            DiffusionInflater client;
+            DiffusionInflater inflater;
             try
             {
-                lock (theInflaters) client = theInflaters.Pop();
+                lock (theInflaters) inflater = theInflaters.Pop();
             }
             catch (InvalidOperationException)
             {
-                client = new DiffusionInflater();
+                inflater = new DiffusionInflater();
             }
 
             try
             {
-                client.Inflate(inputBuffer, outputBuffer);
+                inflater.Inflate(inputBuffer, outputBuffer);
             }
             catch (NotCompressedException)
             {
@@ -114,7 +114,7 @@ namespace EvteNex.DiffusionCore.Compression
             }
             finally
             {
-                lock (theInflaters) theInflaters.Push(client);
+                lock (theInflaters) theInflaters.Push(inflater);
             }
         }
     }

@@ -466,11 +466,11 @@ namespace EvteNex.ClientInterface.Client.Features.Control.Clients
             }
 
             /// <summary>
-            /// numberSent receives the response's NumberSelected count unchanged.
+            /// numberSelected receives the response's NumberSelected count unchanged.
             /// </summary>
-            public void OnComplete(ISubscriptionByFilterCallback context, int numberSent)
+            public void OnComplete(ISubscriptionByFilterCallback context, int numberSelected)
             {
-                context.OnComplete(numberSent);
+                context.OnComplete(numberSelected);
             }
 
             public void OnRejected(ISubscriptionByFilterCallback context, ICollection<Types.IErrorReport> errors)

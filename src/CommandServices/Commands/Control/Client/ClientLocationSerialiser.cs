@@ -36,11 +36,11 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             EncodedDataCodec.WriteInt32(output, FloatToRawIntBits(value.Coordinates.Longitude));
         }
 
-        private static int FloatToRawIntBits(float longitude)
+        private static int FloatToRawIntBits(float value)
         {
             // Uses the machine byte order for both conversions, so the bits round-trip through
             // IntBitsToFloat.
-            return BitConverter.ToInt32(BitConverter.GetBytes(longitude), 0);
+            return BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
         }
 
         /// <inheritdoc/>
@@ -89,11 +89,10 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                 countryDetails, coordinates);
         }
 
-        private static float IntBitsToFloat(int longitudeInt)
+        private static float IntBitsToFloat(int intBits)
         {
-            // Inverse of FloatToRawIntBits; the parameter name does not matter, as it is used for
-            // latitude too.
-            return BitConverter.ToSingle(BitConverter.GetBytes(longitudeInt), 0);
+            // Inverse of FloatToRawIntBits.
+            return BitConverter.ToSingle(BitConverter.GetBytes(intBits), 0);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         /// Reinterprets the four bytes of a float as an int with no numeric conversion, so 1.0f
         /// becomes 0x3F800000.
         /// </summary>
-        private static int FloatToRawIntBits(float longitude)
+        private static int FloatToRawIntBits(float value)
         {
-            var bits = System.BitConverter.GetBytes(longitude);
+            var bits = System.BitConverter.GetBytes(value);
             return System.BitConverter.ToInt32(bits, 0);
         }
 
@@ -87,18 +87,16 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                 countryDetails = new CountryDetails(country, language);
             }
 
-            int longitudeInt = EncodedDataCodec.ReadInt32(input);
             int latitudeInt = EncodedDataCodec.ReadInt32(input);
+            int longitudeInt = EncodedDataCodec.ReadInt32(input);
 
-            // The first value read is passed as the first constructor argument, which Coordinates
-            // takes as latitude, and Write sends latitude first.
-            var coordinates = new Coordinates(IntBitsToFloat(longitudeInt), IntBitsToFloat(latitudeInt));
+            var coordinates = new Coordinates(IntBitsToFloat(latitudeInt), IntBitsToFloat(longitudeInt));
             return new ClientLocation(address, hostname, resolvedName, type, countryDetails, coordinates);
         }
 
-        private static float IntBitsToFloat(int longitudeInt)
+        private static float IntBitsToFloat(int intBits)
         {
-            var bits = System.BitConverter.GetBytes(longitudeInt);
+            var bits = System.BitConverter.GetBytes(intBits);
             return System.BitConverter.ToSingle(bits, 0);
         }
     }
