@@ -300,9 +300,9 @@ namespace EvteNex.ClientInterface.Session {
             if (host == null) {
                 throw new ArgumentNullException("host");
             }
-            else if (port < 0 || port > 65535) {
+            else if (port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort) {
                 throw new ArgumentOutOfRangeException("port",
-                    string.Format("Port must be within IP Port range ({0}-{1}).", 0, 65535));
+                    string.Format("Port must be within IP Port range ({0}-{1}).", IPEndPoint.MinPort, IPEndPoint.MaxPort));
             }
             // Without explicit authentication, the null authentication object is stored instead of
             // a null reference.
@@ -314,9 +314,9 @@ namespace EvteNex.ClientInterface.Session {
             if (host == null) {
                 throw new ArgumentNullException("host");
             }
-            else if (port < 0 || port > 65535) {
+            else if (port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort) {
                 throw new ArgumentOutOfRangeException("port",
-                    string.Format("Port must be within IP Port range ({0}-{1}).", 0, 65535));
+                    string.Format("Port must be within IP Port range ({0}-{1}).", IPEndPoint.MinPort, IPEndPoint.MaxPort));
             }
             else if (authentication == null) {
                 throw new ArgumentNullException("authentication");
@@ -435,7 +435,7 @@ namespace EvteNex.ClientInterface.Session {
 
         /// <inheritdoc/>
         public ISessionFactory ServerPort(int port) {
-            if (port < 0 || port > 65535) {
+            if (port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort) {
                 throw new ArgumentException("Invalid server port : " + port);
             }
             return new SessionFactory(context, attributes.SetServerPort(port), sessionContainerFactory);

@@ -8,6 +8,7 @@ namespace EvteNex.ClientInterface.Client.Content
     using System.Text;
     using NLog;
     using EvteNex.ClientInterface.Client.Topics;
+    using EvteNex.ClientInterface.Client.Types;
 
     /// <summary>
     /// A builder for Record Content.
@@ -198,7 +199,7 @@ namespace EvteNex.ClientInterface.Client.Content
             {
                 if (firstRecord)
                 {
-                    stream.WriteByte(1);
+                    stream.WriteByte(Constants.RECORD_DELIMITER);
                 }
                 else
                 {
@@ -218,7 +219,7 @@ namespace EvteNex.ClientInterface.Client.Content
                     {
                         // Byte 2 goes between fields only; for example ["a","b"] gives 'a', 2,
                         // 'b'.
-                        stream.WriteByte(2);
+                        stream.WriteByte(Constants.FIELD_DELIMITER);
                     }
                     else
                     {

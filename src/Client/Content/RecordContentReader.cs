@@ -4,6 +4,7 @@ namespace EvteNex.ClientInterface.Client.Content
     using System.Collections.Generic;
     using System.Text;
     using EvteNex.ClientInterface.Client.Content.Metadata;
+    using EvteNex.ClientInterface.Client.Types;
 
     /// <summary>
     /// A Reader for Record-based topic content.
@@ -119,12 +120,12 @@ namespace EvteNex.ClientInterface.Client.Content
             {
                 // Byte 1 ends a record and byte 2 ends a field; all other bytes belong to the
                 // field text.
-                if (theBytes[i] == 1)
+                if (theBytes[i] == Constants.RECORD_DELIMITER)
                 {
                     ProcessRecordDelimiter(thisFieldStartPos, i, theFields);
                     thisFieldStartPos = i + 1;
                 }
-                else if (theBytes[i] == 2)
+                else if (theBytes[i] == Constants.FIELD_DELIMITER)
                 {
                     AddField(thisFieldStartPos, i, theFields);
                     thisFieldStartPos = i + 1;
@@ -152,7 +153,7 @@ namespace EvteNex.ClientInterface.Client.Content
                 // is added.
                 bRecordFinished = AddField(startPos, endPos, fields);
             }
-            else if (startPos > 0 && theBytes[startPos - 1] == 2)
+            else if (startPos > 0 && theBytes[startPos - 1] == Constants.FIELD_DELIMITER)
             {
                 // A field delimiter just before this record delimiter means a trailing empty
                 // field.
@@ -185,12 +186,12 @@ namespace EvteNex.ClientInterface.Client.Content
                 // delimiter.
                 var recordType = theBytes[endPos - 1];
                 // we have read exactly up to the last delimiting character
-                if (recordType == 1)
+                if (recordType == Constants.RECORD_DELIMITER)
                 {
                     // A trailing byte 1 means a final record with no fields.
                     theRecords.Add(new Record(new string[0]));
                 }
-                else if (recordType == 2)
+                else if (recordType == Constants.FIELD_DELIMITER)
                 {
                     // add the empty field
                     fields.Add(string.Empty);

@@ -29,7 +29,7 @@ namespace EvteNex.ClientInterface.Session.Locks
             var scope = EncodedDataCodec.ReadByte(input);
             // Only the scope bytes 0 and 1 are accepted. Any other byte fails with an error rather
             // than producing an undefined enum value.
-            if (scope > 1)
+            if (scope > (byte)SessionLockScope.UNLOCK_ON_CONNECTION_LOSS)
             {
                 throw new InvalidDataException($"Invalid session-lock scope {scope}.");
             }

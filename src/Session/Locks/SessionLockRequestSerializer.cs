@@ -29,7 +29,7 @@ namespace EvteNex.ClientInterface.Session.Locks
             var scope = EncodedDataCodec.ReadByte(input);
             // Scope bytes above 1 are rejected, which is the same rule as in LockAsync and the
             // acquisition reader.
-            if (scope > 1)
+            if (scope > (byte)SessionLockScope.UNLOCK_ON_CONNECTION_LOSS)
             {
                 throw new InvalidDataException($"Invalid session-lock scope {scope}.");
             }

@@ -117,7 +117,7 @@ namespace EvteNex.ClientInterface.Session.Locks
             {
                 throw new ArgumentNullException(nameof(lockName));
             }
-            if ((byte)scope > 1)
+            if (scope > SessionLockScope.UNLOCK_ON_CONNECTION_LOSS)
             {
                 throw new ArgumentException($"Invalid session lock scope {scope}.", nameof(scope));
             }

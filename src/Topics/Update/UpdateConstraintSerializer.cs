@@ -74,19 +74,19 @@ namespace EvteNex.ClientInterface.Topics.Update
             switch (value)
             {
                 case ConjunctionConstraint conjunction:
-                    EncodedDataCodec.WriteByte(output, 1);
+                    EncodedDataCodec.WriteByte(output, (byte)ConstraintType.CONJUNCTION);
                     // Compound constraints are written recursively, left operand first, so nesting
                     // depth follows the shape of the constraint tree.
                     Write(output, conjunction.Left);
                     Write(output, conjunction.Right);
                     break;
                 case DisjunctionConstraint disjunction:
-                    EncodedDataCodec.WriteByte(output, 7);
+                    EncodedDataCodec.WriteByte(output, (byte)ConstraintType.DISJUNCTION);
                     Write(output, disjunction.Left);
                     Write(output, disjunction.Right);
                     break;
                 case TopicValueConstraint constraint:
-                    EncodedDataCodec.WriteByte(output, 2);
+                    EncodedDataCodec.WriteByte(output, (byte)ConstraintType.TOPIC_VALUE);
                     EncodedDataCodec.WriteByte(output, (byte)constraint.UpdateConstraintOperator);
                     EncodedDataCodec.WriteByte(output, (byte)constraint.ConstraintValueType);
                     EncodedDataCodec.WriteInt32(output, constraint.Bytes.Length);
@@ -104,7 +104,7 @@ namespace EvteNex.ClientInterface.Topics.Update
                     EncodedDataCodec.WriteByte(output, 5);
                     break;
                 case PartialJSON constraint:
-                    EncodedDataCodec.WriteByte(output, 6);
+                    EncodedDataCodec.WriteByte(output, (byte)ConstraintType.PARTIAL_JSON);
                     WriteReadOnlyDictionary(output, constraint.WithValues, EncodedDataCodec.WriteString, (o, v) =>
                     {
                         // The operator and value-type bytes go to the outer output stream, while
@@ -132,15 +132,15 @@ namespace EvteNex.ClientInterface.Topics.Update
 
             switch (constraintType)
             {
-                case 1:
+                case (byte)ConstraintType.CONJUNCTION:
                     // The list initializer runs its items in order, so the left operand is read
                     // before the right, matching the order Write uses.
                     var jcs = new List<IUpdateConstraint>() { Read(input), Read(input) };
                     return new ConjunctionConstraint(jcs.ElementAt(0), jcs.ElementAt(1));
-                case 7:
+                case (byte)ConstraintType.DISJUNCTION:
                     var ccs = new List<IUpdateConstraint>() { Read(input), Read(input) };
                     return new DisjunctionConstraint(ccs.ElementAt(0), ccs.ElementAt(1));
-                case 2:
+                case (byte)ConstraintType.TOPIC_VALUE:
                     var operatorByte = EncodedDataCodec.ReadByte(input);
                     var valueTypeByte = EncodedDataCodec.ReadByte(input);
                     var bytes = EncodedDataCodec.ReadBytes(input);
@@ -155,7 +155,7 @@ namespace EvteNex.ClientInterface.Topics.Update
                     return new LockConstraint(name, sequence);
                 case 5:
                     return NoTopicConstraint.Instance;
-                case 6:
+                case (byte)ConstraintType.PARTIAL_JSON:
                     var with = ReadDictionary(input, EncodedDataCodec.ReadString, (i) =>
                     {
                         var conditionOperatorByte = EncodedDataCodec.ReadByte(input);

@@ -152,7 +152,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Services
                 // The conversation completes once the expected count is known and has been
                 // reached; a count of 0 ends it at once. For example, with NumberSent 3 it is done
                 // after the third reply.
-                return (currentResponseCount >= expectedResponseCount && expectedResponseCount != -1) ||
+                return (currentResponseCount >= expectedResponseCount && expectedResponseCount != NO_EXPECTED_RESPONSE) ||
                        (expectedResponseCount == 0)
                     ? ResponseResult.Done
                     : ResponseResult.Active;

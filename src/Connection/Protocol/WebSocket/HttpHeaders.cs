@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using EvteNex.DiffusionCore.Connection.Connectors.ExternalClient;
 
 using static EvteNex.ClientInterface.Extensions.StreamExtensions;
 
@@ -38,7 +39,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
         /// <summary>
         /// Newline bytes to send to write 'crlf'.
         /// </summary>
-        private static readonly byte[] NEWLINE_BYTES = { 13, 10 };
+        private static readonly byte[] NEWLINE_BYTES = { HttpConstants.CR, HttpConstants.LF };
 
         /// <summary>
         /// Maximum header set length.
@@ -121,7 +122,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                     byte b = read();
                     // Neither the '\r' nor the '\n' after it is counted, so a line may hold 16384
                     // other bytes and the 16385th throws.
-                    if (b != 13)
+                    if (b != HttpConstants.CR)
                     {
                         // Every byte other than '\r' counts towards the line length.
                         if (++lineLength > MAX_LINE_LENGTH)
@@ -141,14 +142,14 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                         return result;
                     }
 
-                    if (b == 13)
+                    if (b == HttpConstants.CR)
                     {
                         // The \n is skipped and we reset the linelength.
                         b = read();
 
                         // A '\r' must be followed by '\n'. A lone '\n' is not a line end and is
                         // kept as text.
-                        if (b != 10)
+                        if (b != HttpConstants.LF)
                         {
                             throw new InvalidDataException(string.Format(CultureInfo.InvariantCulture, NO_NEWLINE_ERROR_MESSAGE, b));
                         }

@@ -194,13 +194,13 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             // Client frames always set the mask bit (0x80). Lengths under 126 fit in the second
             // byte, lengths up to 65535 use marker 126 plus two big-endian bytes, and larger ones
             // use 127 plus eight. For example, 300 bytes gives 0xFE, 0x01, 0x2C.
-            if (length < 126)
+            if (length < WebSocketConstants.PAYLOAD_LENGTH_SIZE_2)
             {
-                stream.WriteByte((byte)(0x80 | length));
+                stream.WriteByte((byte)(WebSocketConstants.HAS_MASK_FLAG | length));
             }
             else if (length < 65536)
             {
-                stream.WriteByte((byte)(0x80 | 0x7e));
+                stream.WriteByte((byte)(WebSocketConstants.HAS_MASK_FLAG | WebSocketConstants.PAYLOAD_LENGTH_SIZE_2));
                 // The cast to short keeps the low 16 bits, so lengths from 32768 to 65535 still
                 // land in the two length bytes.
                 FlexibleBitConverter.GetBytes(
@@ -212,7 +212,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             }
             else
             {
-                stream.WriteByte((byte)(0x80 | 0x7f));
+                stream.WriteByte((byte)(WebSocketConstants.HAS_MASK_FLAG | WebSocketConstants.PAYLOAD_LENGTH_SIZE_8));
                 FlexibleBitConverter.GetBytes(
                     (long)length,
                     buffer,
@@ -220,9 +220,9 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                     ByteOrder.MostSignificantByte);
                 stream.Write(buffer, 0, 8);
             }
-            byte[] maskKey = new byte[4];
+            byte[] maskKey = new byte[WebSocketConstants.MASK_SIZE];
             MASK_KEY_GENERATOR.GetBytes(maskKey);
-            stream.Write(maskKey, 0, 4);
+            stream.Write(maskKey, 0, WebSocketConstants.MASK_SIZE);
             // GetBuffer exposes the payload's own array, so masking happens in place and the
             // payload stream holds masked bytes afterwards. The array can be longer than the
             // stream, so only the first length bytes are masked and written.
@@ -230,7 +230,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             for (int i = 0; i < length; i++)
             {
                 // Byte i is XORed with mask byte i mod 4, so byte 5 uses maskKey[1].
-                content[i] ^= maskKey[i % 4];
+                content[i] ^= maskKey[i % WebSocketConstants.MASK_SIZE];
             }
             stream.Write(content, 0, length);
         }
@@ -390,7 +390,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
             bool decoding;
             bool masked;
             int length;
-            byte[] mask = new byte[4];
+            byte[] mask = new byte[WebSocketConstants.MASK_SIZE];
             do
             {
                 byte first = inboundStream.ReadExactByte();
@@ -419,13 +419,13 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                 }
                 byte second = inboundStream.ReadExactByte();
                 // Server frames are handled whether or not they are masked.
-                masked = (second & 0x80) != 0;
+                masked = (second & WebSocketConstants.HAS_MASK_FLAG) != 0;
                 int lengthField = second & PAYLOAD_LENGTH_MASK;
-                if (lengthField < 126)
+                if (lengthField < WebSocketConstants.PAYLOAD_LENGTH_SIZE_2)
                 {
                     length = lengthField;
                 }
-                else if (lengthField == 126)
+                else if (lengthField == WebSocketConstants.PAYLOAD_LENGTH_SIZE_2)
                 {
                     inboundStream.ReadExact(buffer, 0, 2);
                     length = FlexibleBitConverter.ToUInt16(
@@ -433,7 +433,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                         0,
                         ByteOrder.MostSignificantByte);
                 }
-                else if (lengthField == 127)
+                else if (lengthField == WebSocketConstants.PAYLOAD_LENGTH_SIZE_8)
                 {
                     inboundStream.ReadExact(buffer, 0, 8);
                     ulong value = FlexibleBitConverter.ToUInt64(
@@ -442,7 +442,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
                         ByteOrder.MostSignificantByte);
                     // Lengths above int.MaxValue are rejected here so the cast below cannot go
                     // negative.
-                    if (value > 0x7FFFFFFF)
+                    if (value > int.MaxValue)
                     {
                         throw new System.IO.InvalidDataException(
                             String.Format(CultureInfo.InvariantCulture,
