@@ -67,11 +67,11 @@ namespace EvteNex.ClientInterface.V4StackClient.CommandClientV4 {
         /// <summary>
         /// Implementation of the create session method.
         /// </summary>
-        /// Modified for DOTNET-1377 so that the correct default values were used
+        /// Modified so that the correct default values were used
         /// Also modified to fix backward compatibility e.g. write timeout before MaximumMessageSize was added. 
         /// Which did not originally factor in backward compatibility.
-        /// DOTNET-1343: HttpProxyHost can be null 
-        /// DOTNET-1389: Added disabling of nagle algorithm for lower latency.
+        /// HttpProxyHost can be null 
+        /// Added disabling of nagle algorithm for lower latency.
         /// 
         public IInternalSession Create(
                 string url,
@@ -92,7 +92,7 @@ namespace EvteNex.ClientInterface.V4StackClient.CommandClientV4 {
                 LocalEndPoint = sessionAttributes.LocalEndPoint
             };
 
-            // Maintain backward compatibility. DOTNET-1376 DOTNET-1377 
+            // Maintain backward compatibility.
             // Initial implementation was prior to MaximumMessageSize was added.
             try {
                 // Any exception from the setter is replaced by an ArgumentException with a fixed
