@@ -62,7 +62,7 @@ namespace EvteNex.ClientInterface.FlowControl
         /// <inheritdoc/>
         public override int GetHashCode()
         {
-            return Measurements.Aggregate(17, (h, m) => unchecked(h * 31 + (m == null ? 0 : m.GetHashCode())));
+            return HashCode.GetValueHashCode(Measurements);
         }
 
         /// <summary>

@@ -343,7 +343,7 @@ namespace EvteNex.ClientInterface.Client.Features.RemoteServers
         public override int GetHashCode()
         {
             // Null filter contributes 0; principal and credentials are never null here.
-            return HashCode.Combine(topicSelectors.GetHashCode(), principal.GetHashCode(), credentials.GetHashCode(), missingTopicNotificationFilter?.GetHashCode() ?? 0, connectionOptions.Cast<DictionaryEntry>().Aggregate(0, (h, d) => h ^ HashCode.Combine(d.Key.GetHashCode(), d.Value.GetHashCode())));
+            return HashCode.Combine(topicSelectors.GetHashCode(), principal.GetHashCode(), credentials.GetHashCode(), missingTopicNotificationFilter?.GetHashCode() ?? 0, HashCode.GetKeyValueHashCode(GetConnectionOptions()));
         }
 
         public override bool Equals(object obj)
