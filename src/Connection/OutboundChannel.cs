@@ -104,11 +104,12 @@ namespace EvteNex.ClientInterface.Connection
 
             if (oldSubscription != null)
             {
-                dispatcher.OnCompleted();
                 queue.CompleteAdding();
 
                 // Wait for the loop thread to finish flushing the remaining messages...
                 loopEnded.Wait(FlushTimeout);
+                // Observers are completed only after the loop has published what was left.
+                dispatcher.OnCompleted();
 
                 oldSubscription.SafeDispose();
             }

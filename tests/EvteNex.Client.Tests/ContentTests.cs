@@ -34,6 +34,7 @@ namespace EvteNex.Client.Tests
             Assert.Equal(MFieldType.DECIMAL_STRING, bid.FieldType);
             Assert.Equal("1.50", bid.DefaultValue);
             Assert.Equal(2, bid.Scale);
+            Assert.Equal("1.5000", factory.DecimalBuilder("D").SetDefaultValue("1.5").SetScale(4).Build().DefaultValue);
             Assert.Equal("Price.Bid", bid.FullName);
             Assert.True(bid.Multiplicity.IsSingleRequired);
             Assert.True(record.GetChild(2).Multiplicity.IsVariable);
@@ -161,6 +162,11 @@ namespace EvteNex.Client.Tests
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("Currency", "a", "b"));
             Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(metadata).Set("None", "a"));
             Assert.Equal(new[] { "", "" }, contents.NewDeltaRecordBuilder(metadata).Build().Fields);
+
+            var counts = factory.RecordBuilder("R").Add(factory.IntegerBuilder("N").SetAllowsEmpty(true).Build()).Build();
+            var withMarker = contents.NewRecordBuilder(counts).EmptyFieldValue("-");
+            Assert.Throws<MetadataViolationException>(() => contents.NewRecordBuilder(counts).Set("N", "-"));
+            Assert.Equal(new[] { "-" }, withMarker.Set("N", "-").Build().Fields);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using EvteNex.ClientInterface.Client.Features.Topics;
 using EvteNex.ClientInterface.Client.Session;
 using EvteNex.ClientInterface.Client.Topics;
 using EvteNex.ClientInterface.Client.Topics.Details;
+using EvteNex.ClientInterface.Data;
 using EvteNex.ClientInterface.Data.JSON;
 using EvteNex.StandIn.Server;
 using Xunit;
@@ -82,6 +83,13 @@ namespace EvteNex.Client.Tests
                 "unsubscribed s/two REQUESTED", "closed",
             }, strings.Take(6));
             Assert.Equal(new[] { "subscribed t/three INT64", "value t/three 3" }, fallback.Take(2));
+
+            // A type that the client does not know passes its bytes through unconverted.
+            var raw = new Recorder<IBytes>();
+            await publisher.TopicControl.AddTopicAsync("u/raw", TopicType.UNKNOWN);
+            subscriber.Topics.AddStream("u/raw", raw);
+            await subscriber.Topics.SubscribeAsync("u/raw");
+            Assert.Equal("subscribed u/raw UNKNOWN", raw.Next());
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace EvteNex.ClientInterface.Client.Content
         /// <summary>
         /// Value used to represent an empty field
         /// </summary>
-        private static string _theEmptyFieldValue = "";
+        private string _theEmptyFieldValue = "";
 
         /// <summary>
         /// The structured record metadata in use.
@@ -311,7 +311,7 @@ namespace EvteNex.ClientInterface.Client.Content
             return initialValues;
         }
 
-        private static List<string> PopulateList(MString metadata, ICollection<object> values)
+        private List<string> PopulateList(MString metadata, ICollection<object> values)
         {
             var fieldValues = new List<string>(values.Count);
             foreach (var v in values)

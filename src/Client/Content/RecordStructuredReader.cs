@@ -192,7 +192,7 @@ namespace EvteNex.ClientInterface.Client.Content {
         }
     
         // Process the value given to check and transform according to the node description.
-        private static string ProcessFieldValue(string value, MString metadata) {
+        private string ProcessFieldValue(string value, MString metadata) {
             // An empty string is returned unparsed, whatever AllowsEmpty says.
             if(string.Empty.Equals(value)) {
                 return value;
@@ -283,6 +283,6 @@ namespace EvteNex.ClientInterface.Client.Content {
         private readonly Dictionary<string, object> theFields =
                 new Dictionary<string, object>();
     
-        private static string _theEmptyFieldValue = Constants.EMPTY_FIELD_STRING;
+        private string _theEmptyFieldValue = Constants.EMPTY_FIELD_STRING;
     }
 }

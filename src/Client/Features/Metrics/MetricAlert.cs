@@ -1,5 +1,7 @@
 namespace EvteNex.ClientInterface.Client.Features.Metrics
 {
+  using System.Collections.Generic;
+  using System.Linq;
   using Security.AuthenticatedPrincipal;
 
 
@@ -25,7 +27,8 @@ namespace EvteNex.ClientInterface.Client.Features.Metrics
     {
       // Yields null when no authenticated principal is set.
       get { return this.AuthenticatedPrincipal?.Principal; }
-      set { this.Principal = value; }
+      // Keeps the roles of the principal that it replaces.
+      set { this.AuthenticatedPrincipal = new AuthenticatedPrincipal(value, this.AuthenticatedPrincipal?.AssignedRoles.ToList() ?? new List<string>()); }
     }
 
 

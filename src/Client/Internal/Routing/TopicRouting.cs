@@ -34,8 +34,7 @@ namespace EvteNex.ClientInterface.Client.Internal.Routing
 			TopicType.JSON,
 			TopicType.STRING,
 			TopicType.TIME_SERIES,
-			TopicType.RECORD_V2,
-			TopicType.UNKNOWN
+			TopicType.RECORD_V2
 		};
 
 		/// <summary>

@@ -9,7 +9,7 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
     {
         public string Handler { get; private set; }
 
-        public MFieldType FieldType
+        public override MFieldType FieldType
         {
             get { return MFieldType.CUSTOM_STRING; }
         }

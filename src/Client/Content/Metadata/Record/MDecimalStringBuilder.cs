@@ -52,14 +52,14 @@ namespace EvteNex.ClientInterface.Client.Content.Metadata.Record
 
         public IMDecimalStringBuilder SetScale(int scale)
         {
-            // The current default is re-applied before the scale changes, so it is parsed using
-            // the old scale. An empty default is skipped because it cannot be parsed.
+            // The current default is re-applied after the scale changes, so it is formatted with
+            // the new scale. An empty default is skipped because it cannot be parsed.
+            Scale = scale;
             var currentDefault = DefaultValue;
             if (currentDefault.Length > 0)
             {
-                ForceSetDefaultValue(currentDefault);
+                ForceSetDefaultValue(ValidateDefaultValue(currentDefault));
             }
-            Scale = scale;
             return this;
         }
 
