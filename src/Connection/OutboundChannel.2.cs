@@ -112,7 +112,6 @@ namespace EvteNex.ClientInterface.Connection
 
       if (sub != null)
       {
-        dispatcher.OnCompleted();
         // CompleteAdding lets the loop drain what is queued and then leave, rather than wait
         // forever in Take.
         queue.CompleteAdding();
@@ -122,6 +121,8 @@ namespace EvteNex.ClientInterface.Connection
         {
           thread.Interrupt();
         }
+        // Observers are completed only after the loop has published what was left.
+        dispatcher.OnCompleted();
         sub.SafeDispose();
       }
     }

@@ -17,6 +17,8 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
     private static readonly Encoding ENCODING = Encoding.GetEncoding("ISO-8859-1");
     private const string NO_HEADER_VALUE_ERROR_MESSAGE = "Invalid Http header: no value for {0}.";
     private const string NO_NEWLINE_ERROR_MESSAGE = "Invalid Http header: '\r' followed by '{0}'.";
+    private const string TOO_LONG_ERROR_MESSAGE = "Invalid Http header: longer than 128 KiB.";
+    private const int MAX_LENGTH = 128 * 1024;
 
     private readonly Dictionary<string, string> additionalHeaders;
     private int bufferSize;
@@ -67,6 +69,7 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
     public static HttpHeaders FromStream(Stream stream)
     {
       var tokenBytes = new List<byte>(1024);
+      int length = 0;
 
       // Reads bytes up to a colon (names only) or CRLF. A blank line returns null, which marks the
       // end of the headers. A bare CR followed by anything else throws.
@@ -74,6 +77,9 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
       {
         while (true)
         {
+          // Every byte of the block counts, so a block or line without an end stops at 128 KiB.
+          if (++length > MAX_LENGTH)
+            throw new InvalidDataException(TOO_LONG_ERROR_MESSAGE);
           byte b = stream.ReadExactByte();
           if (!isValue && b == ':')
           {

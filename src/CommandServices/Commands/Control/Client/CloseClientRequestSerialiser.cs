@@ -25,7 +25,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
         protected override CloseClientRequest CompleteRead(Stream input, EvteNex.ClientInterface.Client.Session.ISessionId sessionId)
         {
             // The request is only the session ID, which the base class has already read.
-            return new CloseClientRequest(sessionId);
+            return new CloseClientRequest((Session.IInternalSessionId)sessionId);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                 list.Add(type);
             }
 
-            return new GetSessionDetailsRequest(sessionId, list);
+            return new GetSessionDetailsRequest((EvteNex.ClientInterface.Client.Session.IInternalSessionId)sessionId, list);
         }
     }
 }

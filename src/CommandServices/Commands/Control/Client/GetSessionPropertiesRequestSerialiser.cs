@@ -27,7 +27,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             EvteNex.ClientInterface.Client.Session.ISessionId sessionId)
         {
             // Mirrors CompleteWrite: the list read here becomes the required properties.
-            return new GetSessionPropertiesRequest(sessionId, ReadStrings(input));
+            return new GetSessionPropertiesRequest((EvteNex.ClientInterface.Client.Session.IInternalSessionId)sessionId, ReadStrings(input));
         }
     }
 }

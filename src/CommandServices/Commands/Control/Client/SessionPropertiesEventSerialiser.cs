@@ -49,12 +49,9 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
                     break;
                 case SessionPropertiesEvent.Type.Update:
                     EncodedDataCodec.WriteByte(output, 0x01); // type marker
-                    // The update type byte is left out when it is NONE, but the reader always
-                    // reads it, so a NONE update written here is misaligned when read back.
-                    if (value.UpdateType != SessionPropertiesListenerEventType.NONE)
-                    {
-                        EncodedDataCodec.WriteByte(output, (byte) value.UpdateType);
-                    }
+                    // The update type byte is written even when it is NONE, because the reader
+                    // always reads it.
+                    EncodedDataCodec.WriteByte(output, (byte) value.UpdateType);
                     WriteStringMap(output, value.OldProperties);
                     WriteStringMap(output, value.NewProperties);
                     break;

@@ -33,7 +33,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             var conflate = EncodedDataCodec.ReadByte(input) == 1;
 
             return new SetClientQueueConflationRequest(
-                sessionId,
+                (IInternalSessionId)sessionId,
                 conflate);
         }
     }

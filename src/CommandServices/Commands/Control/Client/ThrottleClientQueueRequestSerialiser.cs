@@ -32,7 +32,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Client
             var throttlerType = CodeEnum<ThrottlerType, byte>.FromCode(EncodedDataCodec.ReadByte(input));
             var limit = EncodedDataCodec.ReadInt32(input);
 
-        return new ThrottleClientQueueRequest(sessionId, throttlerType, limit);
+        return new ThrottleClientQueueRequest((IInternalSessionId)sessionId, throttlerType, limit);
     }
 }
 }

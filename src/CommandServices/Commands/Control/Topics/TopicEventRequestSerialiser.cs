@@ -17,7 +17,7 @@ namespace EvteNex.ClientInterface.CommandServices.Commands.Control.Topics
             EncodedDataCodec.WriteString(output, value.TopicPath);
             // The event type is cast to one byte; its enum values must fit in 0 to 255.
             EncodedDataCodec.WriteByte(output, (byte)value.EventType);
-            theConversationIdSerialiser.Write(output, value.Context);
+            theConversationIdSerialiser.Write(output, value.ConversationId);
         }
 
         /// <inheritdoc></inheritdoc>
