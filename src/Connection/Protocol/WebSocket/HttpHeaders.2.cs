@@ -77,7 +77,8 @@ namespace EvteNex.ClientInterface.Connection.Protocol.WebSocket
       {
         while (true)
         {
-          // Every byte of the block counts, so a block or line without an end stops at 128 KiB.
+          // Each byte read here counts (the LF after a CR is read apart), so a block or line
+          // without an end stops at 128 KiB.
           if (++length > MAX_LENGTH)
             throw new InvalidDataException(TOO_LONG_ERROR_MESSAGE);
           byte b = stream.ReadExactByte();
