@@ -248,7 +248,7 @@ namespace EvteNex.DiffusionCore.Connection.Sockets
             }
             else if (length < 65536)
             {
-                bufferedStream.WriteByte(WebSocketConstants.PAYLOAD_LENGTH_SIZE2);
+                bufferedStream.WriteByte(WebSocketConstants.PAYLOAD_LENGTH_SIZE_2);
                 // Lengths from 32768 to 65535 overflow a short into a negative value, but the two
                 // big-endian bytes written are still the intended unsigned length.
                 var sizeBytes = FlexibleBitConverter.GetBytes((short) length, ByteOrder.MostSignificantByte);
@@ -256,7 +256,7 @@ namespace EvteNex.DiffusionCore.Connection.Sockets
             }
             else
             {
-                bufferedStream.WriteByte(WebSocketConstants.PAYLOAD_LENGTH_SIZE8);
+                bufferedStream.WriteByte(WebSocketConstants.PAYLOAD_LENGTH_SIZE_8);
                 var sizeBytes = FlexibleBitConverter.GetBytes((long)length, ByteOrder.MostSignificantByte);
                 bufferedStream.Write(sizeBytes, 0, sizeBytes.Length);
             }
